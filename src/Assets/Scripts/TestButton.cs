@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TestButton : MonoBehaviour {
+
+	public void OnButtonTesrGUI()
+	{
+		Application.LoadLevel(58);
+	}
+}

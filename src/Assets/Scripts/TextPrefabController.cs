@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class TextPrefabController : MonoBehaviour {
+
+	public Sprite sprite;
+
+	public void OnClickLightItem()
+	{
+	}
+}

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using timetrap.domain;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ParallaxScrollviewManager : MonoBehaviour {
+
+	public float parallaxValue;
+	public RectTransform scrollPanel; //to hold the scroll panel
+
+	
+	public List<GameObject> buttonsArray; //Fill this with the button gameobject
+	public RectTransform center; // to find the center of the panel
+	public Vector2 sizeBG;
+	private float[] distance;
+	private float currentZoom;
+	private float kZoom = 1f;
+
+	private List<Vector2> buttonsStartPosition = new List<Vector2>();
+	private List<Vector2> sizeStartValue = new List<Vector2>();
+
+	private float deviceHeight;
+	private float deviceWidth;
+
+	public float offset;
+	private float currentScaleFactor;
+
+	private float speed = 1.1f;
+
+	private CanvasScaler scaler;
+
+	private bool currentScreenState;
+
+	private GameObject MainLevelPanel;
+
+	private RectTransform mainScrollPanel;
+}

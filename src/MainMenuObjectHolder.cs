@@ -1,0 +1,7 @@
+using timetrap.domain;
+using UnityEngine;
+
+public class MainMenuObjectHolder : MonoBehaviour {	
+	public GameObject CrossPromoPanel;
+
+}
