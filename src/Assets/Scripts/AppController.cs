@@ -665,7 +665,7 @@ public class AppController : MonoBehaviour
 		}
 	}
 
-	public void MoveToLevel(int levelNum, bool tryToShowAds)
+	public void MoveToLevel(int levelNum, bool tryToShowAds = false)
 	{
 		if (loadSceneInProgress)
 			return;
@@ -1378,24 +1378,24 @@ public class AppController : MonoBehaviour
 
 	#endregion	// Call backs from controlles
   
-    public static void IgnoreClicking(bool value)
+    public static void IgnoreClicking(bool ignore)
     {
        if (GameLogicFind.Instance != null)
           {
-             Debug.Log("Ignore Clicking Find: " + value);
-             GameLogicFind.Instance.ignoreClickCounting = value;
+             Debug.Log("Ignore Clicking Find: " + ignore);
+             GameLogicFind.Instance.ignoreClickCounting = ignore;
           }
        
        if (GameLogicFindPair.Instance != null)
           {
-             Debug.Log("Ignore Clicking FindPair: " + value);			
-             GameLogicFindPair.Instance.ignoreClickCounting = value;
+             Debug.Log("Ignore Clicking FindPair: " + ignore);			
+             GameLogicFindPair.Instance.ignoreClickCounting = ignore;
           }
        
        if (GameLogicDifference.Instance != null)
           {
-             Debug.Log("Ignore Clicking Difference: " + value);
-             GameLogicDifference.Instance.gameObject.GetComponent<DifferenceTimer>().ignoreClickCounting = value;
+             Debug.Log("Ignore Clicking Difference: " + ignore);
+             GameLogicDifference.Instance.gameObject.GetComponent<DifferenceTimer>().ignoreClickCounting = ignore;
           }
      }
   }

@@ -199,7 +199,7 @@ public class GameLogicFindPair : MonoBehaviour
 				{
 					ActivateSelectedItems(itemName);
 				}
-				else if (added == TextPanelWorker.AddWordResult.AlreadyPresent)
+				else if (added == TextPanelWorker.AddWordResult.Ignored)
 				{
 					index++; //if current word is already present add other word from selected items
 				}

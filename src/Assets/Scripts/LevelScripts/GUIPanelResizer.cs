@@ -1,3 +1,4 @@
+using timetrap.domain;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,4 +1,5 @@
 using System.Collections;
+using timetrap.domain;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -30,4 +30,8 @@ public class PanoramaScrollingManager : MonoBehaviour {
 	private CanvasScaler scaler;
 
 	private bool currentScreenState;
+
+	private void Awake() {
+		Instance = this;
+	}
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using timetrap.domain;
 using UnityEngine.SceneManagement;
-using TrickyUIHelper.UIConstructor;
 
 public class EndGame : MonoBehaviour
 {

@@ -262,7 +262,7 @@ public class GameLogicFind : MonoBehaviour
                             ActivateSelectedItems(namePrefab);
                         }
                         break;
-                    case (TextPanelWorker.AddWordResult.WasNotAdded):
+                    case (TextPanelWorker.AddWordResult.Ignored):
                         index++;
                         break;
                     default:

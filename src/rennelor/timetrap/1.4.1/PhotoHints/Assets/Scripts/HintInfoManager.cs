@@ -53,7 +53,7 @@ public class HintInfoManager : MonoBehaviour
 		}
 	}
 
-	public void CloseTabHelper(string tabName, float time)
+	public void CloseTabHelper(string tabName, float time = 0f)
 	{
 		StopAllCoroutines();
 		if (tabName == "PhotoHint")

@@ -1,0 +1,7 @@
+public enum AndroidSubPlatform
+{
+	GooglePlay,
+	SamsungGalaxyApps,
+	Amazon,
+	AmazonUnderground
+}

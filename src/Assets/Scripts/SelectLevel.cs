@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SelectLevel : MonoBehaviour
+{
+	public GameObject activityIndicator;
+}
