@@ -52,7 +52,7 @@ namespace DG.Tweening
     public abstract class Tween
     {
         internal object target;
-        internal float duration, delay, elapsed;
+        internal float duration, elapsed;
         internal int loops = 1;
         internal LoopType loopType = LoopType.Restart;
         internal Ease ease = Ease.OutQuad;
@@ -66,15 +66,13 @@ namespace DG.Tweening
         {
             if (!playing) return;
             elapsed += dt;
-            if (elapsed < delay) return;
             if (!started) { started = true; Begin(); }
-            float t = elapsed - delay;
-            bool done = loops >= 0 && (duration <= 0f || t >= duration * loops);
+            bool done = loops >= 0 && (duration <= 0f || elapsed >= duration * loops);
             int loop;
             float f;
             if (done) { loop = Math.Max(loops, 1) - 1; f = 1f; }
             else if (duration <= 0f) { loop = 0; f = 1f; }
-            else { loop = (int)(t / duration); f = (t - loop * duration) / duration; }
+            else { loop = (int)(elapsed / duration); f = (elapsed - loop * duration) / duration; }
             if (loopType == LoopType.Yoyo && loop % 2 == 1) f = 1f - f;
             Apply(loopType == LoopType.Incremental ? loop : 0, Evaluate(ease, f));
             if (done) Complete();

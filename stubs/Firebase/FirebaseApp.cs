@@ -1,6 +1,5 @@
 // Stand-in for the Firebase core (Firebase.FirebaseApp): dependencies are always available.
 using System.Threading.Tasks;
-using UnityEngine;
 
 namespace Firebase
 {
@@ -10,7 +9,8 @@ namespace Firebase
     {
         public static Task<DependencyStatus> CheckAndFixDependenciesAsync()
         {
-            Debug.Log("Firebase: CheckAndFixDependenciesAsync -> Available");
+            FirebaseLog.MarkMainThread();
+            FirebaseLog.Print("Firebase: CheckAndFixDependenciesAsync -> Available");
             return Task.FromResult(DependencyStatus.Available);
         }
     }

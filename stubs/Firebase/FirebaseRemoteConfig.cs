@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading.Tasks;
-using UnityEngine;
 
 namespace Firebase.RemoteConfig
 {
@@ -42,6 +41,7 @@ namespace Firebase.RemoteConfig
         {
             defaults = new Dictionary<string, string>();
             info.FetchTime = default(DateTime);
+            FirebaseLog.Clear();
         }
 
         public static void SetDefaults(IDictionary<string, object> values)
@@ -50,23 +50,26 @@ namespace Firebase.RemoteConfig
             foreach (KeyValuePair<string, object> kv in values)
                 copy[kv.Key] = kv.Value is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture) : kv.Value?.ToString();
             defaults = copy;
-            Debug.Log("FirebaseRemoteConfig: SetDefaults (" + copy.Count + " values)");
+            FirebaseLog.Print("FirebaseRemoteConfig: SetDefaults (" + copy.Count + " values)");
         }
 
         public static Task FetchAsync(TimeSpan cacheExpiration)
         {
             info.FetchTime = DateTime.Now;
-            Debug.Log("FirebaseRemoteConfig: FetchAsync -> nothing new (no server)");
+            FirebaseLog.Print("FirebaseRemoteConfig: FetchAsync -> nothing new (no server)");
             return Task.CompletedTask;
         }
 
         public static bool ActivateFetched()
         {
-            Debug.Log("FirebaseRemoteConfig: ActivateFetched");
+            FirebaseLog.Print("FirebaseRemoteConfig: ActivateFetched");
             return false;
         }
 
-        public static ConfigValue GetValue(string key) =>
-            new ConfigValue(key != null && defaults.TryGetValue(key, out string v) ? v : "");
+        public static ConfigValue GetValue(string key)
+        {
+            FirebaseLog.Flush();
+            return new ConfigValue(key != null && defaults.TryGetValue(key, out string v) ? v : "");
+        }
     }
 }

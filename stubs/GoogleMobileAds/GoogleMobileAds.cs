@@ -78,7 +78,7 @@ namespace GoogleMobileAds.Api
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
+        public event EventHandler<EventArgs> OnAdLeavingApplication { add { } remove { } } // the stand-in never leaves the app
 
         public InterstitialAd(string adUnitId)
         {
@@ -130,7 +130,7 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<Reward> OnAdRewarded;
         public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
+        public event EventHandler<EventArgs> OnAdLeavingApplication { add { } remove { } } // the stand-in never leaves the app
 
         private RewardBasedVideoAd() { }
 

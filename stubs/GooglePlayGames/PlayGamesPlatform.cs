@@ -31,7 +31,7 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Instance => instance ?? (instance = new PlayGamesPlatform());
 
-        internal static void ResetAll() => instance = null;
+        internal static void ResetPlatform() => instance = null;
 
         public static PlayGamesPlatform Activate()
         {
@@ -45,7 +45,7 @@ namespace GooglePlayGames
         {
             Debug.Log("PlayGamesPlatform: LoadScores(" + leaderboardId + ", " + start + ", " + rowCount + ")");
             IScore[] board = user.authenticated ? Board(leaderboardId) : new IScore[0];
-            IScore[] rows = board;
+            IScore[] rows;
             int mine = Array.FindIndex(board, s => s.userID == user.id);
             if (start == LeaderboardStart.PlayerCentered && mine >= 0)
                 rows = board.Skip(Math.Max(0, mine - rowCount / 2)).Take(rowCount).ToArray();

@@ -22,7 +22,7 @@ namespace UnityEngine
             Purchasing.StandInStore.ResetAll();
             global::GoogleMobileAds.Api.RewardBasedVideoAd.ResetAll();
             SocialPlatforms.Local.ResetAll();
-            global::GooglePlayGames.PlayGamesPlatform.ResetAll();
+            global::GooglePlayGames.PlayGamesPlatform.ResetPlatform();
             global::Firebase.RemoteConfig.FirebaseRemoteConfig.ResetAll();
             global::OneSignal.ResetAll();
         }

@@ -17,7 +17,6 @@ namespace UnityEngine
         internal static int loading, prefabMode;
         internal static bool inEndOfFrame;
         internal static event Action OnFrame;
-        internal static Action beforeFrame;
 
         internal class Invocation
         {
@@ -148,7 +147,6 @@ namespace UnityEngine
 
         internal static void Frame(float deltaTime)
         {
-            beforeFrame?.Invoke();
             Time.Advance(deltaTime);
             Input.BeginFrame();
             foreach (Action a in posted.ToArray()) { posted.Remove(a); a(); }

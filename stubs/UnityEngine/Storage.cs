@@ -64,17 +64,16 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        private readonly Color[] pixels;
+        private Color[] pixels; // made on the first SetPixel: blank art is white
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
-            pixels = Enumerable.Repeat(Color.white, width * height).ToArray();
         }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-        public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
+        public Color GetPixel(int x, int y) => pixels == null ? Color.white : pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
         public Color GetPixelBilinear(float u, float v) => GetPixel((int)(u * width), (int)(v * height));
-        public void SetPixel(int x, int y, Color c) => pixels[y * width + x] = c;
+        public void SetPixel(int x, int y, Color c) => (pixels ??= Enumerable.Repeat(Color.white, width * height).ToArray())[y * width + x] = c;
         public void Apply() { }
     }
 
@@ -126,7 +125,7 @@ namespace UnityEngine
             Object asset = null;
             if (text && type.IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(File.ReadAllText(file));
             else if (type == typeof(Sprite) || type == typeof(Object)) asset = Placeholder.Sprite(path);
-            else if (type == typeof(Texture2D) || type == typeof(Texture)) asset = new Texture2D(1, 1);
+            else if (type == typeof(Texture2D) || type == typeof(Texture)) asset = new Texture2D(100, 100);
             else if (type == typeof(Font)) asset = new Font();
             else if (type == typeof(AudioClip)) asset = new AudioClip();
             if (asset == null) { Debug.LogWarning("Resources.Load: nothing at " + path + " of type " + type.Name); return null; }
@@ -142,7 +141,7 @@ namespace UnityEngine
     {
         internal static Sprite Sprite(string path)
         {
-            var t = new Texture2D(1, 1) { name = Path.GetFileName(path) };
+            var t = new Texture2D(100, 100) { name = Path.GetFileName(path) };
             Sprite s = UnityEngine.Sprite.Create(t, new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
             s.name = t.name;
             return s;

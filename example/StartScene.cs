@@ -1,0 +1,97 @@
+// The engine's part of the start: the build list and the start scene's objects, as the scene would hold them.
+using System.Linq;
+using EngineHost;
+using timetrap.domain;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace TimeTrap.Example
+{
+    public static class StartScene
+    {
+        public const string Name = "Start";
+
+        /// <summary>0 = the start screen, 1 = "Menu", n+1 = AppController.GetLevelNameByIndex(n).</summary>
+        public static string[] BuildList() =>
+            new[] { Name, "Menu" }.Concat(Enumerable.Range(1, 56).Select(AppController.GetLevelNameByIndex)).ToArray();
+
+        public static void Register()
+        {
+            Host.SetScenes(BuildList());
+            Host.OnScene(Name, Build);
+        }
+
+        public static void Build()
+        {
+            BuildAppController();
+            new GameObject("LanguageController").AddComponent<LanguageController>();
+            Canvas("DialogCanvas", 10);
+            GameObject canvas = Canvas("Canvas", 0);
+            Child<Text>(canvas, "Next");
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+            var events = new GameObject("EventSystem");
+            events.AddComponent<EventSystem>();
+            events.AddComponent<ExtendedStandaloneInputModule>();
+        }
+
+        public static AppController BuildAppController()
+        {
+            var go = new GameObject("AppController");
+            var app = go.AddComponent<AppController>();
+            go.AddComponent<GUIParameters>();
+            go.AddComponent<TAGsManager>();
+            go.AddComponent<NortevikPurchasing>();
+            var audio = go.AddComponent<AudioManager>();
+            go.AddComponent<ADsManager>();
+            go.AddComponent<TestGUIResize>();
+            audio.BackgroundSource = Child<AudioSource>(go, "BackgroundSource");
+            audio.MenuSource = Child<AudioSource>(go, "MenuSource");
+            audio.MenuButonSource = Child<AudioSource>(go, "MenuButonSource");
+            audio.HintSource = Child<AudioSource>(go, "HintSource");
+            audio.PenaltySource = Child<AudioSource>(go, "PenaltySource");
+            audio.FoundSource = Child<AudioSource>(go, "FoundSource");
+            audio.ClickSource = Child<AudioSource>(go, "ClickSource");
+            audio.RotateSource = Child<AudioSource>(go, "RotateSource");
+            app.DialogPrefab = Host.Prefab(DialogPrefab);
+            return app;
+        }
+
+        /// <summary>The alert dialog prefab: DialogPanelManager with its title, text and OK button.</summary>
+        public static GameObject DialogPrefab()
+        {
+            var dialog = new GameObject("Dialog");
+            dialog.AddComponent<Image>();
+            dialog.AddComponent<CanvasGroup>();
+            dialog.AddComponent<PanelFadeAnimationScript>();
+            var manager = dialog.AddComponent<DialogPanelManager>();
+            manager.titleText = Child<Text>(dialog, "Title").gameObject;
+            manager.infoText = Child<Text>(dialog, "Info").gameObject;
+            var ok = Child<Button>(dialog, "OK");
+            ok.gameObject.AddComponent<Image>();
+            Child<Text>(ok.gameObject, "Text");
+            ok.onClick.AddListener(manager.OkButton);
+            manager.okButton = ok.gameObject;
+            return dialog;
+        }
+
+        public static GameObject Canvas(string name, int order)
+        {
+            var go = new GameObject(name);
+            go.AddComponent<Canvas>().sortingOrder = order;
+            go.AddComponent<CanvasScaler>();
+            var rect = (RectTransform)go.transform;
+            rect.sizeDelta = new Vector2(Screen.width, Screen.height);
+            rect.position = new Vector3(Screen.width / 2f, Screen.height / 2f);
+            return go;
+        }
+
+        public static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go.AddComponent<T>();
+        }
+    }
+}
