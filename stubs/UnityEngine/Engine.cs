@@ -27,6 +27,12 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            // Everything of the last run counts as destroyed, so that stale static references compare null.
+            foreach (GameObject go in objects)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             objects = new List<GameObject>();
             coroutines = new List<Coroutine>();
             invokes = new List<Invocation>();
