@@ -116,7 +116,7 @@ namespace UnityEngine
                 string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
                 foreach (GameObject root in Engine.objects.ToArray())
                 {
-                    if (root.destroyed || root.rect.parent != null || root.name != parts[0]) continue;
+                    if (root.destroyed || (name.StartsWith("/") && root.rect.parent != null) || root.name != parts[0]) continue;
                     Transform t = parts.Length > 1 ? root.rect.Find(parts[1]) : root.rect;
                     if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
                 }

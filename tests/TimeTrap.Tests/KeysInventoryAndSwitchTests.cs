@@ -1,0 +1,94 @@
+using System.IO;
+using System.Linq;
+using EngineHost;
+using timetrap.domain;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace TimeTrap.Tests
+{
+    public class KeysInventoryAndSwitchTests : Game
+    {
+        private static void Drag(GameObject key, GameObject to) => Drag(key, to.transform.position);
+
+        private static void Drag(GameObject key, Vector3 to)
+        {
+            Host.Drag(key.transform.position, to);
+            Host.Run(1.5f);
+        }
+
+        private static void Tap(string name)
+        {
+            Vector3 p = GameObject.Find(name).transform.position;
+            Host.Tap(p.x, p.y);
+        }
+
+        [Fact]
+        public void Fuse02LeverEndsTheLevelOnlyWithEveryKeyInItsSlot()
+        {
+            Boot();
+            KeyLevel level = null;
+            Host.OnScene("fuse02", () => level = KeyLevels.Fuse02());
+            Host.LoadScene("fuse02");
+            Host.Run(3.5f);
+            GameObject slot1 = GameObject.Find("slot1"), slot2 = GameObject.Find("slot2"), key1 = level.keys[0], key2 = level.keys[1];
+            Assert.Equal(new[] { "fuse1", "fuse2" }, level.keys.Select(k => k.name));
+            Assert.All(level.repo.repoSlots, s => Assert.True(s.activeSelf));
+
+            Drag(key1, slot2);
+            Drag(key2, slot1);
+            Assert.Same(slot2.transform, key1.transform.parent);
+            Tap("lever");
+            Host.Run(4f);
+            Assert.False(level.dialog.activeSelf);
+            Assert.Equal(0f, GameObject.Find("lampred").GetComponent<Image>().color.a, 2);
+            Assert.True(GameObject.Find("lever").GetComponent<Button>().interactable);
+
+            Drag(key2, new Vector3(600, 200));
+            Assert.Same(level.repo.repoSlots[1].transform, key2.transform.parent);
+            Drag(key2, slot2);
+            Assert.Same(level.repo.repoSlots[0].transform, key1.transform.parent);
+            Drag(key1, slot1);
+            Tap("lever");
+            Host.Run(4.5f);
+            Assert.Equal(1f, GameObject.Find("lampyellow").GetComponent<Image>().color.a, 2);
+            Assert.Equal("Well done!", GameObject.Find("TextPanel").GetComponent<Text>().text);
+            Assert.True(level.dialog.activeSelf);
+            int seconds = AppController.Instance.ScoreValue;
+            Assert.InRange(seconds, 10, 20);
+            Assert.Equal(((int)(10000f * 60f / Mathf.Max(5f, seconds))).ToString(), level.dialog.GetComponent<EndScreenController>().scores.text);
+            Assert.Equal(3, AppController.GetStarsForLevel(5));
+        }
+
+        [Fact]
+        public void TheFoundKeyDraggedIntoTheLockOpensItAndTheArrowEndsTheLevel()
+        {
+            Boot();
+            KeyLevel level = null;
+            Host.OnScene("Level01hidden", () => level = KeyLevels.Level01hidden());
+            Host.LoadScene("Level01hidden");
+            Host.Run(1f);
+            GameObject key = level.keys[0], lockGo = GameObject.Find("lock");
+            Tap("key");
+            Host.Run(4f);
+            Assert.True(level.repo.repoSlots[0].activeSelf);
+            Assert.Equal("doorkey", key.GetComponent<Image>().sprite.name);
+            Assert.True(level.logic.isNullItems);
+            Assert.Equal("Unlock the door with the key", level.logic.TextPanel.GetComponent<Text>().text);
+
+            Drag(key, lockGo.transform.position + new Vector3(0, 150));
+            Assert.Same(level.repo.repoSlots[0].transform, key.transform.parent);
+            Assert.False(GameObject.Find("arrow"));
+            Drag(key, lockGo);
+            Assert.False(key);
+            Assert.Equal("lockopen", lockGo.GetComponent<Image>().sprite.name);
+            Assert.True(level.logic.isEndGame);
+            Assert.Equal("Enter the tunnel behind the door", level.logic.TextPanel.GetComponent<Text>().text);
+            Assert.False(level.dialog.activeSelf);
+            Tap("arrow");
+            Host.Run(2.5f);
+            Assert.True(level.dialog.activeSelf);
+        }
+    }
+}

@@ -1,0 +1,195 @@
+// The key levels (J9) as their scenes hold them: the game controller, the level canvas, the in-level panel with the inventory, the end dialog.
+using System.Collections.Generic;
+using TimeTrap.Example;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace TimeTrap.Tests
+{
+    public class KeyLevel
+    {
+        public GameObject controller, canvas, dialog;
+        public GameLogicFind logic;
+        public RepositoryCatcher repo;
+        public List<GameObject> keys = new List<GameObject>();
+    }
+
+    public static class KeyLevels
+    {
+        public static T Put<T>(GameObject parent, string name, float x, float y) where T : Component
+        {
+            T c = StartScene.Child<T>(parent, name);
+            c.transform.position = new Vector3(x, y);
+            return c;
+        }
+
+        public static RectTransform Node(GameObject parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return (RectTransform)go.transform;
+        }
+
+        public static void On(GameObject go, EventTriggerType id, UnityEngine.Events.UnityAction<BaseEventData> call)
+        {
+            var entry = new EventTrigger.Entry { eventID = id };
+            entry.callback.AddListener(call);
+            (go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>()).triggers.Add(entry);
+        }
+
+        /// <summary>A level slot a key is dropped on (PlaceKeysController with its pointer enter/exit).</summary>
+        public static PlaceKeysController Slot(GameObject parent, string name, string waitID, float x, float y)
+        {
+            var slot = Put<Image>(parent, name, x, y).gameObject.AddComponent<PlaceKeysController>();
+            slot.waitID = waitID;
+            On(slot.gameObject, EventTriggerType.PointerEnter, e => slot.OnMouseEnter());
+            On(slot.gameObject, EventTriggerType.PointerExit, e => slot.OnMouseExit());
+            return slot;
+        }
+
+        /// <summary>EventSystem, GameController (LocalizationManager, GameLogicFind, EndGame), level canvas, in-level panel with
+        /// an inventory of <paramref name="repoSlots"/> slots, end dialog.</summary>
+        public static KeyLevel Build(int repoSlots, string repoName = "RepositoryPanel")
+        {
+            var level = new KeyLevel();
+            var events = new GameObject("EventSystem");
+            events.AddComponent<EventSystem>();
+            events.AddComponent<ExtendedStandaloneInputModule>();
+            level.controller = new GameObject("GameController");
+            level.controller.AddComponent<LocalizationManager>();
+            var logic = level.logic = level.controller.AddComponent<GameLogicFind>();
+            var end = level.controller.AddComponent<EndGame>();
+
+            GameObject canvas = level.canvas = StartScene.Canvas("LevelCanvas", 0);
+            StartScene.Child<ScrollRect>(canvas, "Scroll");
+            GameObject levelPanel = StartScene.Child<Image>(canvas, "Level").gameObject;
+            GameObject holder = Node(canvas, "holder").gameObject;
+            logic.score = StartScene.Child<Text>(holder, "Score");
+            logic.multi = StartScene.Child<Text>(holder, "Multi");
+            holder.SetActive(false);
+            logic.timerBar = StartScene.Child<Image>(canvas, "TimerBar");
+            logic.black = StartScene.Child<Image>(canvas, "black").gameObject;
+            logic.black.SetActive(false);
+
+            var gui = Node(StartScene.Canvas("GuiCanvas", 1), "GuiPanel");
+            gui.anchorMin = gui.pivot = Vector2.zero;
+            gui.anchorMax = Vector2.right;
+            var resizer = gui.gameObject.AddComponent<GUIPanelResizer>();
+            gui.gameObject.AddComponent<GameButtonsPanel>();
+            resizer.LevelPanel = levelPanel;
+            foreach (string part in new[] { "LeftPart", "CentralPart", "RightPart" })
+                typeof(GUIPanelResizer).GetField(part).SetValue(resizer, Art(gui.gameObject, part));
+            ((RectTransform)resizer.RightPart.transform).anchorMin = ((RectTransform)resizer.RightPart.transform).anchorMax = Vector2.right;
+            resizer.ScopeButton = Art(gui.gameObject, "ScopeButton");
+            logic.scope = StartScene.Child<Text>(resizer.ScopeButton, "Text");
+            resizer.HintButton = Art(gui.gameObject, "HintButton");
+            StartScene.Child<Text>(resizer.HintButton, "timer");
+            GameObject task = Node(gui.gameObject, "TaskArea").gameObject;
+            var words = StartScene.Child<TextPanelWorker>(task, "TextPanel");
+            words.gameObject.AddComponent<Text>();
+            words.TextPrefab = EngineHost.Host.Prefab(Word);
+            resizer.TextPanel = logic.TextPanel = words.gameObject;
+
+            var repo = level.repo = StartScene.Child<RepositoryCatcher>(gui.gameObject, repoName);
+            ((RectTransform)repo.transform).pivot = Vector2.zero;
+            resizer.RepositoryPanel = repo.gameObject;
+            On(repo.gameObject, EventTriggerType.PointerDown, e => repo.OnMouseDown());
+            On(repo.gameObject, EventTriggerType.PointerUp, e => repo.OnMouseUp());
+            On(repo.gameObject, EventTriggerType.PointerEnter, e => repo.OnMouseEnter());
+            for (int i = 0; i < repoSlots; i++)
+            {
+                GameObject slot = StartScene.Child<Image>(repo.gameObject, "repoSlot" + i).gameObject;
+                var key = StartScene.Child<Image>(slot, "repoItem" + i);
+                key.rectTransform.anchorMin = Vector2.zero;
+                key.rectTransform.anchorMax = Vector2.one;
+                key.rectTransform.sizeDelta = Vector2.zero;
+                key.gameObject.AddComponent<TransNeedEl>();
+                slot.SetActive(false);
+                repo.repoSlots.Add(slot);
+                repo.repoItems.Add(key.gameObject);
+                level.keys.Add(key.gameObject);
+            }
+            end.dialog = level.dialog = EndDialog(StartScene.Canvas("DialogCanvas", 10));
+            return level;
+        }
+
+        /// <summary>"fuse02": two fuse slots, the lever, the yellow and red lamps.</summary>
+        public static KeyLevel Fuse02()
+        {
+            KeyLevel level = Build(2);
+            level.repo.slots.Add(Slot(level.canvas, "slot1", "fuse1", 400, 400).gameObject);
+            level.repo.slots.Add(Slot(level.canvas, "slot2", "fuse2", 700, 400).gameObject);
+            GameObject lever = Put<Image>(level.canvas, "lever", 950, 400).gameObject;
+            lever.AddComponent<CanvasGroup>();
+            lever.AddComponent<Button>();
+            lever.AddComponent<AnimatedItemController>();
+            Put<Image>(level.canvas, "lampyellow", 950, 550).color = Color.clear;
+            Put<Image>(level.canvas, "lampred", 1050, 550).color = Color.clear;
+            return level;
+        }
+
+        /// <summary>"Level01hidden": the key to find, the lock it opens (KeyElController, EndGameKeyPush) and the next-step arrow
+        /// (TransitionNext, MoveTo). The inventory is not named "RepositoryPanel" here and EndGame waits for the arrow (sloted off):
+        /// otherwise the last find would show the arrow at once, or end the level, before the key can be used.</summary>
+        public static KeyLevel Level01hidden()
+        {
+            KeyLevel level = Build(1, "Repository");
+            level.controller.GetComponent<EndGame>().sloted = false;
+            var item = Put<Image>(level.canvas, "key", 600, 300).gameObject;
+            item.AddComponent<CanvasGroup>();
+            item.AddComponent<PickItem>().repoID = "doorkey";
+            item.AddComponent<Button>().onClick.AddListener(item.GetComponent<PickItem>().Pick);
+            level.logic.firstElements.Add(item);
+            level.logic.allActiveItems.Add(item);
+            var push = level.controller.AddComponent<EndGameKeyPush>();
+            push.locks = Put<Image>(level.canvas, "lock", 250, 400).gameObject;
+            push.locks.AddComponent<KeyElController>();
+            push.openlock = Resources.Load<Sprite>("Images/lockopen");
+            Put<Image>(level.canvas, "lockopen", 250, 400).color = Color.clear;
+            var next = level.controller.AddComponent<TransitionNext>();
+            next.enabled = false;
+            next.findText = level.logic.TextPanel;
+            next.button = Put<Image>(level.canvas, "arrow", 1000, 300).gameObject;
+            next.button.AddComponent<Button>().onClick.AddListener(next.button.AddComponent<MoveTo>().OnPushObj);
+            next.button.SetActive(false);
+            return level;
+        }
+
+        private static GameObject Art(GameObject parent, string name)
+        {
+            var image = StartScene.Child<Image>(parent, name);
+            image.sprite = Resources.Load<Sprite>("GUI/" + name);
+            return image.gameObject;
+        }
+
+        private static GameObject Word()
+        {
+            var word = new GameObject("Word");
+            var task = word.AddComponent<TaskObjectScript>();
+            task.TextObject = StartScene.Child<Text>(word, "Text").gameObject;
+            task.ButtonObject = StartScene.Child<Button>(word, "Button").gameObject;
+            task.HighlightObject = StartScene.Child<Image>(word, "Highlight").gameObject;
+            return word;
+        }
+
+        /// <summary>The end-of-level dialog (EndScreenController), inactive until the level ends.</summary>
+        public static GameObject EndDialog(GameObject canvas)
+        {
+            GameObject dialog = Node(canvas, "EndDialog").gameObject;
+            var end = dialog.AddComponent<EndScreenController>();
+            dialog.AddComponent<EndScreenResizer>().Leaderboard = StartScene.Child<LeaderboardsManager>(dialog, "Leaderboard").gameObject;
+            end.scores = StartScene.Child<Text>(dialog, "Score");
+            end.placeStar = StartScene.Child<Image>(dialog, "Stars").gameObject;
+            end.infoPanel = StartScene.Child<InfoPanelManager>(dialog, "InfoPanel").gameObject;
+            StartScene.Child<Button>(end.infoPanel, "Next");
+            end.infoPanel.SetActive(false);
+            var counter = StartScene.Child<StarsCounterManager>(dialog, "StarsCounter");
+            counter.firstDigit = StartScene.Child<Image>(counter.gameObject, "1").gameObject;
+            counter.secondDigit = StartScene.Child<Image>(counter.gameObject, "2").gameObject;
+            counter.thirdDigit = StartScene.Child<Image>(counter.gameObject, "3").gameObject;
+            dialog.SetActive(false);
+            return dialog;
+        }
+    }
+}
