@@ -90,5 +90,45 @@ namespace TimeTrap.Tests
             Host.Run(2.5f);
             Assert.True(level.dialog.activeSelf);
         }
+
+        [Fact]
+        public void TheSwitchWinsOnlyWithTheKeysInTheirOrderAndScoresTheTimeInSeconds()
+        {
+            Boot();
+            SwitchController sw = null;
+            Host.OnScene("corridor22", () => sw = KeyLevels.Switch());
+            Host.LoadScene("corridor22");
+            Host.Frame(2);
+            Assert.Equal("Well done!", sw.findText.text);
+            GameObject Key(int i) => GameObject.Find("Key" + i);
+            GameObject Pos(int i) => GameObject.Find("pos" + i);
+            for (int i = 1; i <= 3; i++)
+                Drag(Key(i), Pos(i));
+            Assert.Same(Pos(3).transform, Key(3).transform.parent);
+            Tap("switch");
+            Assert.True(sw.redLeds.activeSelf);
+            Host.Run(2.1f);
+            Assert.False(sw.redLeds.activeSelf);
+            Assert.False(sw.dialogWin.activeSelf);
+
+            for (int i = 1; i <= 3; i++)
+                Drag(Key(i), new Vector3(300 * i, 300));
+            Assert.Same(GameObject.Find("place1").transform, Key(1).transform.parent);
+            Drag(Key(1), Pos(3));
+            Drag(Key(3), Pos(2));
+            Drag(Key(2), Pos(1));
+            Host.FrameTime = 0.25f;
+            while (sw.time.text.CompareTo("01:05") < 0)
+                Host.Frame();
+            Host.FrameTime = 1f / 30f;
+            Tap("switch");
+            Assert.True(sw.greenLeds.activeSelf);
+            Host.Run(2.5f);
+            Assert.True(sw.dialogWin.activeSelf);
+            string[] clock = sw.time.text.Split(':');
+            int seconds = int.Parse(clock[0]) * 60 + int.Parse(clock[1]);
+            Assert.InRange(sw.dialogWin.GetComponent<EndScreenController>().score, 1800000 / (seconds + 1), 1800000 / (seconds - 1));
+            Assert.Equal(2, AppController.GetStarsForLevel(12));
+        }
     }
 }

@@ -48,16 +48,53 @@ namespace TimeTrap.Tests
             return slot;
         }
 
+        private static GameObject Controller()
+        {
+            var events = new GameObject("EventSystem");
+            events.AddComponent<EventSystem>();
+            events.AddComponent<ExtendedStandaloneInputModule>();
+            var controller = new GameObject("GameController");
+            controller.AddComponent<LocalizationManager>();
+            return controller;
+        }
+
+        /// <summary>A switch level: keys Key1..Key3 (TransformKeys) each on its own place, the slots pos1..pos3, the switch
+        /// (SwitchController, pushed by its button), the red and green lights, the task text, the clock and the win dialog.</summary>
+        public static SwitchController Switch()
+        {
+            Controller();
+            GameObject canvas = StartScene.Canvas("LevelCanvas", 0);
+            var repo = new GameObject("Repository").AddComponent<RepositoryCatcher>();
+            for (int i = 1; i <= 3; i++)
+            {
+                repo.slots.Add(Slot(canvas, "pos" + i, "", 300 * i, 450).gameObject);
+                RectTransform place = Node(canvas, "place" + i);
+                place.position = new Vector3(300 * i, 150);
+                var key = Put<Image>(place.gameObject, "Key" + i, 300 * i, 150).gameObject.AddComponent<TransformKeys>();
+                On(key.gameObject, EventTriggerType.PointerDown, key.OnMouseDown);
+                On(key.gameObject, EventTriggerType.PointerUp, key.OnMouseUp);
+            }
+            GameObject go = Put<Image>(canvas, "switch", 1050, 150).gameObject;
+            go.AddComponent<Animator>();
+            var sw = go.AddComponent<SwitchController>();
+            go.AddComponent<Button>().onClick.AddListener(sw.PushSwitch);
+            sw.findText = Put<Text>(canvas, "TextPanel", 568, 600);
+            sw.findText.gameObject.AddComponent<TextPanelWorker>();
+            sw.time = Put<Text>(canvas, "Time", 1050, 600);
+            sw.redLeds = Node(canvas, "red").gameObject;
+            sw.greenLeds = Node(canvas, "green").gameObject;
+            sw.redLeds.SetActive(false);
+            sw.greenLeds.SetActive(false);
+            sw.dialogWin = EndDialog(StartScene.Canvas("DialogCanvas", 10));
+            return sw;
+        }
+
         /// <summary>EventSystem, GameController (LocalizationManager, GameLogicFind, EndGame), level canvas, in-level panel with
         /// an inventory of <paramref name="repoSlots"/> slots, end dialog.</summary>
         public static KeyLevel Build(int repoSlots, string repoName = "RepositoryPanel")
         {
             var level = new KeyLevel();
-            var events = new GameObject("EventSystem");
-            events.AddComponent<EventSystem>();
-            events.AddComponent<ExtendedStandaloneInputModule>();
-            level.controller = new GameObject("GameController");
-            level.controller.AddComponent<LocalizationManager>();
+            level.controller = Controller();
             var logic = level.logic = level.controller.AddComponent<GameLogicFind>();
             var end = level.controller.AddComponent<EndGame>();
 

@@ -67,7 +67,7 @@ public class SwitchController : MonoBehaviour
                 && key3.myCurrentPlace == pos2 && key2 != null && key2.myCurrentPlace == pos1)
             {
                 endgame = true;
-                timeGame = (int)sec + 100 * min;
+                timeGame = min * 60 + (int)sec;
                 greenLeds.SetActive(true);
                 findText.text = LanguageController.Instance.GetString("Well done!");
                 Invoke("OpenDialogWin", 2f);
