@@ -42,13 +42,6 @@ namespace UnityEngine.SocialPlatforms
         internal static readonly Dictionary<string, long> bestScores = new Dictionary<string, long>();
         internal static readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
 
-        // Other players on every leaderboard.
-        internal static readonly (string id, string name, long score)[] others =
-        {
-            ("player_2", "Anna", 20000), ("player_3", "Boris", 10000), ("player_4", "Chen", 5000),
-            ("player_5", "Dana", 2500), ("player_6", "Emil", 1000)
-        };
-
         internal static void ResetAll()
         {
             user = new Impl.LocalUser();
@@ -78,20 +71,15 @@ namespace UnityEngine.SocialPlatforms
         public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback)
         {
             Debug.Log("Social: LoadUsers(" + string.Join(", ", userIDs) + ")");
-            IUserProfile[] profiles = userIDs.Select(id => (IUserProfile)(id == user.id ? user
-                : new Impl.UserProfile(id, others.Where(o => o.id == id).Select(o => o.name).DefaultIfEmpty(id).First()))).ToArray();
+            IUserProfile[] profiles = userIDs.Select(id => (IUserProfile)(id == user.id ? user : new Impl.UserProfile(id, id))).ToArray();
             SdkState.Later(() => callback?.Invoke(profiles));
         }
 
         public void ShowAchievementsUI() => Debug.Log("Social: ShowAchievementsUI");
 
-        // The board as a server would rank it: the other players and the local player's best score, highest first.
-        internal static Impl.Score[] Board(string board)
-        {
-            var rows = others.Select(o => (o.id, o.score)).ToList();
-            if (bestScores.TryGetValue(board, out long mine)) rows.Add((user.id, mine));
-            return rows.OrderByDescending(r => r.score).Select((r, i) => new Impl.Score(board, r.id, r.score, i + 1)).ToArray();
-        }
+        // The board holds what was reported here: the local player's best score.
+        internal static Impl.Score[] Board(string board) =>
+            bestScores.TryGetValue(board, out long mine) ? new[] { new Impl.Score(board, user.id, mine, 1) } : new Impl.Score[0];
     }
 }
 
