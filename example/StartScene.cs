@@ -20,6 +20,7 @@ namespace TimeTrap.Example
         {
             Host.SetScenes(BuildList());
             Host.OnScene(Name, Build);
+            Host.OnScene("View1", () => StoryScreen());
         }
 
         public static void Build()
@@ -29,8 +30,10 @@ namespace TimeTrap.Example
             Canvas("DialogCanvas", 10);
             GameObject canvas = Canvas("Canvas", 0);
             Child<Text>(canvas, "Next");
+            StoryScreen();
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
             camera.AddComponent<Camera>();
+            camera.AddComponent<PremenuManager>();
             var events = new GameObject("EventSystem");
             events.AddComponent<EventSystem>();
             events.AddComponent<ExtendedStandaloneInputModule>();
@@ -56,6 +59,44 @@ namespace TimeTrap.Example
             audio.RotateSource = Child<AudioSource>(go, "RotateSource");
             app.DialogPrefab = Host.Prefab(DialogPrefab);
             return app;
+        }
+
+        /// <summary>The story screen (start, level pre-script, final): "PresceneScriptCanvas" holding the borders and "PresceneScript" with SetupLoadscreenSceneManager and its prefabs, LoadSceneAnimationController and BorderResiser.</summary>
+        public static GameObject StoryScreen()
+        {
+            GameObject canvas = Canvas("PresceneScriptCanvas", 5);
+            var script = new GameObject("PresceneScript");
+            script.transform.SetParent(canvas.transform, false);
+            ((RectTransform)script.transform).pivot = new Vector2(0f, 1f);
+            var setup = script.AddComponent<SetupLoadscreenSceneManager>();
+            var animation = script.AddComponent<LoadSceneAnimationController>();
+            var borders = script.AddComponent<BorderResiser>();
+            borders.borders = new[] { Border(canvas, "BorderTop", 1f), Border(canvas, "BorderBottom", 0f) };
+            animation.activityIndicator = Child<Image>(canvas, "ActivityIndicator").gameObject;
+            animation.activityIndicator.SetActive(false);
+            setup.imagePrefab = Host.Prefab(() => StoryElement("Image", false));
+            setup.textPrefab = Host.Prefab(() => { var go = new GameObject("Text"); go.AddComponent<Text>(); go.AddComponent<LoadscreenImageAndTextManager>(); return go; });
+            setup.imageWithTextPrefab = Host.Prefab(() => StoryElement("ImageWithText", true));
+            return canvas;
+        }
+
+        private static GameObject StoryElement(string name, bool withText)
+        {
+            var go = new GameObject(name);
+            go.AddComponent<Image>();
+            var manager = go.AddComponent<LoadscreenImageAndTextManager>();
+            if (withText)
+                manager.textGO = Child<Text>(go, "Text").gameObject;
+            return go;
+        }
+
+        private static GameObject Border(GameObject canvas, string name, float anchorY)
+        {
+            var rect = (RectTransform)Child<Image>(canvas, name).transform;
+            rect.anchorMin = new Vector2(0f, anchorY);
+            rect.anchorMax = new Vector2(1f, anchorY);
+            rect.pivot = new Vector2(0.5f, anchorY);
+            return rect.gameObject;
         }
 
         /// <summary>The alert dialog prefab: DialogPanelManager with its title, text and OK button.</summary>

@@ -29,6 +29,7 @@ public class BorderResiser : MonoBehaviour {
 
     IEnumerator ClosePanel() {
         check = false;
+        yield return null;
         while (size > 0f) {
             size -= Time.deltaTime * 100;
             foreach (GameObject border in borders) {
