@@ -61,11 +61,11 @@ namespace TimeTrap.Example
             return app;
         }
 
-        /// <summary>The story screen (start, level pre-script, final): "PresceneScriptCanvas" holding the borders and "PresceneScript" with SetupLoadscreenSceneManager and its prefabs, LoadSceneAnimationController and BorderResiser.</summary>
+        /// <summary>The story screen (start, level pre-script, final): a canvas holding the borders and "PresceneScriptCanvas" with SetupLoadscreenSceneManager and its prefabs, LoadSceneAnimationController and BorderResiser.</summary>
         public static GameObject StoryScreen()
         {
-            GameObject canvas = Canvas("PresceneScriptCanvas", 5);
-            var script = new GameObject("PresceneScript");
+            GameObject canvas = Canvas("PresceneCanvas", 5);
+            var script = new GameObject("PresceneScriptCanvas");
             script.transform.SetParent(canvas.transform, false);
             ((RectTransform)script.transform).pivot = new Vector2(0f, 1f);
             var setup = script.AddComponent<SetupLoadscreenSceneManager>();
@@ -96,6 +96,7 @@ namespace TimeTrap.Example
             rect.anchorMin = new Vector2(0f, anchorY);
             rect.anchorMax = new Vector2(1f, anchorY);
             rect.pivot = new Vector2(0.5f, anchorY);
+            rect.sizeDelta = Vector2.zero;
             return rect.gameObject;
         }
 
