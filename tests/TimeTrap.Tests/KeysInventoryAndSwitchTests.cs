@@ -96,8 +96,8 @@ namespace TimeTrap.Tests
         {
             Boot();
             SwitchController sw = null;
-            Host.OnScene("corridor22", () => sw = KeyLevels.Switch());
-            Host.LoadScene("corridor22");
+            Host.OnScene("office_011_pazzl", () => sw = KeyLevels.Switch());
+            Host.LoadScene("office_011_pazzl");
             Host.Frame(2);
             Assert.Equal("Well done!", sw.findText.text);
             GameObject Key(int i) => GameObject.Find("Key" + i);
@@ -127,8 +127,8 @@ namespace TimeTrap.Tests
             Assert.True(sw.dialogWin.activeSelf);
             string[] clock = sw.time.text.Split(':');
             int seconds = int.Parse(clock[0]) * 60 + int.Parse(clock[1]);
-            Assert.InRange(sw.dialogWin.GetComponent<EndScreenController>().score, 1800000 / (seconds + 1), 1800000 / (seconds - 1));
-            Assert.Equal(2, AppController.GetStarsForLevel(12));
+            Assert.InRange(sw.dialogWin.GetComponent<EndScreenController>().score, 1650000 / (seconds + 1), 1650000 / (seconds - 1));
+            Assert.Equal(2, AppController.GetStarsForLevel(9));
         }
     }
 }

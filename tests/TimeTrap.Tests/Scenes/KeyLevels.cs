@@ -215,7 +215,15 @@ namespace TimeTrap.Tests
         {
             GameObject dialog = Node(canvas, "EndDialog").gameObject;
             var end = dialog.AddComponent<EndScreenController>();
-            dialog.AddComponent<EndScreenResizer>().Leaderboard = StartScene.Child<LeaderboardsManager>(dialog, "Leaderboard").gameObject;
+            var board = StartScene.Child<LeaderboardsManager>(dialog, "Leaderboard");
+            dialog.AddComponent<EndScreenResizer>().Leaderboard = board.gameObject;
+            for (int i = 0; i < 6; i++)
+            {
+                board.rankTexts.Add(StartScene.Child<Text>(board.gameObject, "Rank" + i));
+                board.nameTexts.Add(StartScene.Child<Text>(board.gameObject, "Name" + i));
+                board.scoreTexts.Add(StartScene.Child<Text>(board.gameObject, "Points" + i));
+                board.avatarImages.Add(StartScene.Child<RawImage>(board.gameObject, "Avatar" + i));
+            }
             end.scores = StartScene.Child<Text>(dialog, "Score");
             end.placeStar = StartScene.Child<Image>(dialog, "Stars").gameObject;
             end.infoPanel = StartScene.Child<InfoPanelManager>(dialog, "InfoPanel").gameObject;
