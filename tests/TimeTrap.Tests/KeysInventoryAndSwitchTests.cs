@@ -3,6 +3,7 @@ using System.Linq;
 using EngineHost;
 using timetrap.domain;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -129,6 +130,24 @@ namespace TimeTrap.Tests
             int seconds = int.Parse(clock[0]) * 60 + int.Parse(clock[1]);
             Assert.InRange(sw.dialogWin.GetComponent<EndScreenController>().score, 1650000 / (seconds + 1), 1650000 / (seconds - 1));
             Assert.Equal(2, AppController.GetStarsForLevel(9));
+        }
+
+        [Fact]
+        public void TheHeartOnTheThroneLightsItAndMovesOnWithThreeStars()
+        {
+            Boot();
+            KeyLevel level = null;
+            Host.OnScene("Thron", () => level = KeyLevels.Thron());
+            Host.LoadScene("Thron");
+            Host.Run(0.5f);
+            Assert.Equal("Return the Heart of Eternity", GameObject.Find("Objective").GetComponent<Text>().text);
+            Assert.Equal("heart", level.keys[0].name);
+            Drag(level.keys[0], GameObject.Find("slot heart"));
+            Assert.False(GameObject.Find("slot heart"));
+            Assert.Equal(Color.white, GameObject.Find("Thron").GetComponent<Image>().color);
+            Host.Run(3f);
+            Assert.Equal(3, AppController.GetStarsForLevel(36));
+            Assert.Equal("Roadview_pazzl", SceneManager.GetActiveScene().name);
         }
     }
 }

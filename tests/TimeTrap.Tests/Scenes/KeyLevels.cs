@@ -113,7 +113,9 @@ namespace TimeTrap.Tests
             gui.anchorMin = gui.pivot = Vector2.zero;
             gui.anchorMax = Vector2.right;
             var resizer = gui.gameObject.AddComponent<GUIPanelResizer>();
-            gui.gameObject.AddComponent<GameButtonsPanel>();
+            GameObject loading = Node(gui.gameObject, "ActivityIndicator").gameObject;
+            loading.SetActive(false);
+            gui.gameObject.AddComponent<GameButtonsPanel>().activityIndicator = loading;
             resizer.LevelPanel = levelPanel;
             foreach (string part in new[] { "LeftPart", "CentralPart", "RightPart" })
                 typeof(GUIPanelResizer).GetField(part).SetValue(resizer, Art(gui.gameObject, part));
@@ -190,6 +192,17 @@ namespace TimeTrap.Tests
             next.button = Put<Image>(level.canvas, "arrow", 1000, 300).gameObject;
             next.button.AddComponent<Button>().onClick.AddListener(next.button.AddComponent<MoveTo>().OnPushObj);
             next.button.SetActive(false);
+            return level;
+        }
+
+        /// <summary>"Thron": the heart's slot, the throne, its light and the objective text (ThronLogic).</summary>
+        public static KeyLevel Thron()
+        {
+            KeyLevel level = Build(1);
+            level.repo.slots.Add(Slot(level.canvas, "slot heart", "heart", 568, 450).gameObject);
+            Put<Image>(level.canvas, "Thron", 568, 300).gameObject.AddComponent<AnimatedItemController>();
+            Put<Image>(level.canvas, "light", 568, 300).color = Color.clear;
+            level.controller.AddComponent<ThronLogic>().text = Put<Text>(level.canvas, "Objective", 568, 600);
             return level;
         }
 
