@@ -27,6 +27,8 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            // the last run's objects are gone: stale static Instance fields compare as null
+            foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
             objects = new List<GameObject>();
             coroutines = new List<Coroutine>();
             invokes = new List<Invocation>();

@@ -192,7 +192,7 @@ public class EndScreenController : MonoBehaviour
 		{
 			int buildIndex = SceneManager.GetActiveScene ().buildIndex;
 			string currentLeaderboardID = AppController.GetLeaderboardID(buildIndex);
-			if(currentLeaderboardID != string.Empty
+			if(!string.IsNullOrEmpty(currentLeaderboardID)
 			   && AppController.Instance.subPlatform.Equals(AndroidSubPlatform.GooglePlay))
 			{
 				Social.ReportScore((long)(int)_sceneScore, currentLeaderboardID, (bool success) => 
