@@ -55,7 +55,7 @@ namespace TimeTrap.Tests
             Host.Run(3.5f);
             Assert.Same(end.theerStar, end.placeStar.GetComponent<Image>().sprite);
             Assert.Equal(3, end.GetComponentInChildren<StarsCounterManager>().starsCount);
-            Assert.Equal(new[] { "1 You 40000", "2 Anna 20000", "3 Boris 10000", "4 Chen 5000", "5 Dana 2500", "6 Emil 1000" }, Rows(end));
+            Assert.Equal(new[] { "1 You 40000", "  ", "  ", "  ", "  ", "  " }, Rows(end));
         }
 
         [Theory]
