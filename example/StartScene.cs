@@ -55,6 +55,7 @@ namespace TimeTrap.Example
             audio.ClickSource = Child<AudioSource>(go, "ClickSource");
             audio.RotateSource = Child<AudioSource>(go, "RotateSource");
             app.DialogPrefab = Host.Prefab(DialogPrefab);
+            app.RateDialogPrefab = Host.Prefab(RateDialogPrefab);
             return app;
         }
 
@@ -63,7 +64,7 @@ namespace TimeTrap.Example
         {
             var dialog = new GameObject("Dialog");
             dialog.AddComponent<Image>();
-            dialog.AddComponent<CanvasGroup>();
+            dialog.AddComponent<CanvasGroup>().alpha = 0f;
             dialog.AddComponent<PanelFadeAnimationScript>();
             var manager = dialog.AddComponent<DialogPanelManager>();
             manager.titleText = Child<Text>(dialog, "Title").gameObject;
@@ -73,6 +74,32 @@ namespace TimeTrap.Example
             Child<Text>(ok.gameObject, "Text");
             ok.onClick.AddListener(manager.OkButton);
             manager.okButton = ok.gameObject;
+            return dialog;
+        }
+
+        /// <summary>The rate dialog prefab: RateResiser with its header, text, Rate and Later buttons.</summary>
+        public static GameObject RateDialogPrefab()
+        {
+            var dialog = new GameObject("RateDialog");
+            dialog.AddComponent<Image>();
+            dialog.AddComponent<CanvasGroup>().alpha = 0f;
+            dialog.AddComponent<PanelFadeAnimationScript>();
+            var rate = dialog.AddComponent<RateResiser>();
+            rate.Panel = Child<Image>(dialog, "Panel").gameObject;
+            rate.HeaderText = Child<Text>(rate.Panel, "Header").gameObject;
+            rate.TextRate = Child<Text>(rate.Panel, "Text").gameObject;
+            Button yes = Child<Button>(rate.Panel, "Rate"), later = Child<Button>(rate.Panel, "Later");
+            foreach (Button b in new[] { yes, later })
+            {
+                b.gameObject.AddComponent<Image>();
+                Child<Text>(b.gameObject, "Text");
+            }
+            ((RectTransform)yes.transform).anchoredPosition = new Vector2(-120f, -100f);
+            ((RectTransform)later.transform).anchoredPosition = new Vector2(120f, -100f);
+            yes.onClick.AddListener(rate.Rate);
+            later.onClick.AddListener(rate.CloseDialog);
+            rate.ButtonRate = yes.gameObject;
+            rate.ButtonRateLater = later.gameObject;
             return dialog;
         }
 

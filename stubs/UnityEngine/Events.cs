@@ -12,6 +12,17 @@ namespace UnityEngine.Events
     {
         public void RemoveAllListeners() => Clear();
         protected abstract void Clear();
+
+        // Instantiate copies a prefab's listeners (its Inspector wiring), pointed at the copied objects.
+        internal UnityEventBase Copy(Func<object, object> map)
+        {
+            var copy = (UnityEventBase)Activator.CreateInstance(GetType());
+            foreach (Delegate d in Listeners())
+                copy.Add(d.Target == null || map(d.Target) == d.Target ? d : Delegate.CreateDelegate(d.GetType(), map(d.Target), d.Method));
+            return copy;
+        }
+        internal abstract IEnumerable<Delegate> Listeners();
+        internal abstract void Add(Delegate d);
     }
 
     [Serializable]
@@ -21,6 +32,8 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
         protected override void Clear() => listeners.Clear();
+        internal override IEnumerable<Delegate> Listeners() => listeners;
+        internal override void Add(Delegate d) => listeners.Add((UnityAction)d);
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
     }
 
@@ -31,6 +44,8 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
         public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         protected override void Clear() => listeners.Clear();
+        internal override IEnumerable<Delegate> Listeners() => listeners;
+        internal override void Add(Delegate d) => listeners.Add((UnityAction<T0>)d);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
     }
 }

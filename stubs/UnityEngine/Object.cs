@@ -129,7 +129,7 @@ namespace UnityEngine
                 case null: return null;
                 case Object u: return map.TryGetValue(u, out object m) ? m : u;
                 case string _: return v;
-                case Events.UnityEventBase e: return Activator.CreateInstance(e.GetType());
+                case Events.UnityEventBase e: return e.Copy(o => o is Object u && map.TryGetValue(u, out object m) ? m : o);
                 case Array a:
                     var arr = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++) arr.SetValue(CopyValue(a.GetValue(i), map, depth + 1), i);
