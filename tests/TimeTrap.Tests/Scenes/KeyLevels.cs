@@ -85,7 +85,7 @@ namespace TimeTrap.Tests
             sw.greenLeds = Node(canvas, "green").gameObject;
             sw.redLeds.SetActive(false);
             sw.greenLeds.SetActive(false);
-            sw.dialogWin = EndDialog(StartScene.Canvas("DialogCanvas", 10));
+            sw.dialogWin = Scenes.EndDialog.Build(StartScene.Canvas("DialogCanvas", 10)).gameObject;
             return sw;
         }
 
@@ -149,7 +149,7 @@ namespace TimeTrap.Tests
                 repo.repoItems.Add(key.gameObject);
                 level.keys.Add(key.gameObject);
             }
-            end.dialog = level.dialog = EndDialog(StartScene.Canvas("DialogCanvas", 10));
+            end.dialog = level.dialog = Scenes.EndDialog.Build(StartScene.Canvas("DialogCanvas", 10)).gameObject;
             return level;
         }
 
@@ -221,33 +221,6 @@ namespace TimeTrap.Tests
             task.ButtonObject = StartScene.Child<Button>(word, "Button").gameObject;
             task.HighlightObject = StartScene.Child<Image>(word, "Highlight").gameObject;
             return word;
-        }
-
-        /// <summary>The end-of-level dialog (EndScreenController), inactive until the level ends.</summary>
-        public static GameObject EndDialog(GameObject canvas)
-        {
-            GameObject dialog = Node(canvas, "EndDialog").gameObject;
-            var end = dialog.AddComponent<EndScreenController>();
-            var board = StartScene.Child<LeaderboardsManager>(dialog, "Leaderboard");
-            dialog.AddComponent<EndScreenResizer>().Leaderboard = board.gameObject;
-            for (int i = 0; i < 6; i++)
-            {
-                board.rankTexts.Add(StartScene.Child<Text>(board.gameObject, "Rank" + i));
-                board.nameTexts.Add(StartScene.Child<Text>(board.gameObject, "Name" + i));
-                board.scoreTexts.Add(StartScene.Child<Text>(board.gameObject, "Points" + i));
-                board.avatarImages.Add(StartScene.Child<RawImage>(board.gameObject, "Avatar" + i));
-            }
-            end.scores = StartScene.Child<Text>(dialog, "Score");
-            end.placeStar = StartScene.Child<Image>(dialog, "Stars").gameObject;
-            end.infoPanel = StartScene.Child<InfoPanelManager>(dialog, "InfoPanel").gameObject;
-            StartScene.Child<Button>(end.infoPanel, "Next");
-            end.infoPanel.SetActive(false);
-            var counter = StartScene.Child<StarsCounterManager>(dialog, "StarsCounter");
-            counter.firstDigit = StartScene.Child<Image>(counter.gameObject, "1").gameObject;
-            counter.secondDigit = StartScene.Child<Image>(counter.gameObject, "2").gameObject;
-            counter.thirdDigit = StartScene.Child<Image>(counter.gameObject, "3").gameObject;
-            dialog.SetActive(false);
-            return dialog;
         }
     }
 }
