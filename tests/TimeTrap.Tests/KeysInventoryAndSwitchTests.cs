@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using EngineHost;
 using timetrap.domain;
@@ -41,10 +40,15 @@ namespace TimeTrap.Tests
             Drag(key2, slot1);
             Assert.Same(slot2.transform, key1.transform.parent);
             Tap("lever");
-            Host.Run(4f);
+            Image red = GameObject.Find("lampred").GetComponent<Image>();
+            Button lever = GameObject.Find("lever").GetComponent<Button>();
+            Host.Run(2.4f);
+            Assert.Equal(1f, red.color.a, 2);
+            Assert.False(lever.interactable);
+            Host.Run(1.6f);
+            Assert.Equal(0f, red.color.a, 2);
+            Assert.True(lever.interactable);
             Assert.False(level.dialog.activeSelf);
-            Assert.Equal(0f, GameObject.Find("lampred").GetComponent<Image>().color.a, 2);
-            Assert.True(GameObject.Find("lever").GetComponent<Button>().interactable);
 
             Drag(key2, new Vector3(600, 200));
             Assert.Same(level.repo.repoSlots[1].transform, key2.transform.parent);
