@@ -1,0 +1,195 @@
+using System.IO;
+using EngineHost;
+using timetrap.domain;
+using TimeTrap.Example;
+using TimeTrap.Tests.Scenes;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace TimeTrap.Tests
+{
+    public class GoToLevelTests : Game
+    {
+        private readonly StringWriter log = new StringWriter();
+
+        public GoToLevelTests()
+        {
+            for (int n = 1; n <= 56; n++)
+                Host.OnScene(AppController.GetLevelNameByIndex(n), Level);
+        }
+
+        /// <summary>A level as OnSceneWasLoaded and GameButtonsPanel.Next see it.</summary>
+        internal static void Level()
+        {
+            new GameObject("LanguageController").AddComponent<LanguageController>();
+            StartScene.Canvas("DialogCanvas", 10);
+            new GameObject("GameController");
+            GameObject level = StartScene.Canvas("LevelCanvas", 0);
+            level.AddComponent<ScrollRect>();
+            StartScene.Child<Text>(Menu.Node(Menu.Node(level, "FirstScreen"), "Down"), "Message");
+            StartScene.Child<Image>(level, "ZoomInfoPanel");
+            GameObject gui = StartScene.Canvas("GuiCanvas", 5);
+            var panel = StartScene.Child<GameButtonsPanel>(gui, "GuiPanel");
+            panel.activityIndicator = Menu.Node(gui, "ActivityIndicator");
+            panel.activityIndicator.SetActive(false);
+            var stars = StartScene.Child<GetMoreStarsPanel>(gui, "GetMoreStars");
+            stars.starsCountInfoText = Fading(stars.gameObject, "StarsCountInfo");
+            stars.firstAchieveInfoText = Fading(stars.gameObject, "FirstAchieveInfo");
+            panel.GetMoreStarsGO = stars.gameObject;
+            panel.GetMoreStarsGO.SetActive(false);
+        }
+
+        private static GameObject Fading(GameObject parent, string name)
+        {
+            GameObject text = StartScene.Child<Text>(parent, name).gameObject;
+            text.AddComponent<CanvasGroup>();
+            text.AddComponent<PanelFadeAnimationScript>();
+            return text;
+        }
+
+        private AppController BootWithDialogs()
+        {
+            Host.Log = log;
+            AppController app = Boot();
+            app.hintBonusPanelPrefab = Host.Prefab(HintBonusPanel.Prefab);
+            app.openAllDialogPrefab = Host.Prefab(UnlockFullStory.Prefab);
+            return app;
+        }
+
+        private static void Tap(string name)
+        {
+            Vector3 p = GameObject.Find(name).transform.position;
+            Host.Tap(p.x, p.y);
+        }
+
+        private static int Scene => SceneManager.GetActiveScene().buildIndex;
+
+        [Fact]
+        public void FromTheMenuALevelLoadsWithItsBookkeepingAndAGatedLevelShowsTheAlert()
+        {
+            PlayerPrefs.SetInt("MaxPlayedLevel", 24);
+            PlayerPrefs.SetInt("LastPlayedLevel", 23);
+            PlayerPrefs.SetInt("LastPlayedGameLevel", 23);
+            PlayerPrefs.SetInt("starsCount", 10);
+            PlayerPrefs.SetInt("FindGame3", 2);
+            Host.OnScene("Menu", () => Menu.Build(2, 22, 23));
+            AppController app = BootWithDialogs();
+
+            app.MoveToLevel(1);
+            Host.Run(0.5f);
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+            Assert.Equal("lvl22", app.nortevikPlayer.WhiteBox);
+            Assert.Equal(22 / 54f, GameObject.Find("SelectLevels").GetComponent<ScrollRect>().horizontalScrollbar.value, 4);
+
+            Tap("lvl23");
+            Host.Run(0.5f);
+            Assert.Equal(1, Scene);
+            Assert.Equal("Get more stars and fill up your collection!", GameObject.Find("DialogCanvas/Dialog/Info").GetComponent<Text>().text);
+            Assert.Equal(12, AppController.GetMinStarsForLevel("scenehiddenlight"));
+
+            Tap("lvl2");
+            Assert.NotNull(GameObject.Find("ActivityIndicator"));
+            Host.Run(0.5f);
+            Assert.Equal("Level01hidden", SceneManager.GetActiveScene().name);
+            Assert.Equal(3, PlayerPrefs.GetInt("LastPlayedLevel"));
+            Assert.Equal(3, PlayerPrefs.GetInt("LastPlayedGameLevel"));
+            Assert.Equal(24, app.MaxPlayedLevel);
+            Assert.True(PlayerPrefs.HasKey("bonusScore"));
+            Assert.Contains("LogEvent level_start {level=3, PassCount=2}", log.ToString());
+            Assert.Equal(1, PlayerPrefs.GetInt("ZoomInfoWasShown"));
+            Assert.NotNull(GameObject.Find("LevelCanvas/FirstScreen/Down/Message").GetComponent<Outline>());
+            Assert.Equal(ScrollRect.MovementType.Clamped, GameObject.Find("LevelCanvas").GetComponent<ScrollRect>().movementType);
+        }
+
+        [Fact]
+        public void NextAsksForTheStarsFrozenAtFirstSightAndUpToTheTagCap()
+        {
+            PlayerPrefs.SetInt("starsCount", 5);
+            PlayerPrefs.SetInt("openAllDialogCount", 2);
+            AppController app = BootWithDialogs();
+            Host.LoadScene(23);
+            Host.Frame();
+
+            GameButtonsPanel.Instance.Next();
+            GameObject panel = GameObject.Find("GetMoreStars");
+            Assert.Equal("You need 2 more stars to open the next level", panel.transform.Find("StarsCountInfo").GetComponent<Text>().text);
+            Host.Run(1.2f);
+            Host.Tap(10, 10);
+            Host.Run(0.6f);
+            Assert.False(panel.activeSelf);
+            Assert.Equal(23, Scene);
+
+            PlayerPrefs.SetInt("starsCount", 7);
+            GameButtonsPanel.Instance.Next();
+            Host.Frame();
+            Assert.True(GameButtonsPanel.Instance.activityIndicator.activeSelf);
+            Host.Run(0.5f);
+            Assert.Equal(24, Scene);
+            Assert.Equal(24, PlayerPrefs.GetInt("MaxPlayedLevel"));
+
+            PlayerPrefs.SetInt("starsCount", 40);
+            Host.LoadScene(32);
+            GameButtonsPanel.Instance.Next();
+            Host.Run(0.5f);
+            Assert.Equal(33, Scene);
+            Assert.Equal(38, AppController.GetMinStarsForLevel("FRINGEfrozentime"));
+        }
+
+        [Theory]
+        [InlineData(8, "InstantHintBonusDialog", "OpenInstantHintBonusDialog", "isInstantHintBonusShown", 9)]
+        [InlineData(25, "PhotoHintBonusDialog", "OpenPhotoHintBonusDialog", "isPhotoHintBonusShown", 26)]
+        [InlineData(57, "LastDialog", "OpenLastDialog", "isLastDialogShown", 1)]
+        public void LeavingABonusSceneShowsItsDialogOnce(int scene, string dialog, string analyticsEvent, string shownKey, int next)
+        {
+            PlayerPrefs.SetInt("openAllDialogCount", 2);
+            BootWithDialogs();
+            Host.LoadScene(scene);
+            Host.Frame();
+
+            GameButtonsPanel.Instance.Next();
+            Host.Run(0.5f);
+            Assert.Equal(scene, Scene);
+            Assert.NotNull(GameObject.Find("DialogCanvas/" + dialog).GetComponent<HintBonusPanelManager>());
+            Assert.Equal(1, PlayerPrefs.GetInt(shownKey));
+            Assert.Contains("LogEvent " + analyticsEvent + " {level_name=" + SceneManager.GetActiveScene().name + ", level=" + scene + "}", log.ToString());
+
+            GameButtonsPanel.Instance.Next();
+            Host.Run(0.5f);
+            Assert.Equal(next, Scene);
+            Assert.Null(GameObject.Find(dialog));
+        }
+
+        [Fact]
+        public void TheOpenAllOfferComesEveryOtherSceneAtMostTwice()
+        {
+            BootWithDialogs();
+            Host.LoadScene(10);
+            Host.Frame();
+
+            bool[] offered = { true, false, true, false, false };
+            for (int i = 0; i < offered.Length; i++)
+            {
+                GameButtonsPanel.Instance.Next();
+                Host.Frame();
+                GameObject offer = GameObject.Find("DialogCanvas/OpenAllDialog");
+                Assert.Equal(offered[i], offer != null);
+                if (offer != null)
+                    offer.GetComponent<UnlockFullStoryManager>().CountinueButton();
+                Host.Run(0.5f);
+                Assert.Equal(11 + i, Scene);
+            }
+            Assert.Equal(2, PlayerPrefs.GetInt("openAllDialogCount"));
+        }
+
+        [Fact]
+        public void TheZoomTipIsHiddenOnLaterVisits()
+        {
+            PlayerPrefs.SetInt("ZoomInfoWasShown", 1);
+            Boot();
+            Host.LoadScene(3);
+            Assert.False(GameObject.Find("LevelCanvas").transform.Find("ZoomInfoPanel").gameObject.activeSelf);
+        }
+    }
+}

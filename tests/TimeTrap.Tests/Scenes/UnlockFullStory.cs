@@ -1,0 +1,26 @@
+// The "Open All" offer prefab (AppController.openAllDialogPrefab): UnlockFullStoryManager with its texts, Get-it and Continue buttons.
+// Instantiate does not copy runtime listeners (as in Unity), so the buttons carry none: tests call GetItButton/CountinueButton.
+using TimeTrap.Example;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TimeTrap.Tests.Scenes
+{
+    public static class UnlockFullStory
+    {
+        public static GameObject Prefab()
+        {
+            var dialog = new GameObject("UnlockFullStory");
+            dialog.AddComponent<Image>();
+            var manager = dialog.AddComponent<UnlockFullStoryManager>();
+            manager.titleText = StartScene.Child<Text>(dialog, "Title").gameObject;
+            manager.description1Text = StartScene.Child<Text>(dialog, "Description1").gameObject;
+            manager.description2Text = StartScene.Child<Text>(dialog, "Description2").gameObject;
+            manager.description3Text = StartScene.Child<Text>(dialog, "Description3").gameObject;
+            manager.description4Text = StartScene.Child<Text>(dialog, "Description4").gameObject;
+            manager.getItButton = HintBonusPanel.Button(dialog, "GetIt").gameObject;
+            HintBonusPanel.Button(dialog, "Continue");
+            return dialog;
+        }
+    }
+}
