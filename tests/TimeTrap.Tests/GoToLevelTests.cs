@@ -29,7 +29,7 @@ namespace TimeTrap.Tests
             GameObject level = StartScene.Canvas("LevelCanvas", 0);
             level.AddComponent<ScrollRect>();
             StartScene.Child<Text>(Menu.Node(Menu.Node(level, "FirstScreen"), "Down"), "Message");
-            StartScene.Child<Image>(level, "ZoomInfoPanel");
+            ZoomInfoPanel.Build(level);
             GameObject gui = StartScene.Canvas("GuiCanvas", 5);
             var panel = StartScene.Child<GameButtonsPanel>(gui, "GuiPanel");
             panel.activityIndicator = Menu.Node(gui, "ActivityIndicator");
@@ -88,6 +88,8 @@ namespace TimeTrap.Tests
             Assert.Equal(1, Scene);
             Assert.Equal("Get more stars and fill up your collection!", GameObject.Find("DialogCanvas/Dialog/Info").GetComponent<Text>().text);
             Assert.Equal(12, AppController.GetMinStarsForLevel("scenehiddenlight"));
+            GameObject.Find("DialogCanvas/Dialog").GetComponent<DialogPanelManager>().OkButton();
+            Host.Run(0.6f);
 
             Tap("lvl2");
             Assert.NotNull(GameObject.Find("ActivityIndicator"));
