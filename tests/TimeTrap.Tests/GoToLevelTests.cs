@@ -88,7 +88,7 @@ namespace TimeTrap.Tests
             Assert.Equal(1, Scene);
             Assert.Equal("Get more stars and fill up your collection!", GameObject.Find("DialogCanvas/Dialog/Info").GetComponent<Text>().text);
             Assert.Equal(12, AppController.GetMinStarsForLevel("scenehiddenlight"));
-            GameObject.Find("DialogCanvas/Dialog").GetComponent<DialogPanelManager>().OkButton();
+            GameObject.Find("DialogCanvas/Dialog/OK").GetComponent<Button>().onClick.Invoke();
             Host.Run(0.6f);
 
             Tap("lvl2");
@@ -178,7 +178,7 @@ namespace TimeTrap.Tests
                 GameObject offer = GameObject.Find("DialogCanvas/OpenAllDialog");
                 Assert.Equal(offered[i], offer != null);
                 if (offer != null)
-                    offer.GetComponent<UnlockFullStoryManager>().CountinueButton();
+                    offer.transform.Find("Continue").GetComponent<Button>().onClick.Invoke();
                 Host.Run(0.5f);
                 Assert.Equal(11 + i, Scene);
             }

@@ -1,5 +1,4 @@
 // The hint-bonus dialog prefab (AppController.hintBonusPanelPrefab): HintBonusPanelManager with its texts, icon and buttons.
-// Instantiate does not copy runtime listeners (as in Unity), so the buttons carry none: tests call DownloadButton/CloseButton.
 using System.Linq;
 using TimeTrap.Example;
 using UnityEngine;
@@ -18,8 +17,8 @@ namespace TimeTrap.Tests.Scenes
             manager.description1Text = StartScene.Child<Text>(dialog, "Description1").gameObject;
             manager.iconImage = StartScene.Child<Image>(dialog, "Icon").gameObject;
             manager.iconSprites = Enumerable.Range(0, 13).Select(i => Resources.Load<Sprite>("Images/CrossPromo/icon" + i)).ToArray();
-            Button(dialog, "Download");
-            Button(dialog, "Close");
+            Button(dialog, "Download").onClick.AddListener(manager.DownloadButton);
+            Button(dialog, "Close").onClick.AddListener(manager.CloseButton);
             return dialog;
         }
 

@@ -1,5 +1,4 @@
 // The "Open All" offer prefab (AppController.openAllDialogPrefab): UnlockFullStoryManager with its texts, Get-it and Continue buttons.
-// Instantiate does not copy runtime listeners (as in Unity), so the buttons carry none: tests call GetItButton/CountinueButton.
 using TimeTrap.Example;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,8 +17,10 @@ namespace TimeTrap.Tests.Scenes
             manager.description2Text = StartScene.Child<Text>(dialog, "Description2").gameObject;
             manager.description3Text = StartScene.Child<Text>(dialog, "Description3").gameObject;
             manager.description4Text = StartScene.Child<Text>(dialog, "Description4").gameObject;
-            manager.getItButton = HintBonusPanel.Button(dialog, "GetIt").gameObject;
-            HintBonusPanel.Button(dialog, "Continue");
+            Button getIt = HintBonusPanel.Button(dialog, "GetIt");
+            getIt.onClick.AddListener(manager.GetItButton);
+            manager.getItButton = getIt.gameObject;
+            HintBonusPanel.Button(dialog, "Continue").onClick.AddListener(manager.CountinueButton);
             return dialog;
         }
     }
