@@ -27,6 +27,8 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            // The last run's objects are gone: static references to them (the game's Instance fields) read as null.
+            foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
             objects = new List<GameObject>();
             coroutines = new List<Coroutine>();
             invokes = new List<Invocation>();

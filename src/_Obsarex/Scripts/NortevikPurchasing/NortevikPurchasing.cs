@@ -51,6 +51,7 @@ public class NortevikPurchasing : MonoBehaviour , IStoreListener
         configIap(IapId_Skip, new NortevikProduct(IapId_Skip, "Time Machine", "Go to the next challenge with a single tap", "$0.99", false, true));
         configIap(IapId_PreviewHintPack, new NortevikProduct(IapId_PreviewHintPack, "Preview Hints Pack", "10 x  Preview Hints", "$0.99", false, true));
         configIap(IapId_OpenAll, new NortevikProduct(IapId_OpenAll, "Unlock Full Adventure", "Every location is opened", "$0.99", false, true));
+        configIap(IapId_UnlockNoAds, new NortevikProduct(IapId_UnlockNoAds, "Unlock Full Story", "And no ads anymore!", "$0.99", false, true));
         PlayerPrefs.Save();
     }
 
@@ -188,6 +189,15 @@ public class NortevikPurchasing : MonoBehaviour , IStoreListener
 
                 }
                    // Product.id                                   OS                         
+                ); //NonConsumable
+            }
+
+            if (productById(IapId_UnlockNoAds) != null)
+            {
+                builder.AddProduct(IapId_UnlockNoAds, ProductType.NonConsumable, new IDs
+                {
+                        {"com.zenvozo.timetrap.unlocknoads", GooglePlay.Name},
+                }
                 ); //NonConsumable
             }
 
