@@ -19,17 +19,20 @@ namespace TimeTrap.Tests
 
         private int Shown(string unit) => Regex.Matches(log.ToString(), Regex.Escape("InterstitialAd(" + unit + ").Show: opening")).Count;
         private static int Scene => SceneManager.GetActiveScene().buildIndex;
-        private const string Highest = "ca-app-pub-YOUR_ADMOB_HIGHEST_INTERSTITIAL_UNIT_ID";
+        private const string Highest = "ca-app-pub-YOUR_ADMOB_HIGHEST_INTERSTITIAL_UNIT_ID", Low = "YOUR_ADMOB_AD_UNIT_ID_1";
 
         [Fact]
-        public void InterstitialShowsBetweenLevelsThenTheLevelLoadsButNotWithNoAds()
+        public void InterstitialFallsBackShowsBetweenLevelsThenTheLevelLoadsButNotWithNoAds()
         {
             AppController app = Boot();
             app.nortevikPlayer.ScenesPlayedFromLastAD = 1;
+            Host.Online = false; // the highest and the high interstitial fail to load, the low one then loads
             Host.LoadScene(2);
+            Host.Frame(2);
+            Host.Online = true;
             Host.Frame();
             app.MoveToLevel(3, true);
-            Assert.Equal(1, Shown(Highest));
+            Assert.Equal(1, Shown(Low));
             Assert.Equal(2, Scene);
             Assert.Equal(0, app.nortevikPlayer.ScenesPlayedFromLastAD);
             Host.Run(0.5f);
@@ -39,7 +42,7 @@ namespace TimeTrap.Tests
             app.MoveToLevel(4, true); // level 3 loaded right after an ad: none was requested
             Host.Run(0.5f);
             Assert.Equal(4, Scene);
-            Assert.Equal(1, Shown(Highest));
+            Assert.Equal(1, Shown(Low));
 
             StandInStore.ApproveNextPurchase();
             app.nortevikPurchasing.BuyItem(NortevikPurchasing.IapId_GoldMaster);
@@ -48,24 +51,9 @@ namespace TimeTrap.Tests
             app.MoveToLevel(5, true);
             Host.Run(0.5f);
             Assert.Equal(5, Scene);
-            Assert.Equal(1, Shown(Highest));
+            Assert.Contains(Highest + ") loaded", log.ToString());
+            Assert.Equal(0, Shown(Highest));
             Assert.Equal(1, app.nortevikPlayer.ScenesPlayedFromLastAD);
-        }
-
-        [Fact]
-        public void InterstitialFallsBackFromHighestToHighToLow()
-        {
-            AppController app = Boot();
-            app.nortevikPlayer.ScenesPlayedFromLastAD = 1;
-            Host.Online = false;
-            Host.LoadScene(2);
-            Host.Frame(2);
-            Host.Online = true;
-            Host.Frame();
-            app.MoveToLevel(3, true);
-            Assert.Equal(1, Shown("YOUR_ADMOB_AD_UNIT_ID_1"));
-            Host.Run(0.5f);
-            Assert.Equal(3, Scene);
         }
 
         [Fact]

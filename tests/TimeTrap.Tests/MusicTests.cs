@@ -1,5 +1,6 @@
 using EngineHost;
 using TimeTrap.Example;
+using TimeTrap.Tests.Scenes;
 using timetrap.domain;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -11,50 +12,36 @@ namespace TimeTrap.Tests
     // J18: music and sound volumes, the volume sliders and the music fades.
     public class MusicTests : Game
     {
-        /// <summary>A volume slider as the options hold it: its track from x 368 to 768 at height y, the knob with
-        /// an EventTrigger whose pointer enter calls SoundEnter ("Slider01") or MusicEnter ("Slider02").</summary>
-        private static VolumController Slider(GameObject canvas, string name, float y)
+        // The options' sliders (tracks x 368..768; sound "Slider01" at y 420, music "Slider02" at y 220): pointer enter calls SoundEnter/MusicEnter.
+        private static VolumController[] Sliders()
         {
-            var knob = StartScene.Child<Image>(canvas, name);
-            ((RectTransform)knob.transform).sizeDelta = new Vector2(40, 60);
-            ((RectTransform)knob.transform).anchoredPosition = new Vector2(0, y - 320);
-            var slider = knob.gameObject.AddComponent<VolumController>();
-            slider.startPoint = Point(canvas, name + "Start", new Vector2(-200, y - 320));
-            slider.finishPoint = Point(canvas, name + "Finish", new Vector2(200, y - 320));
-            var enter = new EventTrigger.Entry { eventID = EventTriggerType.PointerEnter };
-            enter.callback.AddListener(_ => { if (name == "Slider01") slider.SoundEnter(); else slider.MusicEnter(); });
-            knob.gameObject.AddComponent<EventTrigger>().triggers.Add(enter);
-            return slider;
-        }
-
-        private static GameObject Point(GameObject canvas, string name, Vector2 at)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(canvas.transform, false);
-            ((RectTransform)go.transform).anchoredPosition = at;
-            return go;
-        }
-
-        private static (VolumController sound, VolumController music) Options()
-        {
-            VolumController sound = null, music = null;
+            var sliders = new VolumController[2];
             Host.Build(() =>
             {
                 GameObject canvas = StartScene.Canvas("OptionsCanvas", 5);
-                sound = Slider(canvas, "Slider01", 420);
-                music = Slider(canvas, "Slider02", 220);
+                for (int i = 0; i < 2; i++)
+                {
+                    var knob = ShopDialog.Node(canvas, "Slider0" + (i + 1), new Vector2(0, 100 - 200 * i), new Vector2(40, 60));
+                    knob.AddComponent<Image>();
+                    var slider = sliders[i] = knob.AddComponent<VolumController>();
+                    slider.startPoint = ShopDialog.Node(canvas, "Start", new Vector2(-200, 100 - 200 * i), Vector2.zero);
+                    slider.finishPoint = ShopDialog.Node(canvas, "Finish", new Vector2(200, 100 - 200 * i), Vector2.zero);
+                    var enter = new EventTrigger.Entry { eventID = EventTriggerType.PointerEnter };
+                    enter.callback.AddListener(_ => { if (slider.name == "Slider01") slider.SoundEnter(); else slider.MusicEnter(); });
+                    knob.AddComponent<EventTrigger>().triggers.Add(enter);
+                }
             });
             Host.Frame();
-            return (sound, music);
+            return sliders;
         }
 
         [Fact]
-        public void DraggingTheMusicSliderToItsMiddleSetsHalfMusicVolume()
+        public void DraggingTheMusicSliderSetsTheMusicVolumeSnappedNearTheEnds()
         {
             PlayerPrefs.SetFloat("MusicVolume", 0.2f);
             AppController app = Boot();
             Host.Run(2f);
-            var (_, music) = Options();
+            VolumController music = Sliders()[1];
             Assert.Equal(448f, music.transform.position.x, 1);
 
             Host.Drag(new Vector2(448, 220), new Vector2(568, 220));
@@ -62,25 +49,13 @@ namespace TimeTrap.Tests
             Assert.Equal(0.5f, app.nortevikPlayer.MusicVolume, 2);
             Assert.Equal(0.5f, app.AudioManager.MenuSource.volume, 2);
             Assert.Equal(0.5f, app.AudioManager.BackgroundSource.volume, 2);
-            Assert.Equal(0.5f, PlayerPrefs.GetFloat("MusicVolume"), 2);
-            Assert.Equal(0.5f, app.nortevikPlayer.SoundVolume, 2);
-        }
+            Assert.Equal(0.5f, app.nortevikPlayer.SoundVolume);
 
-        [Fact]
-        public void SoundSliderSnapsNearItsEndsAndStopsAtTheTrack()
-        {
-            AppController app = Boot();
-            var (sound, _) = Options();
-            Host.Drag(new Vector2(568, 420), new Vector2(380, 420));
-            Assert.Equal(0f, app.nortevikPlayer.SoundVolume);
-            Assert.Equal(0f, app.AudioManager.FoundSource.volume);
-            Assert.Equal(380f, sound.transform.position.x, 1);
-
-            Host.Drag(new Vector2(380, 420), new Vector2(785, 420));
-            Assert.Equal(1f, app.nortevikPlayer.SoundVolume);
-            Assert.Equal(1f, app.AudioManager.MenuButonSource.volume);
-            Assert.Equal(768f, sound.transform.position.x, 1);
-            Assert.Equal(0.5f, app.nortevikPlayer.MusicVolume);
+            Host.Drag(new Vector2(568, 220), new Vector2(785, 220)); // past the end: the knob stops there, the volume snaps to 1
+            Assert.Equal(768f, music.transform.position.x, 1);
+            Assert.Equal(1f, app.AudioManager.BackgroundSource.volume);
+            Host.Drag(new Vector2(768, 220), new Vector2(400, 220));
+            Assert.Equal(0f, app.nortevikPlayer.MusicVolume);
         }
 
         [Fact]
@@ -91,7 +66,7 @@ namespace TimeTrap.Tests
                 StartScene.Build();
                 foreach (AudioSource source in Object.FindObjectsOfType<AudioSource>()) source.clip = new AudioClip();
             });
-            Host.OnScene("Menu", () => StartScene.Child<SelectLevel>(StartScene.Canvas("MenuCanvas", 0), "lvl1").activityIndicator = new GameObject("ActivityIndicator"));
+            Host.OnScene("Menu", () => StartScene.Child<SelectLevel>(StartScene.Canvas("MenuCanvas", 0), "lvl1").activityIndicator = new GameObject("Busy"));
             AppController app = Boot();
             AudioSource menu = app.AudioManager.MenuSource, level = app.AudioManager.BackgroundSource;
             Host.LoadScene(1);

@@ -1,5 +1,5 @@
-// A level's GUI as the level scenes hold it: "DialogCanvas" with the "Shop" and the hint/video "Dialog" (DialogResiser),
-// "GuiPanel" with GameButtonsPanel (ShopGO, DialogGO, WallGO, activity indicator), "GameController" and the EventSystem.
+// A level's GUI as the level scenes hold it: "DialogCanvas" with the "Shop" and the recharge/video "Dialog" (DialogResiser, OK at
+// screen (468, 220)), "GuiPanel" with GameButtonsPanel (ShopGO, DialogGO, WallGO, activity indicator), "GameController", the EventSystem.
 using EngineHost;
 using TimeTrap.Example;
 using UnityEngine;
@@ -11,30 +11,14 @@ namespace TimeTrap.Tests.Scenes
     public static class LevelGui
     {
         /// <summary>Makes the level at this build index hold the GUI.</summary>
-        public static void Register(int buildIndex) =>
-            Host.OnScene(StartScene.BuildList()[buildIndex], Build);
+        public static void Register(int buildIndex) => Host.OnScene(StartScene.BuildList()[buildIndex], Build);
 
         public static void Build()
         {
             GameObject dialogs = StartScene.Canvas("DialogCanvas", 10);
-            var shop = ShopDialog.Build(dialogs.transform);
             var panel = new GameObject("GuiPanel").AddComponent<GameButtonsPanel>();
-            panel.ShopGO = shop.gameObject;
-            panel.DialogGO = VideoDialog(dialogs);
-            panel.WallGO = StartScene.Child<Image>(dialogs, "Wall").gameObject;
-            panel.WallGO.SetActive(false);
-            panel.activityIndicator = StartScene.Child<Image>(panel.gameObject, "ActivityIndicator").gameObject;
-            panel.activityIndicator.SetActive(false);
-            new GameObject("GameController");
-            var events = new GameObject("EventSystem");
-            events.AddComponent<EventSystem>();
-            events.AddComponent<ExtendedStandaloneInputModule>();
-        }
-
-        /// <summary>The recharge / watch-a-video dialog; its OK button is at screen (468, 220).</summary>
-        private static GameObject VideoDialog(GameObject canvas)
-        {
-            var dialog = StartScene.Child<Image>(canvas, "Dialog").gameObject;
+            panel.ShopGO = ShopDialog.Build(dialogs.transform).gameObject;
+            var dialog = panel.DialogGO = StartScene.Child<Image>(dialogs, "Dialog").gameObject;
             dialog.AddComponent<CanvasGroup>();
             dialog.AddComponent<PanelFadeAnimationScript>();
             var resiser = dialog.AddComponent<DialogResiser>();
@@ -44,8 +28,15 @@ namespace TimeTrap.Tests.Scenes
             resiser.ButtonCancel = ShopDialog.Button(dialog, "Cancel", new Vector2(100, -100), resiser.ButtonCancelPressed);
             StartScene.Child<Text>(resiser.ButtonOk, "Text");
             StartScene.Child<Text>(resiser.ButtonCancel, "Text");
+            panel.WallGO = StartScene.Child<Image>(dialogs, "Wall").gameObject;
+            panel.activityIndicator = StartScene.Child<Image>(panel.gameObject, "ActivityIndicator").gameObject;
             dialog.SetActive(false);
-            return dialog;
+            panel.WallGO.SetActive(false);
+            panel.activityIndicator.SetActive(false);
+            new GameObject("GameController");
+            var events = new GameObject("EventSystem");
+            events.AddComponent<EventSystem>();
+            events.AddComponent<ExtendedStandaloneInputModule>();
         }
     }
 }

@@ -1,18 +1,16 @@
-// The shop dialog as the scenes and the shop prefab hold it: ShopResiser with its Close/Restore buttons, activity indicator and ShopItemResizer rows.
+// The shop dialog as the scenes and the shop prefab hold it: ShopResiser with Close/Restore, activity indicator and ShopItemResizer rows.
 using TimeTrap.Example;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace TimeTrap.Tests.Scenes
 {
     public static class ShopDialog
     {
-        public const int Rows = 6;
-
-        /// <summary>Row i sits at screen (568, RowY(i)) when the parent is a screen-sized canvas at the centre.</summary>
+        /// <summary>Screen y of row i (x 568) on a screen-sized canvas; Close is at (1018, 600), Restore at (118, 600).</summary>
         public static float RowY(int i) => 540 - 80 * i;
 
-        /// <summary>The shop, inactive until opened. Close is at screen (1018, 600), Restore at (118, 600).</summary>
         public static ShopResiser Build(Transform parent, string name = "Shop")
         {
             var shop = new GameObject(name);
@@ -26,7 +24,7 @@ namespace TimeTrap.Tests.Scenes
             resiser.ButtonRestore = Button(shop, "Restore", new Vector2(-450, 280), resiser.ButtonRestorePressed);
             StartScene.Child<Text>(resiser.ButtonRestore, "Text");
             resiser.ActivityIndicator = StartScene.Child<Image>(shop, "ActivityIndicator").gameObject;
-            for (int i = 0; i < Rows; i++)
+            for (int i = 0; i < 6; i++)
             {
                 var row = Button(shop, "Item" + i, new Vector2(0, RowY(i) - 320), null);
                 ((RectTransform)row.transform).sizeDelta = new Vector2(800, 70);
@@ -43,13 +41,22 @@ namespace TimeTrap.Tests.Scenes
             return resiser;
         }
 
-        public static GameObject Button(GameObject parent, string name, Vector2 at, UnityEngine.Events.UnityAction onClick)
+        public static GameObject Button(GameObject parent, string name, Vector2 at, UnityAction onClick)
         {
             var button = StartScene.Child<Button>(parent, name);
             button.gameObject.AddComponent<Image>();
             ((RectTransform)button.transform).anchoredPosition = at;
             if (onClick != null) button.onClick.AddListener(onClick);
             return button.gameObject;
+        }
+
+        public static GameObject Node(GameObject parent, string name, Vector2 at, Vector2 size)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            ((RectTransform)go.transform).anchoredPosition = at;
+            ((RectTransform)go.transform).sizeDelta = size;
+            return go;
         }
     }
 }
