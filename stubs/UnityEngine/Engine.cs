@@ -27,6 +27,8 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            // The old world is gone: stale static references to its objects compare as null.
+            foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
             objects = new List<GameObject>();
             coroutines = new List<Coroutine>();
             invokes = new List<Invocation>();
