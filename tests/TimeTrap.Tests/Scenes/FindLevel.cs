@@ -1,0 +1,123 @@
+// Scene: a find-the-items level and a find-pairs level, as their scenes hold them.
+using System.Collections.Generic;
+using System.Linq;
+using EngineHost;
+using TimeTrap.Example;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+
+namespace TimeTrap.Tests.Scenes
+{
+    public static class FindLevel
+    {
+        /// <summary>Find level (build index 6, ItemScore 1000) and find-pairs level (build index 7, ItemScore 1000).</summary>
+        public const string Name = "basement", PairName = "stairwell";
+        public const int Index = 6, PairIndex = 7;
+
+        public static void Register()
+        {
+            Host.OnScene(Name, BuildFind);
+            Host.OnScene(PairName, BuildPairs);
+        }
+
+        /// <summary>
+        /// Items (first set: apple, key, key, lamp, pocket watch, old newspaper, magnifying glass: more words than the task
+        /// panel holds at once; second set: coin, cup; third: book), GameLogicFind and EndGame on "GameController".
+        /// </summary>
+        public static void BuildFind()
+        {
+            GameObject items = Level(out GUIPanelResizer gui, out GameObject dialogs);
+            string[] names = { "apple", "key", "key", "lamp", "pocket watch", "old newspaper", "magnifying glass", "coin", "cup", "book" };
+            List<GameObject> i = names.Select((n, k) => Item(items, n, n, .1f + k % 5 * .2f, k < 5 ? .8f : .65f)).ToList();
+            var go = new GameObject("GameController");
+            var logic = go.AddComponent<GameLogicFind>();
+            logic.allActiveItems.AddRange(i);
+            logic.firstElements.AddRange(i.GetRange(0, 7));
+            logic.secondElements.AddRange(i.GetRange(7, 2));
+            logic.thirdElements.Add(i[9]);
+            Wire(logic, gui, items);
+            go.AddComponent<TransitionNext>().enabled = false;
+            go.AddComponent<EndGame>().dialog = EndDialog.Build(dialogs).gameObject;
+            Events();
+        }
+
+        /// <summary>Two pairs (clock, vase: the second of each shows the "_copy" sprite) in the first set, one lone item, GameLogicFindPair on "GameController".</summary>
+        public static void BuildPairs()
+        {
+            GameObject items = Level(out GUIPanelResizer gui, out _);
+            var i = new List<GameObject>
+            {
+                Item(items, "clock", "clock", .1f, .8f), Item(items, "vase", "vase", .3f, .8f), Item(items, "clock", "clock_copy", .5f, .8f),
+                Item(items, "vase", "vase_copy", .7f, .8f), Item(items, "cup", "cup", .9f, .8f)
+            };
+            var go = new GameObject("GameController");
+            var logic = go.AddComponent<GameLogicFindPair>();
+            logic.initOnStart = true;
+            logic.allActiveItems.AddRange(i);
+            logic.firstElements.AddRange(i.GetRange(0, 4));
+            Wire(logic, gui, items);
+            Events();
+        }
+
+        private static void Wire(MonoBehaviour logic, GUIPanelResizer gui, GameObject items)
+        {
+            dynamic l = logic;
+            Transform holder = gui.CentralPart.transform.Find("Holder");
+            l.score = holder.Find("Score").GetComponent<Text>();
+            l.multi = holder.Find("Multi").GetComponent<Text>();
+            l.timerBar = holder.Find("TimerBar").GetComponent<Image>();
+            l.scope = gui.ScopeButton.GetComponentInChildren<Text>();
+            l.TextPanel = gui.TextPanel.transform.Find("TextPanel").gameObject;
+            l.canvas = GameObject.Find("LevelCanvas");
+            l.black = GuiPanel.Art(gui.transform.parent.gameObject, "Black");
+            GuiPanel.Stretch((RectTransform)l.black.transform);
+            l.black.SetActive(false);
+        }
+
+        /// <summary>The EventSystem, built after "GameController": the game logic reads a tap before the event system sends it.</summary>
+        private static void Events()
+        {
+            var events = new GameObject("EventSystem");
+            events.AddComponent<EventSystem>();
+            events.AddComponent<ExtendedStandaloneInputModule>();
+        }
+
+        /// <summary>Camera, "LevelCanvas" (ZoomCanvas) with its scroll view, "BackgroundArt" and "Items", the GuiPanel, "DialogCanvas" and the LocalizationManager.</summary>
+        private static GameObject Level(out GUIPanelResizer gui, out GameObject dialogs)
+        {
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+            new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
+
+            GameObject canvas = StartScene.Canvas("LevelCanvas", 0);
+            canvas.AddComponent<ZoomCanvas>();
+            RectTransform view = GuiPanel.Stretch(GuiPanel.Rect(canvas, "Scroll View"));
+            GameObject background = GuiPanel.Art(view.gameObject, "BackgroundArt");
+            ((RectTransform)background.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+            view.gameObject.AddComponent<ScrollRect>().content = (RectTransform)background.transform;
+            GameObject items = GuiPanel.Stretch(GuiPanel.Rect(background, "Items")).gameObject;
+
+            gui = GuiPanel.Build(view.gameObject);
+            dialogs = StartScene.Canvas("DialogCanvas", 10);
+            return items;
+        }
+
+        /// <summary>An item button as the level holds it: not clickable until the game lists it.</summary>
+        public static GameObject Item(GameObject items, string name, string sprite, float x, float y)
+        {
+            var rect = GuiPanel.Rect(items, name);
+            rect.anchorMin = rect.anchorMax = new Vector2(x, y);
+            rect.sizeDelta = new Vector2(80, 80);
+            GameObject go = rect.gameObject;
+            go.AddComponent<Image>().sprite = Resources.Load<Sprite>(sprite);
+            go.AddComponent<CanvasGroup>().blocksRaycasts = false;
+            var button = go.AddComponent<Button>();
+            button.interactable = false;
+            button.onClick.AddListener(go.AddComponent<PickItem>().Pick);
+            go.AddComponent<RaycastMask>();
+            return go;
+        }
+    }
+}
