@@ -77,7 +77,7 @@ namespace TimeTrap.Tests
             Assert.Equal(0, Words.WordsCount);
             Assert.True(logic.isNullItems);
             Assert.Equal("Well done!", Words.GetComponent<Text>().text);
-            Assert.Null(EndScreenController.Instance);
+            Assert.True(EndScreenController.Instance == null); // the end dialog has not opened yet
 
             Host.Run(3f);
             Assert.All(found, item => Assert.True(item == null));

@@ -1,5 +1,4 @@
 // Scene part: the in-level bottom panel "GuiPanel" (GameButtonsPanel, GUIPanelResizer) on its canvas, as a level holds it.
-using System.Reflection;
 using EngineHost;
 using TimeTrap.Example;
 using UnityEngine;
@@ -42,7 +41,7 @@ namespace TimeTrap.Tests.Scenes
             buttons.timer.gameObject.SetActive(false);
             buttons.rewardImage = Art(resizer.HintButton, "reward");
             buttons.rewardImage.SetActive(false);
-            Field(buttons, "_btnHint", resizer.HintButton);
+            Inspector.Set(buttons, "_btnHint", resizer.HintButton);
             resizer.TimerAnimation = Art(resizer.RightPart, "TimerAnimation");
 
             resizer.PopupMenuPanel = buttons.scrollMenu = Art(gui, "PopupMenuPanel");
@@ -67,13 +66,9 @@ namespace TimeTrap.Tests.Scenes
             Art(buttons.photoHintBG, "Frame");
             Art(buttons.photoHintBG, "Item");
             buttons.photoHintBG.SetActive(false);
-            Field(buttons, "prefabOval", Host.Prefab(() => Art(null, "Oval")));
+            Inspector.Set(buttons, "prefabOval", Host.Prefab(() => Art(null, "Oval")));
             return resizer;
         }
-
-        /// <summary>Sets a private [SerializeField] field, as the Inspector does.</summary>
-        public static void Field(object target, string name, object value) =>
-            target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
 
         /// <summary>A task word: TaskObjectScript with its text, button and highlight.</summary>
         public static GameObject WordPrefab()
