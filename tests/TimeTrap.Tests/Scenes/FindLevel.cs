@@ -64,7 +64,7 @@ namespace TimeTrap.Tests.Scenes
         private static void Wire(MonoBehaviour logic, GUIPanelResizer gui, GameObject items)
         {
             dynamic l = logic;
-            Transform holder = gui.CentralPart.transform.Find("Holder");
+            Transform holder = gui.CentralPart.transform.Find("holder");
             l.score = holder.Find("Score").GetComponent<Text>();
             l.multi = holder.Find("Multi").GetComponent<Text>();
             l.timerBar = holder.Find("TimerBar").GetComponent<Image>();

@@ -56,7 +56,7 @@ namespace TimeTrap.Tests.Scenes
             text.gameObject.AddComponent<Text>().enabled = false;
             text.gameObject.AddComponent<TextPanelWorker>().TextPrefab = Host.Prefab(WordPrefab);
 
-            GameObject holder = Rect(resizer.CentralPart, "Holder").gameObject;
+            GameObject holder = Rect(resizer.CentralPart, "holder").gameObject;
             StartScene.Child<Text>(holder, "Score");
             StartScene.Child<Text>(holder, "Multi");
             StartScene.Child<Image>(holder, "TimerBar");
