@@ -406,7 +406,7 @@ public class GameButtonsPanel : MonoBehaviour
 				if (scene_name.Equals("View1") || scene_name.Equals("office01an") || scene_name.Equals("corridor22")
 				    || scene_name.Equals("Saferoom011") || scene_name.Equals("Saferoom012") || scene_name.Equals("corridor23")
 				    || scene_name.Equals("corridor24") || scene_name.Equals("Saferoom02") || scene_name.Equals("corridor3")
-				    || scene_name.Equals("FRINGE1") || scene_name.Equals("FRINGE2") || scene_name.Equals("Roadview")
+				    || scene_name.Equals("FRINGE1") || scene_name.Equals("FRINGE2") || scene_name.Equals("Roadview1")
 				    || scene_name.Equals("Roadview2") || scene_name.Equals("Roadend1") || scene_name.Equals("Roadend2")
 				    || scene_name.Equals("Roadend3")
 				    || scene_name.Equals("Last_point_plane") || scene_name.Equals("Last_point_funnel") || scene_name.Equals("End"))
