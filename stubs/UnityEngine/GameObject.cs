@@ -113,16 +113,17 @@ namespace UnityEngine
         {
             if (name.Contains("/"))
             {
-                string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                foreach (GameObject root in Engine.objects.ToArray())
-                {
-                    if (root.destroyed || root.rect.parent != null || root.name != parts[0]) continue;
-                    Transform t = parts.Length > 1 ? root.rect.Find(parts[1]) : root.rect;
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
+                // "a/b" matches b under a anywhere in the hierarchy; "/a/b" only from a root object.
+                string[] parts = name.Trim('/').Split('/');
+                return Engine.objects.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && PathMatches(g.rect, parts, name.StartsWith("/")));
             }
             return Engine.objects.FirstOrDefault(g => g.name == name && !g.destroyed && g.activeInHierarchy);
+        }
+        private static bool PathMatches(Transform t, string[] parts, bool rooted)
+        {
+            for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
+                if (t == null || t.name != parts[i]) return false;
+            return !rooted || t == null;
         }
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
