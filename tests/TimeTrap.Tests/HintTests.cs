@@ -10,9 +10,9 @@ namespace TimeTrap.Tests
 {
     public class HintTests : Game
     {
-        private static GameButtonsPanel LoadLevel(string scene = "Catacomb", bool nextStep = false)
+        private static GameButtonsPanel LoadLevel(string scene = "Catacomb", bool nextStep = false, bool tutorial = false)
         {
-            HintLevel.Register(scene, nextStep);
+            HintLevel.Register(scene, nextStep, tutorial);
             Boot();
             Host.LoadScene(scene);
             Host.Frame(2);
@@ -63,6 +63,99 @@ namespace TimeTrap.Tests
             Assert.Equal("2", GameLogicFind.Instance.scope.text);
             panel.CloseLight();
             Assert.False(panel.photoHintBG.activeSelf);
+
+            AppController.Instance.nortevikPlayer.TakePreviewHint(2);
+            panel.OnButtonClickScope();
+            Assert.False(words[1].HighlightImageScript.enabled);
+            Assert.True(panel.DialogGO.activeSelf);
+            Assert.Equal("Preview hints are used up", panel.DialogGO.GetComponent<DialogResiser>().Text1.GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void HintTutorialWalksThroughThePhotoHintThenTheHint()
+        {
+            GameButtonsPanel panel = LoadLevel(tutorial: true);
+            var info = GameObject.Find("HintInfoPanel").GetComponent<HintInfoManager>();
+            Host.Run(2.2f);
+            Assert.True(info.PhotoHintInfo.activeSelf);
+            Assert.True(info.PhotoHintInfoBlockers.All(b => b.activeSelf));
+            Assert.True(GameLogicFind.Instance.ignoreClickCounting);
+
+            panel.OnButtonClickScope();
+            Assert.False(info.PhotoHintInfo.activeSelf);
+            Assert.True(info.SecondPhotoHintInfo.activeSelf);
+            Assert.Equal("Select an object to hint", info.SecondPhotoHintInfo.GetComponentInChildren<Text>().text);
+            GameObject.Find("TextPanel").GetComponentInChildren<TaskObjectScript>().TaskTextPressed();
+            Assert.True(panel.photoHintBG.activeSelf);
+            Assert.Equal(3, AppController.Instance.nortevikPlayer.FeaturePreviewHint);
+            Assert.False(info.SecondPhotoHintInfo.activeSelf);
+            Host.Run(1.1f);
+            Assert.False(GameLogicFind.Instance.ignoreClickCounting);
+
+            panel.CloseLight();
+            Host.Run(5.2f);
+            Assert.True(info.HintInfo.activeSelf);
+            panel.Hits();
+            Assert.Equal("00:03", panel.timer.text);
+            Host.Run(1.1f);
+            Assert.False(info.HintInfo.activeSelf);
+        }
+
+        [Fact]
+        public void HintDuringCooldownOffersTheVideoThatHalvesTheCooldown()
+        {
+            GameButtonsPanel panel = LoadLevel();
+            panel.Hits();
+            Host.Run(1f);
+            panel.Hits();
+            Assert.Equal(1, panel.countHint);
+            var dialog = panel.DialogGO.GetComponent<DialogResiser>();
+            Assert.True(panel.DialogGO.activeSelf);
+            Assert.Equal("The Hint is recharging; it takes some time", dialog.Text1.GetComponent<Text>().text);
+
+            dialog.ButtonOkPressed();
+            Host.Run(1f);
+            Assert.False(panel.DialogGO.activeSelf);
+            Assert.False(panel.timer.gameObject.activeSelf);
+            Assert.False(AppController.Instance.IsDayEndedForHintBonus);
+            panel.Hits();
+            Assert.Equal(2, panel.countHint);
+            Assert.Equal("00:15", panel.timer.text);
+        }
+
+        [Fact]
+        public void FirstHintDuringCooldownFromLevelSixOffersTheInstantHintBonus()
+        {
+            GameButtonsPanel panel = LoadLevel("basement");
+            AppController.Instance.instantHintBonusPanelPrefab = Host.Prefab(() => HintLevel.BonusDialog(true));
+            panel.Hits();
+            panel.Hits();
+            Assert.False(panel.DialogGO.activeSelf);
+            GameObject bonus = GameObject.Find("DialogCanvas/InstantHintBonusDialog");
+            Assert.Equal("Just now! Download our new hit and get Instant Hint as a reward",
+                bonus.transform.Find("Description").GetComponent<Text>().text);
+
+            bonus.GetComponent<HintBonusPanelManager>().DownloadButton();
+            Assert.Equal("market://details?id=com.zenvozo.hiddenobjectadventure.vampire", Host.OpenedUrls.Last());
+            Assert.True(AppController.Instance.nortevikPlayer.FeatureFastHint);
+            Host.Frame();
+            Assert.Null(GameObject.Find("InstantHintBonusDialog"));
+            Assert.False(panel.timer.gameObject.activeSelf);
+            panel.Hits();
+            Assert.Equal("00:04", panel.timer.text);
+            Host.Run(6f);
+            panel.Hits();
+            Assert.Equal(3, panel.countHint);
+        }
+
+        [Fact]
+        public void HintInANextStepSceneLassoesTheNextArrow()
+        {
+            GameButtonsPanel panel = LoadLevel("Roadview1", nextStep: true);
+            Assert.Equal(GameButtonsPanel.HintsType.other, panel.hintsType);
+            panel.Hits();
+            Assert.NotNull(GameObject.Find("NextArrow/HintLasso"));
+            Assert.Equal(1, panel.countHint);
         }
     }
 }

@@ -14,10 +14,12 @@ namespace TimeTrap.Tests.Scenes
     {
         public static readonly string[] ItemNames = { "key", "cup", "lamp" };
 
-        /// <summary>Registers the builder for a level scene; a next-step scene (nextStep) has TransitionNext with its Next arrow.</summary>
-        public static void Register(string scene, bool nextStep = false) => Host.OnScene(scene, () => Build(nextStep));
+        /// <summary>Registers the builder for a level scene; a next-step scene (nextStep) has TransitionNext with its Next arrow;
+        /// `tutorial` adds the hint tutorial ("HintInfoPanel").</summary>
+        public static void Register(string scene, bool nextStep = false, bool tutorial = false) =>
+            Host.OnScene(scene, () => Build(nextStep, tutorial));
 
-        public static void Build(bool nextStep)
+        public static void Build(bool nextStep, bool tutorial)
         {
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             var events = new GameObject("EventSystem");
@@ -81,6 +83,8 @@ namespace TimeTrap.Tests.Scenes
             Set(panel, "_btnHint", resizer.HintButton);
             Set(panel, "prefabOval", Host.Prefab(() => new GameObject("Oval", typeof(Image))));
 
+            if (tutorial) Tutorial(panelGO);
+
             GameObject dialogs = Canvas("DialogCanvas", 10);
             panel.DialogGO = Dialog(dialogs);
             panel.ShopGO = Shop(dialogs);
@@ -119,6 +123,29 @@ namespace TimeTrap.Tests.Scenes
             word.AddComponent<Button>().onClick.AddListener(task.TaskTextPressed);
             task.ButtonObject = word;
             return word;
+        }
+
+        /// <summary>The hint tutorial: HintInfoManager with its tabs and blockers.</summary>
+        private static void Tutorial(GameObject panel)
+        {
+            var info = Node(panel, "HintInfoPanel").AddComponent<HintInfoManager>();
+            info.PhotoHintInfo = Tab(info.gameObject, "PhotoHintInfoTab");
+            info.SecondPhotoHintInfo = Tab(info.gameObject, "SecondPhotoHintInfoTab");
+            info.HintInfo = Tab(info.gameObject, "HintInfoTab");
+            for (int i = 0; i < 4; i++) info.PhotoHintInfoBlockers.Add(Tab(info.gameObject, "PhotoBlocker" + i));
+            for (int i = 0; i < 2; i++) info.HintInfoBlockers.Add(Tab(info.gameObject, "HintBlocker" + i));
+            info.BlockToRemove = Tab(info.gameObject, "BlockToRemove");
+            info.BlockToActivate = Tab(info.gameObject, "BlockToActivate");
+        }
+
+        private static GameObject Tab(GameObject parent, string name)
+        {
+            GameObject tab = Part(parent, name);
+            tab.AddComponent<CanvasGroup>();
+            tab.AddComponent<PanelFadeAnimationScript>();
+            Child<Text>(tab, "Text");
+            tab.SetActive(false);
+            return tab;
         }
 
         /// <summary>The recharge / preview-hint dialog: DialogResiser with its texts and buttons.</summary>
