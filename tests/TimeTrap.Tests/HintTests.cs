@@ -149,6 +149,20 @@ namespace TimeTrap.Tests
         }
 
         [Fact]
+        public void InstantHintBonusNeedsANetwork()
+        {
+            GameButtonsPanel panel = LoadLevel("basement");
+            AppController.Instance.instantHintBonusPanelPrefab = Host.Prefab(() => HintLevel.BonusDialog(true));
+            panel.Hits();
+            panel.Hits();
+            Host.Online = false;
+            GameObject.Find("InstantHintBonusDialog").GetComponent<HintBonusPanelManager>().DownloadButton();
+            Assert.Empty(Host.OpenedUrls);
+            Assert.False(AppController.Instance.nortevikPlayer.FeatureFastHint);
+            Assert.NotNull(GameObject.Find("DialogCanvas/Dialog").GetComponent<DialogPanelManager>());
+        }
+
+        [Fact]
         public void HintInANextStepSceneLassoesTheNextArrow()
         {
             GameButtonsPanel panel = LoadLevel("Roadview1", nextStep: true);

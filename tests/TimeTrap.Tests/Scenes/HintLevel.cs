@@ -12,7 +12,7 @@ namespace TimeTrap.Tests.Scenes
 {
     public static class HintLevel
     {
-        public static readonly string[] ItemNames = { "key", "cup", "lamp" };
+        private static readonly string[] ItemNames = { "key", "cup", "lamp" };
 
         /// <summary>Registers the builder for a level scene; a next-step scene (nextStep) has TransitionNext with its Next arrow;
         /// `tutorial` adds the hint tutorial ("HintInfoPanel").</summary>
@@ -47,7 +47,12 @@ namespace TimeTrap.Tests.Scenes
             }
 
             GameObject gui = Canvas("GuiCanvas", 1);
+            // The panel and its pop-up menu are laid out in screen pixels from the bottom-left corner.
             var panelGO = Node(gui, "GuiPanel");
+            var panelRect = (RectTransform)panelGO.transform;
+            panelRect.anchorMin = panelRect.pivot = Vector2.zero;
+            panelRect.anchorMax = Vector2.right;
+            panelRect.sizeDelta = Vector2.zero;
             Child<Text>(panelGO, "Label");
             var panel = panelGO.AddComponent<GameButtonsPanel>();
             var resizer = panelGO.AddComponent<GUIPanelResizer>();
@@ -70,6 +75,8 @@ namespace TimeTrap.Tests.Scenes
             words.TextPrefab = Host.Prefab(Word);
 
             var menu = Part(panelGO, "PopupMenu");
+            var menuRect = (RectTransform)menu.transform;
+            menuRect.anchorMin = menuRect.anchorMax = menuRect.pivot = Vector2.zero;
             menu.AddComponent<PopupMenuPanelResizer>().Panel = menu;
             Button(menu, "Replay", panel.Replay);
             Button(menu, "MenuButton", panel.MenuButtonClickAfterLevelEnd);
@@ -90,6 +97,8 @@ namespace TimeTrap.Tests.Scenes
             panel.ShopGO = Shop(dialogs);
             panel.WallGO = Child<Image>(dialogs, "Wall").gameObject;
             panel.WallGO.SetActive(false);
+            panel.activityIndicator = Child<Image>(dialogs, "ActivityIndicator").gameObject;
+            panel.activityIndicator.SetActive(false);
 
             var controller = new GameObject("GameController");
             var find = controller.AddComponent<GameLogicFind>();
@@ -151,7 +160,7 @@ namespace TimeTrap.Tests.Scenes
         /// <summary>The recharge / preview-hint dialog: DialogResiser with its texts and buttons.</summary>
         private static GameObject Dialog(GameObject canvas)
         {
-            var dialog = Part(canvas, "Dialog");
+            var dialog = Part(canvas, "HintDialog");
             dialog.AddComponent<CanvasGroup>();
             dialog.AddComponent<PanelFadeAnimationScript>();
             var resiser = dialog.AddComponent<DialogResiser>();
