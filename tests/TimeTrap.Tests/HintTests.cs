@@ -127,7 +127,6 @@ namespace TimeTrap.Tests
         public void FirstHintDuringCooldownFromLevelSixOffersTheInstantHintBonus()
         {
             GameButtonsPanel panel = LoadLevel("basement");
-            AppController.Instance.instantHintBonusPanelPrefab = Host.Prefab(() => HintLevel.BonusDialog(true));
             panel.Hits();
             panel.Hits();
             Assert.False(panel.DialogGO.activeSelf);
@@ -152,7 +151,6 @@ namespace TimeTrap.Tests
         public void InstantHintBonusNeedsANetwork()
         {
             GameButtonsPanel panel = LoadLevel("basement");
-            AppController.Instance.instantHintBonusPanelPrefab = Host.Prefab(() => HintLevel.BonusDialog(true));
             panel.Hits();
             panel.Hits();
             Host.Online = false;

@@ -1,7 +1,6 @@
 // A find level as its scene holds it: GameController (GameLogicFind), LevelCanvas with Items, "GuiPanel" (GameButtonsPanel,
 // GUIPanelResizer, the pop-up menu, the photo hint), the task TextPanel, DialogCanvas with "Dialog" (DialogResiser) and "Shop".
 using System.Collections.Generic;
-using System.Reflection;
 using EngineHost;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -87,8 +86,8 @@ namespace TimeTrap.Tests.Scenes
             Child<Image>(panel.photoHintBG, "Frame");
             Child<Image>(panel.photoHintBG, "Photo");
             panel.photoHintBG.SetActive(false);
-            Set(panel, "_btnHint", resizer.HintButton);
-            Set(panel, "prefabOval", Host.Prefab(() => new GameObject("Oval", typeof(Image))));
+            Inspector.Set(panel, "_btnHint", resizer.HintButton);
+            Inspector.Set(panel, "prefabOval", Host.Prefab(() => new GameObject("Oval", typeof(Image))));
 
             if (tutorial) Tutorial(panelGO);
 
@@ -199,22 +198,6 @@ namespace TimeTrap.Tests.Scenes
             return shop;
         }
 
-        /// <summary>The hint bonus dialog prefab (AppController.instantHintBonusPanelPrefab / photoHintBonusPanelPrefab).</summary>
-        public static GameObject BonusDialog(bool instantHint)
-        {
-            var dialog = new GameObject("HintBonusDialog");
-            dialog.AddComponent<Image>();
-            var manager = dialog.AddComponent<HintBonusPanelManager>();
-            manager.titleText = Child<Text>(dialog, "Title").gameObject;
-            manager.description1Text = Child<Text>(dialog, "Description").gameObject;
-            manager.iconImage = Child<Image>(dialog, "Icon").gameObject;
-            manager.iconSprites = new Sprite[13];
-            for (int i = 0; i < 13; i++) manager.iconSprites[i] = Resources.Load<Sprite>("Promo/icon" + i);
-            manager.showInstantHintBonusDialog = instantHint;
-            manager.showPhotoHintBonusDialog = !instantHint;
-            return dialog;
-        }
-
         private static GameObject Node(GameObject parent, string name)
         {
             var go = new GameObject(name);
@@ -236,8 +219,5 @@ namespace TimeTrap.Tests.Scenes
             if (click != null) button.onClick.AddListener(click);
             return go;
         }
-
-        private static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }
