@@ -19,7 +19,7 @@ namespace TimeTrap.Tests
             return GameButtonsPanel.Instance;
         }
 
-        private static float HintAlpha(GameButtonsPanel panel) => GameObject.Find("GuiPanel/Hint").GetComponent<Image>().color.a;
+        private static float HintAlpha() => GameObject.Find("GuiPanel/Hint").GetComponent<Image>().color.a;
 
         [Fact]
         public void HintLassoesAnActiveItemThenRecharges()
@@ -34,13 +34,13 @@ namespace TimeTrap.Tests
             Assert.Contains(find.activeItems, item => item.GetComponent<PickItem>().lassoGO == lasso);
             Assert.Equal(1, panel.countHint);
             Assert.Equal("00:30", panel.timer.text);
-            Assert.Equal(0f, HintAlpha(panel));
+            Assert.Equal(0f, HintAlpha());
             Host.Run(3.2f);
             Assert.Null(GameObject.Find("HintLasso"));
             Assert.Equal("00:27", panel.timer.text);
             Host.Run(30f);
             Assert.False(panel.timer.gameObject.activeSelf);
-            Assert.Equal(1f, HintAlpha(panel));
+            Assert.Equal(1f, HintAlpha());
             panel.Hits();
             Assert.Equal(2, panel.countHint);
         }
