@@ -59,9 +59,6 @@ namespace TimeTrap.Example
             audio.RotateSource = Child<AudioSource>(go, "RotateSource");
             app.DialogPrefab = Host.Prefab(DialogPrefab);
             app.RateDialogPrefab = Host.Prefab(RateDialogPrefab);
-            app.hintBonusPanelPrefab = Host.Prefab(() => HintBonusPrefab(false, false));
-            app.instantHintBonusPanelPrefab = Host.Prefab(() => HintBonusPrefab(true, false));
-            app.photoHintBonusPanelPrefab = Host.Prefab(() => HintBonusPrefab(false, true));
             return app;
         }
 
@@ -119,24 +116,6 @@ namespace TimeTrap.Example
             Child<Text>(ok.gameObject, "Text");
             ok.onClick.AddListener(manager.OkButton);
             manager.okButton = ok.gameObject;
-            return dialog;
-        }
-
-        /// <summary>The hint bonus dialog prefab: HintBonusPanelManager with its title, text, promo icon and Download, No and Close buttons.</summary>
-        public static GameObject HintBonusPrefab(bool instantHint, bool photoHint)
-        {
-            var dialog = new GameObject("HintBonusDialog");
-            dialog.AddComponent<Image>();
-            var manager = dialog.AddComponent<HintBonusPanelManager>();
-            manager.titleText = Child<Text>(dialog, "Title").gameObject;
-            manager.description1Text = Child<Text>(dialog, "Description").gameObject;
-            manager.iconImage = Child<Image>(dialog, "Icon").gameObject;
-            manager.iconSprites = Enumerable.Range(0, 13).Select(i => Resources.Load<Sprite>("Promo/icon" + i)).ToArray();
-            manager.showInstantHintBonusDialog = instantHint;
-            manager.showPhotoHintBonusDialog = photoHint;
-            Child<Button>(dialog, "Download").onClick.AddListener(manager.DownloadButton);
-            Child<Button>(dialog, "No").onClick.AddListener(manager.NoButton);
-            Child<Button>(dialog, "Close").onClick.AddListener(manager.CloseButton);
             return dialog;
         }
 

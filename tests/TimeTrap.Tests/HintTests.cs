@@ -19,6 +19,14 @@ namespace TimeTrap.Tests
             return GameButtonsPanel.Instance;
         }
 
+        /// <summary>AppController.instantHintBonusPanelPrefab: the hint bonus dialog set to grant the instant hint.</summary>
+        private static void InstantHintBonusPrefab() => AppController.Instance.instantHintBonusPanelPrefab = Host.Prefab(() =>
+        {
+            GameObject dialog = HintBonusPanel.Prefab();
+            dialog.GetComponent<HintBonusPanelManager>().showInstantHintBonusDialog = true;
+            return dialog;
+        });
+
         private static float HintAlpha() => GameObject.Find("GuiPanel/Hint").GetComponent<Image>().color.a;
 
         [Fact]
@@ -127,12 +135,13 @@ namespace TimeTrap.Tests
         public void FirstHintDuringCooldownFromLevelSixOffersTheInstantHintBonus()
         {
             GameButtonsPanel panel = LoadLevel("basement");
+            InstantHintBonusPrefab();
             panel.Hits();
             panel.Hits();
             Assert.False(panel.DialogGO.activeSelf);
             GameObject bonus = GameObject.Find("DialogCanvas/InstantHintBonusDialog");
             Assert.Equal("Just now! Download our new hit and get Instant Hint as a reward",
-                bonus.transform.Find("Description").GetComponent<Text>().text);
+                bonus.transform.Find("Description1").GetComponent<Text>().text);
 
             bonus.GetComponent<HintBonusPanelManager>().DownloadButton();
             Assert.Equal("market://details?id=com.zenvozo.hiddenobjectadventure.vampire", Host.OpenedUrls.Last());
@@ -151,6 +160,7 @@ namespace TimeTrap.Tests
         public void InstantHintBonusNeedsANetwork()
         {
             GameButtonsPanel panel = LoadLevel("basement");
+            InstantHintBonusPrefab();
             panel.Hits();
             panel.Hits();
             Host.Online = false;
