@@ -20,6 +20,7 @@ namespace TimeTrap.Example
         {
             Host.SetScenes(BuildList());
             Host.OnScene(Name, Build);
+            Host.OnScene("View1", () => StoryScreen());
         }
 
         public static void Build()
@@ -29,8 +30,10 @@ namespace TimeTrap.Example
             Canvas("DialogCanvas", 10);
             GameObject canvas = Canvas("Canvas", 0);
             Child<Text>(canvas, "Next");
+            StoryScreen();
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
             camera.AddComponent<Camera>();
+            camera.AddComponent<PremenuManager>();
             var events = new GameObject("EventSystem");
             events.AddComponent<EventSystem>();
             events.AddComponent<ExtendedStandaloneInputModule>();
@@ -55,7 +58,47 @@ namespace TimeTrap.Example
             audio.ClickSource = Child<AudioSource>(go, "ClickSource");
             audio.RotateSource = Child<AudioSource>(go, "RotateSource");
             app.DialogPrefab = Host.Prefab(DialogPrefab);
+            app.RateDialogPrefab = Host.Prefab(RateDialogPrefab);
             return app;
+        }
+
+        /// <summary>The story screen (start, level pre-script, final): a canvas holding the borders and "PresceneScriptCanvas" with SetupLoadscreenSceneManager and its prefabs, LoadSceneAnimationController and BorderResiser.</summary>
+        public static GameObject StoryScreen()
+        {
+            GameObject canvas = Canvas("PresceneCanvas", 5);
+            var script = new GameObject("PresceneScriptCanvas");
+            script.transform.SetParent(canvas.transform, false);
+            ((RectTransform)script.transform).pivot = new Vector2(0f, 1f);
+            var setup = script.AddComponent<SetupLoadscreenSceneManager>();
+            var animation = script.AddComponent<LoadSceneAnimationController>();
+            var borders = script.AddComponent<BorderResiser>();
+            borders.borders = new[] { Border(canvas, "BorderTop", 1f), Border(canvas, "BorderBottom", 0f) };
+            animation.activityIndicator = Child<Image>(canvas, "ActivityIndicator").gameObject;
+            animation.activityIndicator.SetActive(false);
+            setup.imagePrefab = Host.Prefab(() => StoryElement("Image", false));
+            setup.textPrefab = Host.Prefab(() => { var go = new GameObject("Text"); go.AddComponent<Text>(); go.AddComponent<LoadscreenImageAndTextManager>(); return go; });
+            setup.imageWithTextPrefab = Host.Prefab(() => StoryElement("ImageWithText", true));
+            return canvas;
+        }
+
+        private static GameObject StoryElement(string name, bool withText)
+        {
+            var go = new GameObject(name);
+            go.AddComponent<Image>();
+            var manager = go.AddComponent<LoadscreenImageAndTextManager>();
+            if (withText)
+                manager.textGO = Child<Text>(go, "Text").gameObject;
+            return go;
+        }
+
+        private static GameObject Border(GameObject canvas, string name, float anchorY)
+        {
+            var rect = (RectTransform)Child<Image>(canvas, name).transform;
+            rect.anchorMin = new Vector2(0f, anchorY);
+            rect.anchorMax = new Vector2(1f, anchorY);
+            rect.pivot = new Vector2(0.5f, anchorY);
+            rect.sizeDelta = Vector2.zero;
+            return rect.gameObject;
         }
 
         /// <summary>The alert dialog prefab: DialogPanelManager with its title, text and OK button.</summary>
@@ -63,7 +106,7 @@ namespace TimeTrap.Example
         {
             var dialog = new GameObject("Dialog");
             dialog.AddComponent<Image>();
-            dialog.AddComponent<CanvasGroup>();
+            dialog.AddComponent<CanvasGroup>().alpha = 0f;
             dialog.AddComponent<PanelFadeAnimationScript>();
             var manager = dialog.AddComponent<DialogPanelManager>();
             manager.titleText = Child<Text>(dialog, "Title").gameObject;
@@ -73,6 +116,32 @@ namespace TimeTrap.Example
             Child<Text>(ok.gameObject, "Text");
             ok.onClick.AddListener(manager.OkButton);
             manager.okButton = ok.gameObject;
+            return dialog;
+        }
+
+        /// <summary>The rate dialog prefab: RateResiser with its header, text, Rate and Later buttons.</summary>
+        public static GameObject RateDialogPrefab()
+        {
+            var dialog = new GameObject("RateDialog");
+            dialog.AddComponent<Image>();
+            dialog.AddComponent<CanvasGroup>().alpha = 0f;
+            dialog.AddComponent<PanelFadeAnimationScript>();
+            var rate = dialog.AddComponent<RateResiser>();
+            rate.Panel = Child<Image>(dialog, "Panel").gameObject;
+            rate.HeaderText = Child<Text>(rate.Panel, "Header").gameObject;
+            rate.TextRate = Child<Text>(rate.Panel, "Text").gameObject;
+            Button yes = Child<Button>(rate.Panel, "Rate"), later = Child<Button>(rate.Panel, "Later");
+            foreach (Button b in new[] { yes, later })
+            {
+                b.gameObject.AddComponent<Image>();
+                Child<Text>(b.gameObject, "Text");
+            }
+            ((RectTransform)yes.transform).anchoredPosition = new Vector2(-120f, -100f);
+            ((RectTransform)later.transform).anchoredPosition = new Vector2(120f, -100f);
+            yes.onClick.AddListener(rate.Rate);
+            later.onClick.AddListener(rate.CloseDialog);
+            rate.ButtonRate = yes.gameObject;
+            rate.ButtonRateLater = later.gameObject;
             return dialog;
         }
 
