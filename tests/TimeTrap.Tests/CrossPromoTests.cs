@@ -30,9 +30,10 @@ namespace TimeTrap.Tests
         }
 
         // The menu: promo dialog, gallery button at (118, 70), gallery (13 covers 250 wide 50 apart across the middle, Close at (1018, 600)).
-        private static void Menu()
+        private static void MenuWithPromo()
         {
-            GameObject dialogs = StartScene.Canvas("DialogCanvas", 10), menu = StartScene.Canvas("MenuCanvas", 0);
+            Menu.Build();
+            GameObject dialogs = GameObject.Find("DialogCanvas"), menu = GameObject.Find("MenuCanvas");
             PromoDialog(dialogs);
             var manager = new GameObject("CrossPromoManager").AddComponent<NewCrossPromoManager>();
             manager.dialogCanvas = dialogs;
@@ -63,14 +64,11 @@ namespace TimeTrap.Tests
             ShopDialog.Node(panel, "Title", new Vector2(0, 250), Vector2.one).AddComponent<Text>().gameObject.AddComponent<NewCrossPromoTopTextChanger>();
             ShopDialog.Button(panel, "Close", new Vector2(450, 280), manager.PressCloseButton);
             panel.SetActive(false);
-            var events = new GameObject("EventSystem");
-            events.AddComponent<EventSystem>();
-            events.AddComponent<ExtendedStandaloneInputModule>();
         }
 
         private static void OpenMenu()
         {
-            Host.OnScene("Menu", Menu);
+            Host.OnScene("Menu", MenuWithPromo);
             Boot();
             Host.LoadScene(1);
             Host.Frame(3);

@@ -12,36 +12,34 @@ namespace TimeTrap.Tests
     // J18: music and sound volumes, the volume sliders and the music fades.
     public class MusicTests : Game
     {
-        // The options' sliders (tracks x 368..768; sound "Slider01" at y 420, music "Slider02" at y 220): pointer enter calls SoundEnter/MusicEnter.
-        private static VolumController[] Sliders()
+        // The menu with the options' sliders (tracks x 368..768; sound "Slider01" at y 420, music "Slider02" at y 220): pointer enter calls SoundEnter/MusicEnter.
+        private static void MenuWithOptions()
         {
-            var sliders = new VolumController[2];
-            Host.Build(() =>
+            Menu.Build();
+            GameObject canvas = StartScene.Canvas("OptionsCanvas", 5);
+            for (int i = 0; i < 2; i++)
             {
-                GameObject canvas = StartScene.Canvas("OptionsCanvas", 5);
-                for (int i = 0; i < 2; i++)
-                {
-                    var knob = ShopDialog.Node(canvas, "Slider0" + (i + 1), new Vector2(0, 100 - 200 * i), new Vector2(40, 60));
-                    knob.AddComponent<Image>();
-                    var slider = sliders[i] = knob.AddComponent<VolumController>();
-                    slider.startPoint = ShopDialog.Node(canvas, "Start", new Vector2(-200, 100 - 200 * i), Vector2.zero);
-                    slider.finishPoint = ShopDialog.Node(canvas, "Finish", new Vector2(200, 100 - 200 * i), Vector2.zero);
-                    var enter = new EventTrigger.Entry { eventID = EventTriggerType.PointerEnter };
-                    enter.callback.AddListener(_ => { if (slider.name == "Slider01") slider.SoundEnter(); else slider.MusicEnter(); });
-                    knob.AddComponent<EventTrigger>().triggers.Add(enter);
-                }
-            });
-            Host.Frame();
-            return sliders;
+                var knob = ShopDialog.Node(canvas, "Slider0" + (i + 1), new Vector2(0, 100 - 200 * i), new Vector2(40, 60));
+                knob.AddComponent<Image>();
+                var slider = knob.AddComponent<VolumController>();
+                slider.startPoint = ShopDialog.Node(canvas, "Start", new Vector2(-200, 100 - 200 * i), Vector2.zero);
+                slider.finishPoint = ShopDialog.Node(canvas, "Finish", new Vector2(200, 100 - 200 * i), Vector2.zero);
+                var enter = new EventTrigger.Entry { eventID = EventTriggerType.PointerEnter };
+                enter.callback.AddListener(_ => { if (slider.name == "Slider01") slider.SoundEnter(); else slider.MusicEnter(); });
+                knob.AddComponent<EventTrigger>().triggers.Add(enter);
+            }
         }
+
+        public MusicTests() => Host.OnScene("Menu", MenuWithOptions);
 
         [Fact]
         public void DraggingTheMusicSliderSetsTheMusicVolumeSnappedNearTheEnds()
         {
             PlayerPrefs.SetFloat("MusicVolume", 0.2f);
             AppController app = Boot();
+            Host.LoadScene(1);
             Host.Run(2f);
-            VolumController music = Sliders()[1];
+            VolumController music = GameObject.Find("Slider02").GetComponent<VolumController>();
             Assert.Equal(448f, music.transform.position.x, 1);
 
             Host.Drag(new Vector2(448, 220), new Vector2(568, 220));
@@ -66,7 +64,6 @@ namespace TimeTrap.Tests
                 StartScene.Build();
                 foreach (AudioSource source in Object.FindObjectsOfType<AudioSource>()) source.clip = new AudioClip();
             });
-            Host.OnScene("Menu", () => StartScene.Child<SelectLevel>(StartScene.Canvas("MenuCanvas", 0), "lvl1").activityIndicator = new GameObject("Busy"));
             AppController app = Boot();
             AudioSource menu = app.AudioManager.MenuSource, level = app.AudioManager.BackgroundSource;
             Host.LoadScene(1);

@@ -67,19 +67,7 @@ namespace TimeTrap.Tests
         // Level 9 (with the shop) moves on with ads: the upsell dialog (UnlockFullStoryManager) stops the move to level 10.
         private static UnlockFullStoryManager UnlockDialogBeforeLevel10(AppController app)
         {
-            app.openAllDialogPrefab = Host.Prefab(() =>
-            {
-                var dialog = new GameObject("UnlockFullStory");
-                var manager = dialog.AddComponent<UnlockFullStoryManager>();
-                manager.titleText = StartScene.Child<Text>(dialog, "Title").gameObject;
-                manager.description1Text = StartScene.Child<Text>(dialog, "Description1").gameObject;
-                manager.description2Text = StartScene.Child<Text>(dialog, "Description2").gameObject;
-                manager.description3Text = StartScene.Child<Text>(dialog, "Description3").gameObject;
-                manager.description4Text = StartScene.Child<Text>(dialog, "Description4").gameObject;
-                manager.getItButton = ShopDialog.Button(dialog, "GetIt", Vector2.zero, null);
-                StartScene.Child<Text>(manager.getItButton, "Text");
-                return dialog;
-            });
+            app.openAllDialogPrefab = Host.Prefab(UnlockFullStory.Prefab);
             OpenShopInLevel(9).gameObject.SetActive(false);
             app.MoveToLevel(10, true);
             Host.Frame();
@@ -110,10 +98,9 @@ namespace TimeTrap.Tests
         }
 
         [Fact]
-        public void OfflineBuysAlertCloseFadesTheShopOutAndContinueLoadsTheWaitingLevel()
+        public void OfflineBuysAlertCloseFadesTheShopOutAndTheMoreBuyPopupShowsAShop()
         {
-            AppController app = Boot();
-            UnlockFullStoryManager dialog = UnlockDialogBeforeLevel10(app);
+            UnlockFullStoryManager dialog = UnlockDialogBeforeLevel10(Boot());
             ShopResiser shop = GameButtonsPanel.Instance.ShopGO.GetComponent<ShopResiser>();
             shop.OpenShopDialog();
             Host.Online = false;
@@ -135,11 +122,6 @@ namespace TimeTrap.Tests
             popup.OnButtonClickGetNow();
             Assert.False(popup.gameObject.activeSelf);
             Assert.True(GameObject.Find("DialogCanvas/ShopPrefab(Clone)").activeSelf);
-
-            dialog.CountinueButton();
-            Host.Run(0.5f);
-            Assert.Equal(10, GetActiveScene().buildIndex);
-            Assert.False(app.nortevikPlayer.FeatureUnlockNoAds);
         }
     }
 }

@@ -184,7 +184,7 @@ namespace TimeTrap.Tests.Scenes
             resiser.ButtonRestore = Button(shop, "ButtonRestore", resiser.ButtonRestorePressed);
             Child<Text>(resiser.ButtonRestore, "Text");
             resiser.ActivityIndicator = Child<Image>(shop, "ActivityIndicator").gameObject;
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < 6; i++)
             {
                 var item = Button(shop, "Item" + i, null).AddComponent<ShopItemResizer>();
                 item.IconImage = Child<Image>(item.gameObject, "Icon").gameObject;
