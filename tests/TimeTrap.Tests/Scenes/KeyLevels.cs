@@ -1,4 +1,5 @@
-// The key levels (J9) as their scenes hold them: the game controller, the level canvas, the in-level panel with the inventory, the end dialog.
+// The key levels (J9) as their scenes hold them: the game controller, the level canvas, the in-level panel (Scenes/GuiPanel) with the
+// inventory, the end dialog (Scenes/EndDialog).
 using System.Collections.Generic;
 using TimeTrap.Example;
 using UnityEngine;
@@ -22,13 +23,6 @@ namespace TimeTrap.Tests
             T c = StartScene.Child<T>(parent, name);
             c.transform.position = new Vector3(x, y);
             return c;
-        }
-
-        public static RectTransform Node(GameObject parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return (RectTransform)go.transform;
         }
 
         public static void On(GameObject go, EventTriggerType id, UnityEngine.Events.UnityAction<BaseEventData> call)
@@ -68,7 +62,7 @@ namespace TimeTrap.Tests
             for (int i = 1; i <= 3; i++)
             {
                 repo.slots.Add(Slot(canvas, "pos" + i, "", 300 * i, 450).gameObject);
-                RectTransform place = Node(canvas, "place" + i);
+                RectTransform place = Scenes.GuiPanel.Rect(canvas, "place" + i);
                 place.position = new Vector3(300 * i, 150);
                 var key = Put<Image>(place.gameObject, "Key" + i, 300 * i, 150).gameObject.AddComponent<TransformKeys>();
                 On(key.gameObject, EventTriggerType.PointerDown, key.OnMouseDown);
@@ -81,8 +75,8 @@ namespace TimeTrap.Tests
             sw.findText = Put<Text>(canvas, "TextPanel", 568, 600);
             sw.findText.gameObject.AddComponent<TextPanelWorker>();
             sw.time = Put<Text>(canvas, "Time", 1050, 600);
-            sw.redLeds = Node(canvas, "red").gameObject;
-            sw.greenLeds = Node(canvas, "green").gameObject;
+            sw.redLeds = Scenes.GuiPanel.Rect(canvas, "red").gameObject;
+            sw.greenLeds = Scenes.GuiPanel.Rect(canvas, "green").gameObject;
             sw.redLeds.SetActive(false);
             sw.greenLeds.SetActive(false);
             sw.dialogWin = Scenes.EndDialog.Build(StartScene.Canvas("DialogCanvas", 10)).gameObject;
@@ -100,39 +94,22 @@ namespace TimeTrap.Tests
 
             GameObject canvas = level.canvas = StartScene.Canvas("LevelCanvas", 0);
             StartScene.Child<ScrollRect>(canvas, "Scroll");
-            GameObject levelPanel = StartScene.Child<Image>(canvas, "Level").gameObject;
-            GameObject holder = Node(canvas, "holder").gameObject;
-            logic.score = StartScene.Child<Text>(holder, "Score");
-            logic.multi = StartScene.Child<Text>(holder, "Multi");
-            holder.SetActive(false);
-            logic.timerBar = StartScene.Child<Image>(canvas, "TimerBar");
+            GUIPanelResizer gui = Scenes.GuiPanel.Build(StartScene.Child<Image>(canvas, "Level").gameObject);
+            GameObject loading = Scenes.GuiPanel.Rect(gui.gameObject, "ActivityIndicator").gameObject;
+            loading.SetActive(false);
+            gui.GetComponent<GameButtonsPanel>().activityIndicator = loading;
+            Transform holder = gui.CentralPart.transform.Find("holder");
+            holder.position = new Vector3(568, 600);
+            logic.score = holder.Find("Score").GetComponent<Text>();
+            logic.multi = holder.Find("Multi").GetComponent<Text>();
+            logic.timerBar = holder.Find("TimerBar").GetComponent<Image>();
+            logic.scope = gui.ScopeButton.GetComponentInChildren<Text>();
+            logic.TextPanel = gui.TextPanel.GetComponentInChildren<TextPanelWorker>().gameObject;
             logic.black = StartScene.Child<Image>(canvas, "black").gameObject;
             logic.black.SetActive(false);
 
-            var gui = Node(StartScene.Canvas("GuiCanvas", 1), "GuiPanel");
-            gui.anchorMin = gui.pivot = Vector2.zero;
-            gui.anchorMax = Vector2.right;
-            var resizer = gui.gameObject.AddComponent<GUIPanelResizer>();
-            GameObject loading = Node(gui.gameObject, "ActivityIndicator").gameObject;
-            loading.SetActive(false);
-            gui.gameObject.AddComponent<GameButtonsPanel>().activityIndicator = loading;
-            resizer.LevelPanel = levelPanel;
-            foreach (string part in new[] { "LeftPart", "CentralPart", "RightPart" })
-                typeof(GUIPanelResizer).GetField(part).SetValue(resizer, Art(gui.gameObject, part));
-            ((RectTransform)resizer.RightPart.transform).anchorMin = ((RectTransform)resizer.RightPart.transform).anchorMax = Vector2.right;
-            resizer.ScopeButton = Art(gui.gameObject, "ScopeButton");
-            logic.scope = StartScene.Child<Text>(resizer.ScopeButton, "Text");
-            resizer.HintButton = Art(gui.gameObject, "HintButton");
-            StartScene.Child<Text>(resizer.HintButton, "timer");
-            GameObject task = Node(gui.gameObject, "TaskArea").gameObject;
-            var words = StartScene.Child<TextPanelWorker>(task, "TextPanel");
-            words.gameObject.AddComponent<Text>();
-            words.TextPrefab = EngineHost.Host.Prefab(Word);
-            resizer.TextPanel = logic.TextPanel = words.gameObject;
-
-            var repo = level.repo = StartScene.Child<RepositoryCatcher>(gui.gameObject, repoName);
-            ((RectTransform)repo.transform).pivot = Vector2.zero;
-            resizer.RepositoryPanel = repo.gameObject;
+            var repo = level.repo = gui.RepositoryPanel.GetComponent<RepositoryCatcher>();
+            repo.name = repoName;
             On(repo.gameObject, EventTriggerType.PointerDown, e => repo.OnMouseDown());
             On(repo.gameObject, EventTriggerType.PointerUp, e => repo.OnMouseUp());
             On(repo.gameObject, EventTriggerType.PointerEnter, e => repo.OnMouseEnter());
@@ -204,23 +181,6 @@ namespace TimeTrap.Tests
             Put<Image>(level.canvas, "light", 568, 300).color = Color.clear;
             level.controller.AddComponent<ThronLogic>().text = Put<Text>(level.canvas, "Objective", 568, 600);
             return level;
-        }
-
-        private static GameObject Art(GameObject parent, string name)
-        {
-            var image = StartScene.Child<Image>(parent, name);
-            image.sprite = Resources.Load<Sprite>("GUI/" + name);
-            return image.gameObject;
-        }
-
-        private static GameObject Word()
-        {
-            var word = new GameObject("Word");
-            var task = word.AddComponent<TaskObjectScript>();
-            task.TextObject = StartScene.Child<Text>(word, "Text").gameObject;
-            task.ButtonObject = StartScene.Child<Button>(word, "Button").gameObject;
-            task.HighlightObject = StartScene.Child<Image>(word, "Highlight").gameObject;
-            return word;
         }
     }
 }
