@@ -1,0 +1,161 @@
+using System.Collections.Generic;
+using System.Linq;
+using EngineHost;
+using TimeTrap.Example;
+using TimeTrap.Tests.Scenes;
+using timetrap.domain;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace TimeTrap.Tests
+{
+    public class DifferenceTests : Game
+    {
+        private const string Level = "difference01";
+        private const int BuildIndex = 25;
+
+        /// <summary>The spot-the-difference level as its scene holds it: two scrolled pictures with 14 differences each, named in pairs.</summary>
+        private static void BuildLevel()
+        {
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            new GameObject("CameraLeft").AddComponent<Camera>();
+            new GameObject("CameraRight").AddComponent<Camera>();
+            new GameObject("LanguageController").AddComponent<LanguageController>();
+            var gc = new GameObject("GameController");
+            var logic = gc.AddComponent<GameLogicDifference>();
+            var timer = gc.AddComponent<DifferenceTimer>();
+            var scroll = gc.AddComponent<ScrollToFinger>();
+            GameObject popUp = Host.Prefab(() => Sprite<Text>("AddToScore"));
+            logic.levelLeft = Picture("Left", 0, popUp, out scroll.levelLeft);
+            logic.levelRight = Picture("Right", Screen.width / 2f, popUp, out scroll.levelRight);
+            logic.firstElements = logic.levelRight.ToList();
+            scroll.levelLeft.onValueChanged.AddListener(_ => scroll.ScrollFingerLeft());
+            scroll.levelRight.onValueChanged.AddListener(_ => scroll.ScrollFingerRight());
+            logic.cycle = Host.Prefab(() => Sprite<Image>("cycle"));
+            logic.oval = Host.Prefab(() => Sprite<Image>("oval"));
+
+            GameObject gui = StartScene.Canvas("GUIPanelCanvas", 1);
+            logic.countDifferences = StartScene.Child<Text>(gui, "CountText");
+            logic.countDifferences.gameObject.AddComponent<TextPanelWorker>();
+            logic.countDifferences.rectTransform.anchoredPosition = new Vector2(0, -290);
+            var scorePanel = WinDialog.Node(gui, "ScorePanel");
+            ((RectTransform)scorePanel.transform).anchoredPosition = new Vector2(400, -290);
+            timer.score = StartScene.Child<Text>(scorePanel, "Score");
+            timer.multi = StartScene.Child<Text>(scorePanel, "Multi");
+            timer.timerProgresbar = StartScene.Child<Image>(scorePanel, "Timer");
+            scorePanel.SetActive(false);
+            logic.endScreen = WinDialog.Build(gui);
+
+            var events = new GameObject("EventSystem");
+            events.AddComponent<EventSystem>();
+            events.AddComponent<ExtendedStandaloneInputModule>();
+        }
+
+        private static GameObject Sprite<T>(string name) where T : Graphic
+        {
+            var go = new GameObject(name);
+            go.AddComponent<T>().raycastTarget = false;
+            return go;
+        }
+
+        private static List<GameObject> Picture(string side, float left, GameObject popUp, out ScrollRect scroll)
+        {
+            GameObject canvas = StartScene.Canvas("LevelCanvas" + side, 0);
+            var view = new Vector2(Screen.width / 2f, Screen.height);
+            ((RectTransform)canvas.transform).sizeDelta = view;
+            canvas.transform.position = new Vector3(left + view.x / 2, view.y / 2);
+            scroll = StartScene.Child<ScrollRect>(canvas, "Scroll");
+            scroll.gameObject.AddComponent<MouseOverControl>();
+            ((RectTransform)scroll.transform).sizeDelta = view;
+            Image background = StartScene.Child<Image>(scroll.gameObject, "Background");
+            background.gameObject.tag = side + "Background";
+            background.rectTransform.sizeDelta = new Vector2(view.x, 900);
+            scroll.content = background.rectTransform;
+            GameObject items = WinDialog.Node(background.gameObject, "Items");
+            items.tag = "Items";
+            ((RectTransform)items.transform).sizeDelta = background.rectTransform.sizeDelta;
+            var differences = new List<GameObject>();
+            for (int i = 0; i < 14; i++)
+            {
+                Image d = StartScene.Child<Image>(items, "diff" + i);
+                d.rectTransform.sizeDelta = new Vector2(40, 40);
+                d.rectTransform.anchoredPosition = new Vector2(-200 + i % 5 * 100, -150 + i / 5 * 150);
+                var pick = d.gameObject.AddComponent<PickDifference>();
+                pick.popUpScorePrefab = popUp;
+                var button = d.gameObject.AddComponent<Button>();
+                button.interactable = false;
+                button.onClick.AddListener(side == "Left" ? pick.PickDiffLeft : pick.PickDiffRight);
+                d.gameObject.SetActive(side == "Left");
+                differences.Add(d.gameObject);
+            }
+            return differences;
+        }
+
+        private static void TapOn(GameObject go) => Host.Tap(go.transform.position.x, go.transform.position.y);
+
+        private static GameLogicDifference LoadLevel()
+        {
+            Host.OnScene(Level, BuildLevel);
+            Boot();
+            Host.LoadScene(Level);
+            Host.Frame();
+            return GameLogicDifference.Instance;
+        }
+
+        [Fact]
+        public void FindingAllDifferencesOpensTheEndScreenAndWritesStars()
+        {
+            GameLogicDifference logic = LoadLevel();
+            Assert.Equal("14 differences", logic.countDifferences.text);
+            Assert.Equal(14, logic.selectedElementsLeft.Count);
+            Assert.All(logic.selectedElementsRight, d => Assert.True(d.activeSelf && d.GetComponent<Button>().interactable));
+
+            var left = GameObject.Find("LevelCanvasLeft/Scroll").GetComponent<ScrollRect>();
+            var right = GameObject.Find("LevelCanvasRight/Scroll").GetComponent<ScrollRect>();
+            Host.Drag(new Vector2(100, 600), new Vector2(100, 500));
+            Assert.NotEqual(0f, left.normalizedPosition.y);
+            Assert.Equal(left.normalizedPosition, right.normalizedPosition);
+
+            var pairs = logic.selectedElementsRight.Zip(logic.selectedElementsLeft).ToList();
+            for (int i = 0; i < pairs.Count; i++)
+            {
+                TapOn(i % 2 == 0 ? pairs[i].First : pairs[i].Second);
+                Assert.False(pairs[i].First.GetComponent<Button>().interactable || pairs[i].Second.GetComponent<Button>().interactable);
+            }
+            Host.Run(3f);
+
+            Assert.Equal(0, logic.countDiff);
+            Assert.True(logic.endScreen.activeSelf);
+            Assert.Equal(1000 * 105, AppController.Instance.ScoreValue);
+            Assert.Equal(3, AppController.GetStarsForLevel(BuildIndex));
+            Assert.Equal(3, PlayerPrefs.GetInt("starsCount"));
+            Assert.Equal(1, PlayerPrefs.GetInt(Level));
+        }
+
+        [Fact]
+        public void ThreeWrongTapsInTheWindowAfterTheFirstTakePoints()
+        {
+            GameLogicDifference logic = LoadLevel();
+            TapOn(logic.selectedElementsRight[0]);
+            TapOn(logic.selectedElementsRight[0]);
+            Assert.Equal(3000, AppController.Instance.ScoreValue);
+            Host.Run(3.5f);
+
+            Host.Tap(30, 600);
+            Host.Tap(300, 50);
+            Host.Tap(30, 600);
+            Host.Tap(30, 600);
+            Assert.Equal(3000, AppController.Instance.ScoreValue);
+            Assert.Equal(0, DifferenceTimer.Instance.countBlack);
+
+            Host.Tap(30, 600);
+            Assert.Equal(1000, AppController.Instance.ScoreValue);
+            Assert.Equal("Score: 1000", DifferenceTimer.Instance.score.text);
+            Assert.Equal(1, AppController.Instance.ScoreMultiplierValue);
+            Assert.Equal(1, DifferenceTimer.Instance.countBlack);
+            Assert.Equal(12, logic.countDiff);
+        }
+    }
+}
