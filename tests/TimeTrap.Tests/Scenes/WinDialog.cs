@@ -1,5 +1,5 @@
 // The level's end-of-level dialog as a scene holds it (inactive until the level ends): EndScreenController
-// with EndScreenResizer, the stars place, the score text, the stars counter and the end-screen tutorial panel.
+// with EndScreenResizer and its leaderboard rows, the stars place, the score text, the stars counter and the end-screen tutorial panel.
 using TimeTrap.Example;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,6 +15,14 @@ namespace TimeTrap.Tests.Scenes
             var end = dialog.AddComponent<EndScreenController>();
             var resizer = dialog.AddComponent<EndScreenResizer>();
             resizer.Leaderboard = Node(dialog, "Leaderboard");
+            var board = resizer.Leaderboard.AddComponent<LeaderboardsManager>();
+            for (int i = 0; i < 6; i++)
+            {
+                board.rankTexts.Add(StartScene.Child<Text>(resizer.Leaderboard, "Rank" + i));
+                board.nameTexts.Add(StartScene.Child<Text>(resizer.Leaderboard, "Name" + i));
+                board.scoreTexts.Add(StartScene.Child<Text>(resizer.Leaderboard, "Score" + i));
+                board.avatarImages.Add(StartScene.Child<RawImage>(resizer.Leaderboard, "Avatar" + i));
+            }
             resizer.Leaderboard.SetActive(false);
             end.placeStar = StartScene.Child<Image>(dialog, "Stars").gameObject;
             end.scores = StartScene.Child<Text>(dialog, "Score");

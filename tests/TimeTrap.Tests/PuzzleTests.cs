@@ -1,0 +1,127 @@
+using System.Collections.Generic;
+using System.Linq;
+using EngineHost;
+using TimeTrap.Example;
+using TimeTrap.Tests.Scenes;
+using timetrap.domain;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace TimeTrap.Tests
+{
+    public class PuzzleTests : Game
+    {
+        private const string Level = "office_011_pazzl";
+        private const int BuildIndex = 9;
+
+        /// <summary>The tile puzzle level as its scene holds it: a board "Items" of four square tiles "1".."4" that turn on a tap.</summary>
+        private static void BuildLevel()
+        {
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            new GameObject("LanguageController").AddComponent<LanguageController>();
+            var logic = new GameObject("GameController").AddComponent<GameLogicPuzzle>();
+
+            GameObject canvas = StartScene.Canvas("LevelCanvas", 0);
+            canvas.GetComponent<CanvasScaler>().referenceResolution = new Vector2(Screen.width, Screen.height);
+            var panel = (RectTransform)WinDialog.Node(canvas, "LevelPanel").transform;
+            panel.anchorMin = Vector2.zero;
+            panel.anchorMax = Vector2.one;
+            panel.sizeDelta = Vector2.zero;
+            logic.items = WinDialog.Node(panel.gameObject, "Items");
+            ((RectTransform)logic.items.transform).sizeDelta = new Vector2(400, 400);
+            logic.items.AddComponent<PuzzleResiser>();
+            for (int i = 0; i < 4; i++)
+            {
+                Image tile = StartScene.Child<Image>(logic.items, (i + 1).ToString());
+                tile.rectTransform.sizeDelta = new Vector2(200, 200);
+                tile.rectTransform.anchoredPosition = new Vector2(i % 2 * 200 - 100, i / 2 * 200 - 100);
+                tile.gameObject.AddComponent<CanvasGroup>();
+                var pick = tile.gameObject.AddComponent<PuzzlePick>();
+                tile.gameObject.AddComponent<Button>().onClick.AddListener(pick.PuzzlePush);
+                logic.allActiveItems.Add(tile.gameObject);
+            }
+
+            GameObject gui = StartScene.Canvas("GUIPanelCanvas", 1);
+            logic.findText = StartScene.Child<Text>(gui, "FindText");
+            logic.findText.gameObject.AddComponent<TextPanelWorker>();
+            logic.findText.rectTransform.anchoredPosition = new Vector2(0, -290);
+            GameObject clock = WinDialog.Node(gui, "Clock");
+            ((RectTransform)clock.transform).anchoredPosition = new Vector2(400, -290);
+            Inspector.Set(logic, "time", StartScene.Child<Text>(clock, "Time"));
+            clock.SetActive(false);
+            logic.dialogWin = WinDialog.Build(gui);
+
+            var events = new GameObject("EventSystem");
+            events.AddComponent<EventSystem>();
+            events.AddComponent<ExtendedStandaloneInputModule>();
+        }
+
+        private static GameLogicPuzzle LoadLevel()
+        {
+            Host.OnScene(Level, BuildLevel);
+            Boot();
+            Host.LoadScene(Level);
+            Host.Frame(2);
+            return GameLogicPuzzle.Instance;
+        }
+
+        /// <summary>Taps the tile and lets its turn finish.</summary>
+        private static void Turn(GameObject tile, int times = 1)
+        {
+            for (int i = 0; i < times; i++)
+            {
+                Host.Tap(tile.transform.position.x + 30, tile.transform.position.y - 20);
+                Host.Run(1f);
+            }
+        }
+
+        private static int TurnsToUpright(GameObject tile) => Mathf.RoundToInt(360 - tile.transform.eulerAngles.z) / 90 % 4;
+
+        [Fact]
+        public void TurningEveryTileUprightWinsTheLevelAndWritesStars()
+        {
+            GameLogicPuzzle logic = LoadLevel();
+            Assert.Equal("Solve the puzzle", logic.findText.text);
+            Assert.All(logic.allActiveItems, t => Assert.Contains(Mathf.RoundToInt(t.transform.eulerAngles.z), new[] { 90, 180, 270 }));
+            Assert.Equal(640, ((RectTransform)logic.items.transform).sizeDelta.y);
+
+            foreach (GameObject tile in logic.allActiveItems)
+                Turn(tile, TurnsToUpright(tile));
+
+            Assert.Equal("Well done!", logic.findText.text);
+            Assert.All(logic.allActiveItems, t => Assert.False(t.GetComponent<CanvasGroup>().blocksRaycasts));
+            Assert.False(logic.dialogWin.activeSelf);
+            int rateCount = AppController.Instance.PlayedLevelsRateCount;
+            Host.Run(2f);
+            Assert.True(logic.dialogWin.activeSelf);
+            Assert.Equal(rateCount + 1, AppController.Instance.PlayedLevelsRateCount);
+            Assert.Equal(3, AppController.GetStarsForLevel(BuildIndex));
+            Assert.Equal(3, PlayerPrefs.GetInt("starsCount"));
+        }
+
+        [Fact]
+        public void ATileCountsOnlyWhileItStandsUpright()
+        {
+            GameLogicPuzzle logic = LoadLevel();
+            GameObject first = logic.allActiveItems[0];
+            Turn(first, TurnsToUpright(first));
+            Assert.Equal(1, logic.puzzlesRot[0]);
+            Turn(first);
+            Assert.Equal(90, Mathf.RoundToInt(first.transform.eulerAngles.z));
+            Assert.Equal(0, logic.puzzlesRot[0]);
+
+            foreach (GameObject tile in logic.allActiveItems.Skip(1))
+                Turn(tile, TurnsToUpright(tile));
+            Host.Run(3f);
+            Assert.Equal(new[] { 0, 1, 1, 1 }, logic.puzzlesRot);
+            Assert.Equal("Solve the puzzle", logic.findText.text);
+            Assert.False(logic.dialogWin.activeSelf);
+            Assert.True(first.GetComponent<CanvasGroup>().blocksRaycasts);
+
+            Turn(first, 3);
+            Assert.Equal("Well done!", logic.findText.text);
+        }
+    }
+}
