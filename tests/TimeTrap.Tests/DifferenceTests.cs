@@ -81,7 +81,7 @@ namespace TimeTrap.Tests
             {
                 Image d = StartScene.Child<Image>(items, "diff" + i);
                 d.rectTransform.sizeDelta = new Vector2(40, 40);
-                d.rectTransform.anchoredPosition = new Vector2(-200 + i % 5 * 100, -150 + i / 5 * 150);
+                d.rectTransform.anchorMin = d.rectTransform.anchorMax = new Vector2(0.1f + i % 5 * 0.2f, 0.3f + i / 5 * 0.2f);
                 var pick = d.gameObject.AddComponent<PickDifference>();
                 pick.popUpScorePrefab = popUp;
                 var button = d.gameObject.AddComponent<Button>();
@@ -127,6 +127,10 @@ namespace TimeTrap.Tests
             Host.Run(3f);
 
             Assert.Equal(0, logic.countDiff);
+            Assert.Equal("Well done!", logic.countDifferences.text);
+            Assert.Equal(28, Object.FindObjectsOfType<Image>().Count(c => c.name.StartsWith("cycle")));
+            Transform gui = GameObject.Find("GUIPanelCanvas").transform;
+            Assert.Equal("+14000", gui.GetChild(gui.childCount - 1).GetComponent<Text>().text);
             Assert.True(logic.endScreen.activeSelf);
             Assert.Equal(1000 * 105, AppController.Instance.ScoreValue);
             Assert.Equal(3, AppController.GetStarsForLevel(BuildIndex));
