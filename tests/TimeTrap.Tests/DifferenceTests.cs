@@ -40,13 +40,13 @@ namespace TimeTrap.Tests
             logic.countDifferences = StartScene.Child<Text>(gui, "CountText");
             logic.countDifferences.gameObject.AddComponent<TextPanelWorker>();
             logic.countDifferences.rectTransform.anchoredPosition = new Vector2(0, -290);
-            var scorePanel = WinDialog.Node(gui, "ScorePanel");
+            var scorePanel = Node(gui, "ScorePanel");
             ((RectTransform)scorePanel.transform).anchoredPosition = new Vector2(400, -290);
             timer.score = StartScene.Child<Text>(scorePanel, "Score");
             timer.multi = StartScene.Child<Text>(scorePanel, "Multi");
             timer.timerProgresbar = StartScene.Child<Image>(scorePanel, "Timer");
             scorePanel.SetActive(false);
-            logic.endScreen = WinDialog.Build(gui);
+            logic.endScreen = EndDialog.Build(gui).gameObject;
 
             var events = new GameObject("EventSystem");
             events.AddComponent<EventSystem>();
@@ -73,7 +73,7 @@ namespace TimeTrap.Tests
             background.gameObject.tag = side + "Background";
             background.rectTransform.sizeDelta = new Vector2(view.x, 900);
             scroll.content = background.rectTransform;
-            GameObject items = WinDialog.Node(background.gameObject, "Items");
+            GameObject items = Node(background.gameObject, "Items");
             items.tag = "Items";
             ((RectTransform)items.transform).sizeDelta = background.rectTransform.sizeDelta;
             var differences = new List<GameObject>();
@@ -91,6 +91,13 @@ namespace TimeTrap.Tests
                 differences.Add(d.gameObject);
             }
             return differences;
+        }
+
+        private static GameObject Node(GameObject parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
         }
 
         private static void TapOn(GameObject go) => Host.Tap(go.transform.position.x, go.transform.position.y);

@@ -25,11 +25,11 @@ namespace TimeTrap.Tests
 
             GameObject canvas = StartScene.Canvas("LevelCanvas", 0);
             canvas.GetComponent<CanvasScaler>().referenceResolution = new Vector2(Screen.width, Screen.height);
-            var panel = (RectTransform)WinDialog.Node(canvas, "LevelPanel").transform;
+            var panel = (RectTransform)Node(canvas, "LevelPanel").transform;
             panel.anchorMin = Vector2.zero;
             panel.anchorMax = Vector2.one;
             panel.sizeDelta = Vector2.zero;
-            logic.items = WinDialog.Node(panel.gameObject, "Items");
+            logic.items = Node(panel.gameObject, "Items");
             ((RectTransform)logic.items.transform).sizeDelta = new Vector2(400, 400);
             logic.items.AddComponent<PuzzleResiser>();
             for (int i = 0; i < 4; i++)
@@ -47,15 +47,22 @@ namespace TimeTrap.Tests
             logic.findText = StartScene.Child<Text>(gui, "FindText");
             logic.findText.gameObject.AddComponent<TextPanelWorker>();
             logic.findText.rectTransform.anchoredPosition = new Vector2(0, -290);
-            GameObject clock = WinDialog.Node(gui, "Clock");
+            GameObject clock = Node(gui, "Clock");
             ((RectTransform)clock.transform).anchoredPosition = new Vector2(400, -290);
             Inspector.Set(logic, "time", StartScene.Child<Text>(clock, "Time"));
             clock.SetActive(false);
-            logic.dialogWin = WinDialog.Build(gui);
+            logic.dialogWin = EndDialog.Build(gui).gameObject;
 
             var events = new GameObject("EventSystem");
             events.AddComponent<EventSystem>();
             events.AddComponent<ExtendedStandaloneInputModule>();
+        }
+
+        private static GameObject Node(GameObject parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
         }
 
         private static GameLogicPuzzle LoadLevel()
