@@ -16,7 +16,8 @@ namespace TimeTrap.Tests
         private const string Level = "difference01";
         private const int BuildIndex = 25;
 
-        /// <summary>The spot-the-difference level as its scene holds it: two scrolled pictures with 14 differences each, named in pairs.</summary>
+        /// <summary>The spot-the-difference level as its scene holds it: two scrolled pictures with 14 differences each,
+        /// named in pairs, the GuiPanel fitted to both, and the end dialog on "GUIPanelCanvas", where the score pop-ups go.</summary>
         private static void BuildLevel()
         {
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
@@ -36,17 +37,14 @@ namespace TimeTrap.Tests
             logic.cycle = Host.Prefab(() => Sprite<Image>("cycle"));
             logic.oval = Host.Prefab(() => Sprite<Image>("oval"));
 
-            GameObject gui = StartScene.Canvas("GUIPanelCanvas", 1);
-            logic.countDifferences = StartScene.Child<Text>(gui, "CountText");
-            logic.countDifferences.gameObject.AddComponent<TextPanelWorker>();
-            logic.countDifferences.rectTransform.anchoredPosition = new Vector2(0, -290);
-            var scorePanel = Node(gui, "ScorePanel");
-            ((RectTransform)scorePanel.transform).anchoredPosition = new Vector2(400, -290);
-            timer.score = StartScene.Child<Text>(scorePanel, "Score");
-            timer.multi = StartScene.Child<Text>(scorePanel, "Multi");
-            timer.timerProgresbar = StartScene.Child<Image>(scorePanel, "Timer");
-            scorePanel.SetActive(false);
-            logic.endScreen = EndDialog.Build(gui).gameObject;
+            GUIPanelResizer gui = GuiPanel.Build(scroll.levelLeft.gameObject);
+            gui.SecondLevelPanel = scroll.levelRight.gameObject;
+            logic.countDifferences = gui.TextPanel.transform.Find("TextPanel").GetComponent<Text>();
+            Transform holder = gui.CentralPart.transform.Find("holder");
+            timer.score = holder.Find("Score").GetComponent<Text>();
+            timer.multi = holder.Find("Multi").GetComponent<Text>();
+            timer.timerProgresbar = holder.Find("TimerBar").GetComponent<Image>();
+            logic.endScreen = EndDialog.Build(StartScene.Canvas("GUIPanelCanvas", 2)).gameObject;
 
             var events = new GameObject("EventSystem");
             events.AddComponent<EventSystem>();
@@ -66,14 +64,13 @@ namespace TimeTrap.Tests
             var view = new Vector2(Screen.width / 2f, Screen.height);
             ((RectTransform)canvas.transform).sizeDelta = view;
             canvas.transform.position = new Vector3(left + view.x / 2, view.y / 2);
-            scroll = StartScene.Child<ScrollRect>(canvas, "Scroll");
+            scroll = GuiPanel.Stretch(GuiPanel.Rect(canvas, "Scroll")).gameObject.AddComponent<ScrollRect>();
             scroll.gameObject.AddComponent<MouseOverControl>();
-            ((RectTransform)scroll.transform).sizeDelta = view;
             Image background = StartScene.Child<Image>(scroll.gameObject, "Background");
             background.gameObject.tag = side + "Background";
-            background.rectTransform.sizeDelta = new Vector2(view.x, 900);
+            background.rectTransform.sizeDelta = new Vector2(view.x, 700);
             scroll.content = background.rectTransform;
-            GameObject items = Node(background.gameObject, "Items");
+            GameObject items = GuiPanel.Rect(background.gameObject, "Items").gameObject;
             items.tag = "Items";
             ((RectTransform)items.transform).sizeDelta = background.rectTransform.sizeDelta;
             var differences = new List<GameObject>();
@@ -81,7 +78,7 @@ namespace TimeTrap.Tests
             {
                 Image d = StartScene.Child<Image>(items, "diff" + i);
                 d.rectTransform.sizeDelta = new Vector2(40, 40);
-                d.rectTransform.anchorMin = d.rectTransform.anchorMax = new Vector2(0.1f + i % 5 * 0.2f, 0.3f + i / 5 * 0.2f);
+                d.rectTransform.anchorMin = d.rectTransform.anchorMax = new Vector2(0.1f + i % 5 * 0.2f, 0.35f + i / 5 * 0.15f);
                 var pick = d.gameObject.AddComponent<PickDifference>();
                 pick.popUpScorePrefab = popUp;
                 var button = d.gameObject.AddComponent<Button>();
@@ -91,13 +88,6 @@ namespace TimeTrap.Tests
                 differences.Add(d.gameObject);
             }
             return differences;
-        }
-
-        private static GameObject Node(GameObject parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
         }
 
         private static void TapOn(GameObject go) => Host.Tap(go.transform.position.x, go.transform.position.y);
@@ -121,7 +111,7 @@ namespace TimeTrap.Tests
 
             var left = GameObject.Find("LevelCanvasLeft/Scroll").GetComponent<ScrollRect>();
             var right = GameObject.Find("LevelCanvasRight/Scroll").GetComponent<ScrollRect>();
-            Host.Drag(new Vector2(100, 600), new Vector2(100, 500));
+            Host.Drag(new Vector2(100, 500), new Vector2(100, 600));
             Assert.NotEqual(0f, left.normalizedPosition.y);
             Assert.Equal(left.normalizedPosition, right.normalizedPosition);
 
@@ -154,14 +144,14 @@ namespace TimeTrap.Tests
             Assert.Equal(3000, AppController.Instance.ScoreValue);
             Host.Run(3.5f);
 
-            Host.Tap(30, 600);
+            Host.Tap(30, 610);
             Host.Tap(300, 50);
-            Host.Tap(30, 600);
-            Host.Tap(30, 600);
+            Host.Tap(30, 610);
+            Host.Tap(30, 610);
             Assert.Equal(3000, AppController.Instance.ScoreValue);
             Assert.Equal(0, DifferenceTimer.Instance.countBlack);
 
-            Host.Tap(30, 600);
+            Host.Tap(30, 610);
             Assert.Equal(1000, AppController.Instance.ScoreValue);
             Assert.Equal("Score: 1000", DifferenceTimer.Instance.score.text);
             Assert.Equal(1, AppController.Instance.ScoreMultiplierValue);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using EngineHost;
 using TimeTrap.Example;
@@ -16,7 +15,8 @@ namespace TimeTrap.Tests
         private const string Level = "office_011_pazzl";
         private const int BuildIndex = 9;
 
-        /// <summary>The tile puzzle level as its scene holds it: a board "Items" of four square tiles "1".."4" that turn on a tap.</summary>
+        /// <summary>The tile puzzle level as its scene holds it: a board "Items" of four square tiles "1".."4" that turn on a tap,
+        /// fitted above the GuiPanel; the win dialog on "DialogCanvas".</summary>
         private static void BuildLevel()
         {
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
@@ -25,11 +25,8 @@ namespace TimeTrap.Tests
 
             GameObject canvas = StartScene.Canvas("LevelCanvas", 0);
             canvas.GetComponent<CanvasScaler>().referenceResolution = new Vector2(Screen.width, Screen.height);
-            var panel = (RectTransform)Node(canvas, "LevelPanel").transform;
-            panel.anchorMin = Vector2.zero;
-            panel.anchorMax = Vector2.one;
-            panel.sizeDelta = Vector2.zero;
-            logic.items = Node(panel.gameObject, "Items");
+            RectTransform panel = GuiPanel.Stretch(GuiPanel.Rect(canvas, "LevelPanel"));
+            logic.items = GuiPanel.Rect(panel.gameObject, "Items").gameObject;
             ((RectTransform)logic.items.transform).sizeDelta = new Vector2(400, 400);
             logic.items.AddComponent<PuzzleResiser>();
             for (int i = 0; i < 4; i++)
@@ -43,26 +40,14 @@ namespace TimeTrap.Tests
                 logic.allActiveItems.Add(tile.gameObject);
             }
 
-            GameObject gui = StartScene.Canvas("GUIPanelCanvas", 1);
-            logic.findText = StartScene.Child<Text>(gui, "FindText");
-            logic.findText.gameObject.AddComponent<TextPanelWorker>();
-            logic.findText.rectTransform.anchoredPosition = new Vector2(0, -290);
-            GameObject clock = Node(gui, "Clock");
-            ((RectTransform)clock.transform).anchoredPosition = new Vector2(400, -290);
-            Inspector.Set(logic, "time", StartScene.Child<Text>(clock, "Time"));
-            clock.SetActive(false);
-            logic.dialogWin = EndDialog.Build(gui).gameObject;
+            GUIPanelResizer gui = GuiPanel.Build(panel.gameObject);
+            logic.findText = gui.TextPanel.transform.Find("TextPanel").GetComponent<Text>();
+            Inspector.Set(logic, "time", gui.CentralPart.transform.Find("holder/Score").GetComponent<Text>());
+            logic.dialogWin = EndDialog.Build(StartScene.Canvas("DialogCanvas", 10)).gameObject;
 
             var events = new GameObject("EventSystem");
             events.AddComponent<EventSystem>();
             events.AddComponent<ExtendedStandaloneInputModule>();
-        }
-
-        private static GameObject Node(GameObject parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
         }
 
         private static GameLogicPuzzle LoadLevel()
@@ -92,7 +77,10 @@ namespace TimeTrap.Tests
             GameLogicPuzzle logic = LoadLevel();
             Assert.Equal("Solve the puzzle", logic.findText.text);
             Assert.All(logic.allActiveItems, t => Assert.Contains(Mathf.RoundToInt(t.transform.eulerAngles.z), new[] { 90, 180, 270 }));
-            Assert.Equal(640, ((RectTransform)logic.items.transform).sizeDelta.y);
+            var board = (RectTransform)logic.items.transform;
+            float panelTop = ((RectTransform)board.parent).anchorMin.y;
+            Assert.True(panelTop > 0);
+            Assert.Equal(Screen.height * (1 - panelTop), board.sizeDelta.y, 2);
 
             foreach (GameObject tile in logic.allActiveItems)
                 Turn(tile, TurnsToUpright(tile));
