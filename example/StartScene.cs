@@ -59,6 +59,10 @@ namespace TimeTrap.Example
             audio.RotateSource = Child<AudioSource>(go, "RotateSource");
             app.DialogPrefab = Host.Prefab(DialogPrefab);
             app.RateDialogPrefab = Host.Prefab(RateDialogPrefab);
+            app.hintBonusPanelPrefab = Host.Prefab(() => HintBonusPanelPrefab(false, false));
+            app.instantHintBonusPanelPrefab = Host.Prefab(() => HintBonusPanelPrefab(true, false));
+            app.photoHintBonusPanelPrefab = Host.Prefab(() => HintBonusPanelPrefab(false, true));
+            app.openAllDialogPrefab = Host.Prefab(OpenAllDialogPrefab);
             return app;
         }
 
@@ -143,6 +147,49 @@ namespace TimeTrap.Example
             rate.ButtonRate = yes.gameObject;
             rate.ButtonRateLater = later.gameObject;
             return dialog;
+        }
+
+        /// <summary>The hint-bonus dialog prefab: HintBonusPanelManager with its texts, icon and buttons; set for the instant hint or the photo hint, or neither.</summary>
+        public static GameObject HintBonusPanelPrefab(bool instantHint, bool photoHint)
+        {
+            var dialog = new GameObject("HintBonusPanel");
+            dialog.AddComponent<Image>();
+            var manager = dialog.AddComponent<HintBonusPanelManager>();
+            manager.showInstantHintBonusDialog = instantHint;
+            manager.showPhotoHintBonusDialog = photoHint;
+            manager.titleText = Child<Text>(dialog, "Title").gameObject;
+            manager.description1Text = Child<Text>(dialog, "Description1").gameObject;
+            manager.iconImage = Child<Image>(dialog, "Icon").gameObject;
+            manager.iconSprites = Enumerable.Range(0, 13).Select(i => Resources.Load<Sprite>("Images/CrossPromo/icon" + i)).ToArray();
+            DialogButton(dialog, "Download").onClick.AddListener(manager.DownloadButton);
+            DialogButton(dialog, "Close").onClick.AddListener(manager.CloseButton);
+            return dialog;
+        }
+
+        /// <summary>The "Open All" offer prefab: UnlockFullStoryManager with its texts, Get-it and Continue buttons.</summary>
+        public static GameObject OpenAllDialogPrefab()
+        {
+            var dialog = new GameObject("UnlockFullStory");
+            dialog.AddComponent<Image>();
+            var manager = dialog.AddComponent<UnlockFullStoryManager>();
+            manager.titleText = Child<Text>(dialog, "Title").gameObject;
+            manager.description1Text = Child<Text>(dialog, "Description1").gameObject;
+            manager.description2Text = Child<Text>(dialog, "Description2").gameObject;
+            manager.description3Text = Child<Text>(dialog, "Description3").gameObject;
+            manager.description4Text = Child<Text>(dialog, "Description4").gameObject;
+            Button getIt = DialogButton(dialog, "GetIt");
+            getIt.onClick.AddListener(manager.GetItButton);
+            manager.getItButton = getIt.gameObject;
+            DialogButton(dialog, "Continue").onClick.AddListener(manager.CountinueButton);
+            return dialog;
+        }
+
+        private static Button DialogButton(GameObject parent, string name)
+        {
+            var button = Child<Button>(parent, name);
+            button.gameObject.AddComponent<Image>();
+            Child<Text>(button.gameObject, "Text");
+            return button;
         }
 
         public static GameObject Canvas(string name, int order)

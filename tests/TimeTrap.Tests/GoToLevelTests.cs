@@ -52,10 +52,7 @@ namespace TimeTrap.Tests
         private AppController BootWithDialogs()
         {
             Host.Log = log;
-            AppController app = Boot();
-            app.hintBonusPanelPrefab = Host.Prefab(HintBonusPanel.Prefab);
-            app.openAllDialogPrefab = Host.Prefab(UnlockFullStory.Prefab);
-            return app;
+            return Boot();
         }
 
         private static void Tap(string name)

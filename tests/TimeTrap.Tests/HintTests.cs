@@ -19,14 +19,6 @@ namespace TimeTrap.Tests
             return GameButtonsPanel.Instance;
         }
 
-        /// <summary>AppController.instantHintBonusPanelPrefab: the hint bonus dialog set to grant the instant hint.</summary>
-        private static void InstantHintBonusPrefab() => AppController.Instance.instantHintBonusPanelPrefab = Host.Prefab(() =>
-        {
-            GameObject dialog = HintBonusPanel.Prefab();
-            dialog.GetComponent<HintBonusPanelManager>().showInstantHintBonusDialog = true;
-            return dialog;
-        });
-
         private static float HintAlpha() => GameObject.Find("GuiPanel/Hint").GetComponent<Image>().color.a;
 
         [Fact]
@@ -135,7 +127,6 @@ namespace TimeTrap.Tests
         public void FirstHintDuringCooldownFromLevelSixOffersTheInstantHintBonus()
         {
             GameButtonsPanel panel = LoadLevel("basement");
-            InstantHintBonusPrefab();
             panel.Hits();
             panel.Hits();
             Assert.False(panel.DialogGO.activeSelf);
@@ -160,7 +151,6 @@ namespace TimeTrap.Tests
         public void InstantHintBonusNeedsANetwork()
         {
             GameButtonsPanel panel = LoadLevel("basement");
-            InstantHintBonusPrefab();
             panel.Hits();
             panel.Hits();
             Host.Online = false;

@@ -67,7 +67,6 @@ namespace TimeTrap.Tests
         // Level 9 (with the shop) moves on with ads: the upsell dialog (UnlockFullStoryManager) stops the move to level 10.
         private static UnlockFullStoryManager UnlockDialogBeforeLevel10(AppController app)
         {
-            app.openAllDialogPrefab = Host.Prefab(UnlockFullStory.Prefab);
             OpenShopInLevel(9).gameObject.SetActive(false);
             app.MoveToLevel(10, true);
             Host.Frame();
