@@ -19,7 +19,7 @@ namespace TimeTrap.Tests
             return GameButtonsPanel.Instance;
         }
 
-        private static float HintAlpha() => GameObject.Find("GuiPanel/Hint").GetComponent<Image>().color.a;
+        private static float HintAlpha() => GameObject.Find("RightPart/Hint").GetComponent<Image>().color.a;
 
         [Fact]
         public void HintLassoesAnActiveItemThenRecharges()
@@ -49,7 +49,7 @@ namespace TimeTrap.Tests
         public void PhotoHintShowsTheItemPictureForOnePreviewHint()
         {
             GameButtonsPanel panel = LoadLevel();
-            var words = GameObject.Find("GuiPanel/TaskPanel/TextPanel").GetComponentsInChildren<TaskObjectScript>();
+            var words = GameObject.Find("TaskPanel/TextPanel").GetComponentsInChildren<TaskObjectScript>();
             Assert.Equal(3, words.Length);
 
             panel.OnButtonClickScope();
@@ -57,8 +57,8 @@ namespace TimeTrap.Tests
             words[0].TaskTextPressed();
             Assert.All(words, w => Assert.False(w.HighlightImageScript.enabled));
             Assert.True(panel.photoHintBG.activeSelf);
-            Sprite picture = GameObject.Find("GuiPanel/PhotoHintBG/Photo").GetComponent<Image>().sprite;
-            Assert.Same(GameObject.Find("LevelCanvas/BG/Items/" + words[0].ItemName).GetComponent<Image>().sprite, picture);
+            Sprite picture = GameObject.Find("PhotoHintBG/Item").GetComponent<Image>().sprite;
+            Assert.Same(GameObject.Find("Items/" + words[0].ItemName).GetComponent<Image>().sprite, picture);
             Assert.Equal(2, AppController.Instance.nortevikPlayer.FeaturePreviewHint);
             Assert.Equal("2", GameLogicFind.Instance.scope.text);
             panel.CloseLight();

@@ -24,23 +24,40 @@ namespace TimeTrap.Tests.Scenes
 
         /// <summary>
         /// Items (first set: apple, key, key, lamp, pocket watch, old newspaper, magnifying glass: more words than the task
-        /// panel holds at once; second set: coin, cup; third: book), GameLogicFind and EndGame on "GameController".
+        /// panel holds at once; second set: coin, cup; third: book).
         /// </summary>
-        public static void BuildFind()
+        public static void BuildFind() =>
+            Build(false, new[] { "apple", "key", "key", "lamp", "pocket watch", "old newspaper", "magnifying glass" }, new[] { "coin", "cup" }, new[] { "book" });
+
+        /// <summary>A find level with these item sets (first, second, third): GameLogicFind, TransitionNext (off until the
+        /// level is done; with its Next arrow on a next-step level) and EndGame on "GameController".</summary>
+        public static GUIPanelResizer Build(bool nextArrow, params string[][] sets)
         {
             GameObject items = Level(out GUIPanelResizer gui, out GameObject dialogs);
-            string[] names = { "apple", "key", "key", "lamp", "pocket watch", "old newspaper", "magnifying glass", "coin", "cup", "book" };
-            List<GameObject> i = names.Select((n, k) => Item(items, n, n, .1f + k % 5 * .2f, k < 5 ? .8f : .65f)).ToList();
             var go = new GameObject("GameController");
             var logic = go.AddComponent<GameLogicFind>();
-            logic.allActiveItems.AddRange(i);
-            logic.firstElements.AddRange(i.GetRange(0, 7));
-            logic.secondElements.AddRange(i.GetRange(7, 2));
-            logic.thirdElements.Add(i[9]);
+            var lists = new[] { logic.firstElements, logic.secondElements, logic.thirdElements };
+            int k = 0;
+            for (int s = 0; s < sets.Length; s++)
+                foreach (string n in sets[s])
+                {
+                    GameObject item = Item(items, n, n, .1f + k % 5 * .2f, k++ < 5 ? .8f : .65f);
+                    logic.allActiveItems.Add(item);
+                    lists[s].Add(item);
+                }
             Wire(logic, gui, items);
-            go.AddComponent<TransitionNext>().enabled = false;
+            var next = go.AddComponent<TransitionNext>();
+            next.enabled = false;
+            next.findText = logic.TextPanel;
+            if (nextArrow)
+            {
+                next.button = GuiPanel.Art(items.transform.parent.gameObject, "NextArrow");
+                next.button.AddComponent<Button>();
+                next.button.SetActive(false);
+            }
             go.AddComponent<EndGame>().dialog = EndDialog.Build(dialogs).gameObject;
             Events();
+            return gui;
         }
 
         /// <summary>Two pairs (clock, vase: the second of each shows the "_copy" sprite) in the first set, one lone item, GameLogicFindPair on "GameController".</summary>
@@ -84,7 +101,8 @@ namespace TimeTrap.Tests.Scenes
             events.AddComponent<ExtendedStandaloneInputModule>();
         }
 
-        /// <summary>Camera, "LevelCanvas" (ZoomCanvas) with its scroll view, "BackgroundArt" and "Items", the GuiPanel, "DialogCanvas" and the LocalizationManager.</summary>
+        /// <summary>Camera, "LevelCanvas" (ZoomCanvas) with its scroll view, "BackgroundArt" and "Items", the GuiPanel with its
+        /// "DialogCanvas" and the LocalizationManager.</summary>
         private static GameObject Level(out GUIPanelResizer gui, out GameObject dialogs)
         {
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
@@ -100,7 +118,7 @@ namespace TimeTrap.Tests.Scenes
             GameObject items = GuiPanel.Stretch(GuiPanel.Rect(background, "Items")).gameObject;
 
             gui = GuiPanel.Build(view.gameObject);
-            dialogs = StartScene.Canvas("DialogCanvas", 10);
+            dialogs = GuiPanel.Dialogs(gui.GetComponent<GameButtonsPanel>());
             return items;
         }
 

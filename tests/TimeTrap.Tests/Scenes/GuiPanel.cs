@@ -1,4 +1,4 @@
-// Scene part: the in-level bottom panel "GuiPanel" (GameButtonsPanel, GUIPanelResizer) on its canvas, as a level holds it.
+// Scene part: the in-level bottom panel "GuiPanel" (GameButtonsPanel, GUIPanelResizer) on its canvas, and its dialogs, as a level holds them.
 using EngineHost;
 using TimeTrap.Example;
 using UnityEngine;
@@ -12,7 +12,8 @@ namespace TimeTrap.Tests.Scenes
         /// Builds "GUICanvas" with "GuiPanel": left, central and right parts, scope and hint buttons, the menu button,
         /// the popup menu (PopupMenuPanelResizer), "RepositoryPanel" (RepositoryCatcher), the task panel whose child
         /// "TextPanel" holds TextPanelWorker with its TextPrefab (TaskObjectScript), the score holder (inactive) and the
-        /// photo hint background. levelPanel is the level's scroll view (under a CanvasScaler) the panel fits.
+        /// photo hint background and the activity indicator (inactive). levelPanel is the level's scroll view (under a
+        /// CanvasScaler) the panel fits.
         /// </summary>
         public static GUIPanelResizer Build(GameObject levelPanel)
         {
@@ -35,11 +36,11 @@ namespace TimeTrap.Tests.Scenes
             StartScene.Child<Text>(resizer.ScopeButton, "Count");
             resizer.MenuButton = Art(resizer.LeftPart, "MenuButton");
             resizer.MenuButton.AddComponent<Button>().onClick.AddListener(buttons.Menu);
-            resizer.HintButton = Art(resizer.RightPart, "HintButton");
+            resizer.HintButton = Art(resizer.RightPart, "Hint");
             resizer.HintButton.AddComponent<Button>().onClick.AddListener(buttons.Hits);
             buttons.timer = StartScene.Child<Text>(resizer.HintButton, "timer");
             buttons.timer.gameObject.SetActive(false);
-            buttons.rewardImage = Art(resizer.HintButton, "reward");
+            buttons.rewardImage = Art(resizer.HintButton, "rewardImage");
             buttons.rewardImage.SetActive(false);
             Inspector.Set(buttons, "_btnHint", resizer.HintButton);
             resizer.TimerAnimation = Art(resizer.RightPart, "TimerAnimation");
@@ -67,7 +68,31 @@ namespace TimeTrap.Tests.Scenes
             Art(buttons.photoHintBG, "Item");
             buttons.photoHintBG.SetActive(false);
             Inspector.Set(buttons, "prefabOval", Host.Prefab(() => Art(null, "Oval")));
+            buttons.activityIndicator = Rect(gui, "ActivityIndicator").gameObject;
+            buttons.activityIndicator.SetActive(false);
             return resizer;
+        }
+
+        /// <summary>"DialogCanvas" with the panel's dialogs (inactive): the "Shop" (Scenes/ShopDialog), the recharge/video
+        /// "Dialog" (DialogResiser, OK at screen (468, 220)) and the "Wall"; returns the canvas.</summary>
+        public static GameObject Dialogs(GameButtonsPanel panel)
+        {
+            GameObject dialogs = StartScene.Canvas("DialogCanvas", 10);
+            panel.ShopGO = ShopDialog.Build(dialogs.transform).gameObject;
+            var dialog = panel.DialogGO = StartScene.Child<Image>(dialogs, "Dialog").gameObject;
+            dialog.AddComponent<CanvasGroup>();
+            dialog.AddComponent<PanelFadeAnimationScript>();
+            var resiser = dialog.AddComponent<DialogResiser>();
+            resiser.Text1 = StartScene.Child<Text>(dialog, "Text1").gameObject;
+            resiser.Text2 = StartScene.Child<Text>(dialog, "Text2").gameObject;
+            resiser.ButtonOk = ShopDialog.Button(dialog, "Ok", new Vector2(-100, -100), resiser.ButtonOkPressed);
+            resiser.ButtonCancel = ShopDialog.Button(dialog, "Cancel", new Vector2(100, -100), resiser.ButtonCancelPressed);
+            StartScene.Child<Text>(resiser.ButtonOk, "Text");
+            StartScene.Child<Text>(resiser.ButtonCancel, "Text");
+            panel.WallGO = StartScene.Child<Image>(dialogs, "Wall").gameObject;
+            dialog.SetActive(false);
+            panel.WallGO.SetActive(false);
+            return dialogs;
         }
 
         /// <summary>A task word: TaskObjectScript with its text, button and highlight.</summary>
