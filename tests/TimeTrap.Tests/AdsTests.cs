@@ -60,7 +60,7 @@ namespace TimeTrap.Tests
         public void RewardedVideoGivesThreePreviewHintsAndNoVideoAlerts()
         {
             AppController app = Boot();
-            LevelGui.Register(2);
+            FindLevel.RegisterGui(2);
             Host.LoadScene(2);
             Host.Frame();
             var dialog = GameButtonsPanel.Instance.DialogGO.GetComponent<DialogResiser>();

@@ -16,7 +16,7 @@ namespace TimeTrap.Tests
     {
         private static ShopResiser OpenShopInLevel(int buildIndex)
         {
-            LevelGui.Register(buildIndex);
+            FindLevel.RegisterGui(buildIndex);
             Host.LoadScene(buildIndex);
             Host.Frame();
             ShopResiser shop = GameButtonsPanel.Instance.ShopGO.GetComponent<ShopResiser>();

@@ -22,6 +22,10 @@ namespace TimeTrap.Tests.Scenes
             Host.OnScene(PairName, BuildPairs);
         }
 
+        /// <summary>Makes the level at this build index hold a level's frame (Level) with no game on "GameController".</summary>
+        public static void RegisterGui(int buildIndex) =>
+            Host.OnScene(StartScene.BuildList()[buildIndex], () => { Level(out _, out _); new GameObject("GameController"); Events(); });
+
         /// <summary>
         /// Items (first set: apple, key, key, lamp, pocket watch, old newspaper, magnifying glass: more words than the task
         /// panel holds at once; second set: coin, cup; third: book).
@@ -94,7 +98,7 @@ namespace TimeTrap.Tests.Scenes
         }
 
         /// <summary>The EventSystem, built after "GameController": the game logic reads a tap before the event system sends it.</summary>
-        private static void Events()
+        public static void Events()
         {
             var events = new GameObject("EventSystem");
             events.AddComponent<EventSystem>();
@@ -103,7 +107,7 @@ namespace TimeTrap.Tests.Scenes
 
         /// <summary>Camera, "LevelCanvas" (ZoomCanvas) with its scroll view, "BackgroundArt" and "Items", the GuiPanel with its
         /// "DialogCanvas" and the LocalizationManager.</summary>
-        private static GameObject Level(out GUIPanelResizer gui, out GameObject dialogs)
+        public static GameObject Level(out GUIPanelResizer gui, out GameObject dialogs)
         {
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
             camera.AddComponent<Camera>();
