@@ -5,7 +5,6 @@ using TimeTrap.Example;
 using TimeTrap.Tests.Scenes;
 using timetrap.domain;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -46,9 +45,7 @@ namespace TimeTrap.Tests
             timer.timerProgresbar = holder.Find("TimerBar").GetComponent<Image>();
             logic.endScreen = EndDialog.Build(StartScene.Canvas("GUIPanelCanvas", 2)).gameObject;
 
-            var events = new GameObject("EventSystem");
-            events.AddComponent<EventSystem>();
-            events.AddComponent<ExtendedStandaloneInputModule>();
+            FindLevel.Events();
         }
 
         private static GameObject Sprite<T>(string name) where T : Graphic

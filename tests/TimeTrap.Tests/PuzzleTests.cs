@@ -4,7 +4,6 @@ using TimeTrap.Example;
 using TimeTrap.Tests.Scenes;
 using timetrap.domain;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -45,9 +44,7 @@ namespace TimeTrap.Tests
             Inspector.Set(logic, "time", gui.CentralPart.transform.Find("holder/Score").GetComponent<Text>());
             logic.dialogWin = EndDialog.Build(StartScene.Canvas("DialogCanvas", 10)).gameObject;
 
-            var events = new GameObject("EventSystem");
-            events.AddComponent<EventSystem>();
-            events.AddComponent<ExtendedStandaloneInputModule>();
+            FindLevel.Events();
         }
 
         private static GameLogicPuzzle LoadLevel()

@@ -49,7 +49,7 @@ namespace TimeTrap.Tests.Scenes
                     logic.allActiveItems.Add(item);
                     lists[s].Add(item);
                 }
-            Wire(logic, gui, items);
+            Wire(logic, gui);
             var next = go.AddComponent<TransitionNext>();
             next.enabled = false;
             next.findText = logic.TextPanel;
@@ -78,11 +78,13 @@ namespace TimeTrap.Tests.Scenes
             logic.initOnStart = true;
             logic.allActiveItems.AddRange(i);
             logic.firstElements.AddRange(i.GetRange(0, 4));
-            Wire(logic, gui, items);
+            Wire(logic, gui);
             Events();
         }
 
-        private static void Wire(MonoBehaviour logic, GUIPanelResizer gui, GameObject items)
+        /// <summary>Wires the game logic (GameLogicFind/Pair) to the GuiPanel: score, multiplier, timer bar, scope, task text; and its
+        /// black screen (inactive) over the GUI canvas.</summary>
+        public static void Wire(MonoBehaviour logic, GUIPanelResizer gui)
         {
             dynamic l = logic;
             Transform holder = gui.CentralPart.transform.Find("holder");

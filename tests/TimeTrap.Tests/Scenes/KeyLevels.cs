@@ -44,9 +44,7 @@ namespace TimeTrap.Tests
 
         private static GameObject Controller()
         {
-            var events = new GameObject("EventSystem");
-            events.AddComponent<EventSystem>();
-            events.AddComponent<ExtendedStandaloneInputModule>();
+            Scenes.FindLevel.Events();
             var controller = new GameObject("GameController");
             controller.AddComponent<LocalizationManager>();
             return controller;
@@ -95,18 +93,8 @@ namespace TimeTrap.Tests
             GameObject canvas = level.canvas = StartScene.Canvas("LevelCanvas", 0);
             StartScene.Child<ScrollRect>(canvas, "Scroll");
             GUIPanelResizer gui = Scenes.GuiPanel.Build(StartScene.Child<Image>(canvas, "Level").gameObject);
-            GameObject loading = Scenes.GuiPanel.Rect(gui.gameObject, "ActivityIndicator").gameObject;
-            loading.SetActive(false);
-            gui.GetComponent<GameButtonsPanel>().activityIndicator = loading;
-            Transform holder = gui.CentralPart.transform.Find("holder");
-            holder.position = new Vector3(568, 600);
-            logic.score = holder.Find("Score").GetComponent<Text>();
-            logic.multi = holder.Find("Multi").GetComponent<Text>();
-            logic.timerBar = holder.Find("TimerBar").GetComponent<Image>();
-            logic.scope = gui.ScopeButton.GetComponentInChildren<Text>();
-            logic.TextPanel = gui.TextPanel.GetComponentInChildren<TextPanelWorker>().gameObject;
-            logic.black = StartScene.Child<Image>(canvas, "black").gameObject;
-            logic.black.SetActive(false);
+            Scenes.FindLevel.Wire(logic, gui);
+            gui.CentralPart.transform.Find("holder").position = new Vector3(568, 600);
 
             var repo = level.repo = gui.RepositoryPanel.GetComponent<RepositoryCatcher>();
             repo.name = repoName;

@@ -1,11 +1,9 @@
 // The "Menu" scene: level rows (StandRowManager, its level image "lvl<n>" and lock, and its items: two passes, stars, against the clock),
 // "lvl1" with SelectLevel's activity indicator, "SelectLevels" with its scrollbar, a MenuSliderView scrollbar, DialogCanvas, EventSystem.
 using System.Linq;
-using EngineHost;
 using timetrap.domain;
 using TimeTrap.Example;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace TimeTrap.Tests.Scenes
@@ -17,9 +15,7 @@ namespace TimeTrap.Tests.Scenes
         {
             new GameObject("LanguageController").AddComponent<LanguageController>();
             StartScene.Canvas("DialogCanvas", 10);
-            var events = new GameObject("EventSystem");
-            events.AddComponent<EventSystem>();
-            events.AddComponent<ExtendedStandaloneInputModule>();
+            FindLevel.Events();
             GameObject canvas = StartScene.Canvas("MenuCanvas", 0);
 
             var scroll = StartScene.Child<ScrollRect>(canvas, "SelectLevels");
