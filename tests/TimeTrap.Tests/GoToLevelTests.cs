@@ -20,23 +20,21 @@ namespace TimeTrap.Tests
                 Host.OnScene(AppController.GetLevelNameByIndex(n), Level);
         }
 
-        /// <summary>A level as OnSceneWasLoaded and GameButtonsPanel.Next see it.</summary>
+        /// <summary>A level as OnSceneWasLoaded and GameButtonsPanel.Next see it: the level frame (Scenes/FindLevel) with a
+        /// scrolled "LevelCanvas", its first screen's message, the zoom tip and the get-more-stars panel.</summary>
         internal static void Level()
         {
             new GameObject("LanguageController").AddComponent<LanguageController>();
-            StartScene.Canvas("DialogCanvas", 10);
+            FindLevel.Level(out GUIPanelResizer gui, out _);
             new GameObject("GameController");
-            GameObject level = StartScene.Canvas("LevelCanvas", 0);
+            GameObject level = gui.LevelPanel.transform.parent.gameObject;
             level.AddComponent<ScrollRect>();
-            StartScene.Child<Text>(Menu.Node(Menu.Node(level, "FirstScreen"), "Down"), "Message");
+            StartScene.Child<Text>(GuiPanel.Rect(GuiPanel.Rect(level, "FirstScreen").gameObject, "Down").gameObject, "Message");
             ZoomInfoPanel.Build(level);
-            GameObject gui = StartScene.Canvas("GuiCanvas", 5);
-            var panel = StartScene.Child<GameButtonsPanel>(gui, "GuiPanel");
-            panel.activityIndicator = Menu.Node(gui, "ActivityIndicator");
-            panel.activityIndicator.SetActive(false);
-            var stars = StartScene.Child<GetMoreStarsPanel>(gui, "GetMoreStars");
+            var stars = StartScene.Child<GetMoreStarsPanel>(StartScene.Canvas("GuiCanvas", 5), "GetMoreStars");
             stars.starsCountInfoText = Fading(stars.gameObject, "StarsCountInfo");
             stars.firstAchieveInfoText = Fading(stars.gameObject, "FirstAchieveInfo");
+            GameButtonsPanel panel = gui.GetComponent<GameButtonsPanel>();
             panel.GetMoreStarsGO = stars.gameObject;
             panel.GetMoreStarsGO.SetActive(false);
         }
@@ -71,11 +69,8 @@ namespace TimeTrap.Tests
             PlayerPrefs.SetInt("LastPlayedGameLevel", 23);
             PlayerPrefs.SetInt("starsCount", 10);
             PlayerPrefs.SetInt("FindGame3", 2);
-            Host.OnScene("Menu", () => Menu.Build(2, 22, 23));
             AppController app = BootWithDialogs();
-
-            app.MoveToLevel(1);
-            Host.Run(0.5f);
+            Menu.Open(app, 2, 22, 23);
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
             Assert.Equal("lvl22", app.nortevikPlayer.WhiteBox);
             Assert.Equal(22 / 54f, GameObject.Find("SelectLevels").GetComponent<ScrollRect>().horizontalScrollbar.value, 4);

@@ -29,10 +29,7 @@ namespace TimeTrap.Tests
             PlayerPrefs.SetInt("Stars_L3", 3);
             PlayerPrefs.SetInt("FindInTime4", 1);
             PlayerPrefs.SetFloat("MenuScrollBar", 0.4f);
-            Host.OnScene("Menu", () => Menu.Build(2, 3, 4));
-            AppController app = Boot();
-            app.MoveToLevel(1);
-            Host.Run(0.5f);
+            Menu.Open(Boot(), 2, 3, 4);
 
             Assert.True(Unlocked("lvl1") && Unlocked("lvl2") && Unlocked("lvl3"));
             Assert.False(Unlocked("lvl4") || Unlocked("fuse02-1"));
@@ -81,7 +78,7 @@ namespace TimeTrap.Tests
         private static void Collection()
         {
             GameObject canvas = StartScene.Canvas("EndScreen", 0);
-            GameObject content = Menu.Node(canvas, "Collection");
+            GameObject content = GuiPanel.Rect(canvas, "Collection").gameObject;
             StartScene.Child<Button>(canvas, "LeftButton");
             StartScene.Child<Button>(canvas, "RightButton");
             for (int i = 0; i < 3; i++)
@@ -89,7 +86,7 @@ namespace TimeTrap.Tests
                 var row = StartScene.Child<StandRowManager>(content, "Row" + i);
                 row.levelName = AppController.GetLevelNameByIndex(2 + i);
                 row.levelIndex = i;
-                row.split = Menu.Node(content, "Split" + i);
+                row.split = GuiPanel.Rect(content, "Split" + i).gameObject;
             }
         }
 

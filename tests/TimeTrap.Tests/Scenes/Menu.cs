@@ -1,6 +1,7 @@
 // The "Menu" scene: level rows (StandRowManager, its level image "lvl<n>" and lock, and its items: two passes, stars, against the clock),
 // "lvl1" with SelectLevel's activity indicator, "SelectLevels" with its scrollbar, a MenuSliderView scrollbar, DialogCanvas, EventSystem.
 using System.Linq;
+using EngineHost;
 using timetrap.domain;
 using TimeTrap.Example;
 using UnityEngine;
@@ -20,7 +21,7 @@ namespace TimeTrap.Tests.Scenes
 
             var scroll = StartScene.Child<ScrollRect>(canvas, "SelectLevels");
             scroll.horizontalScrollbar = StartScene.Child<Scrollbar>(scroll.gameObject, "Scrollbar");
-            GameObject content = Node(scroll.gameObject, "Content");
+            GameObject content = GuiPanel.Rect(scroll.gameObject, "Content").gameObject;
             scroll.content = (RectTransform)content.transform;
             StartScene.Child<Scrollbar>(canvas, "MenuSlider").gameObject.AddComponent<MenuSliderView>();
             GameObject indicator = StartScene.Child<Image>(canvas, "ActivityIndicator").gameObject;
@@ -61,7 +62,7 @@ namespace TimeTrap.Tests.Scenes
             item.CompletedStarsSprite = Resources.Load<Sprite>("Images/Menu/stars_completed");
             item.CompletedClockSprite = Resources.Load<Sprite>("Images/Menu/clock_completed");
             item.LockImage = Place(Child<Image>(button.gameObject, "Lock"), x, y).gameObject;
-            item.Particle = Node(button.gameObject, "Particle");
+            item.Particle = GuiPanel.Rect(button.gameObject, "Particle").gameObject;
             item.Particle.SetActive(false);
             return item;
         }
@@ -77,11 +78,12 @@ namespace TimeTrap.Tests.Scenes
             return component;
         }
 
-        public static GameObject Node(GameObject parent, string name)
+        /// <summary>Opens this menu, booted, as the game does: AppController.MoveToLevel(1).</summary>
+        public static void Open(AppController app, params int[] levels)
         {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
+            Host.OnScene("Menu", () => Build(levels));
+            app.MoveToLevel(1);
+            Host.Run(0.5f);
         }
 
         private static T Place<T>(T component, float x, float y) where T : Component
