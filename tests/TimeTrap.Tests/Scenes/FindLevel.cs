@@ -1,4 +1,5 @@
-// Scene: a find-the-items level and a find-pairs level, as their scenes hold them.
+// Scene: the frame every level holds (Level: camera, level canvas, GuiPanel and its dialogs), a find-the-items level and a
+// find-pairs level, as their scenes hold them.
 using System.Collections.Generic;
 using System.Linq;
 using EngineHost;
@@ -38,7 +39,7 @@ namespace TimeTrap.Tests.Scenes
         public static GUIPanelResizer Build(bool nextArrow, params string[][] sets)
         {
             GameObject items = Level(out GUIPanelResizer gui, out GameObject dialogs);
-            var go = new GameObject("GameController");
+            GameObject go = Controller();
             var logic = go.AddComponent<GameLogicFind>();
             var lists = new[] { logic.firstElements, logic.secondElements, logic.thirdElements };
             int k = 0;
@@ -73,7 +74,7 @@ namespace TimeTrap.Tests.Scenes
                 Item(items, "clock", "clock", .1f, .8f), Item(items, "vase", "vase", .3f, .8f), Item(items, "clock", "clock_copy", .5f, .8f),
                 Item(items, "vase", "vase_copy", .7f, .8f), Item(items, "cup", "cup", .9f, .8f)
             };
-            var go = new GameObject("GameController");
+            GameObject go = Controller();
             var logic = go.AddComponent<GameLogicFindPair>();
             logic.initOnStart = true;
             logic.allActiveItems.AddRange(i);
@@ -99,6 +100,14 @@ namespace TimeTrap.Tests.Scenes
             l.black.SetActive(false);
         }
 
+        /// <summary>"GameController" with the LocalizationManager.</summary>
+        public static GameObject Controller()
+        {
+            var go = new GameObject("GameController");
+            go.AddComponent<LocalizationManager>();
+            return go;
+        }
+
         /// <summary>The EventSystem, built after "GameController": the game logic reads a tap before the event system sends it.</summary>
         public static void Events()
         {
@@ -108,12 +117,11 @@ namespace TimeTrap.Tests.Scenes
         }
 
         /// <summary>Camera, "LevelCanvas" (ZoomCanvas) with its scroll view, "BackgroundArt" and "Items", the GuiPanel with its
-        /// "DialogCanvas" and the LocalizationManager.</summary>
+        /// "DialogCanvas".</summary>
         public static GameObject Level(out GUIPanelResizer gui, out GameObject dialogs)
         {
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
             camera.AddComponent<Camera>();
-            new GameObject("LocalizationManager").AddComponent<LocalizationManager>();
 
             GameObject canvas = StartScene.Canvas("LevelCanvas", 0);
             canvas.AddComponent<ZoomCanvas>();

@@ -1,5 +1,5 @@
-// The key levels (J9) as their scenes hold them: the game controller, the level canvas, the in-level panel (Scenes/GuiPanel) with the
-// inventory, the end dialog (Scenes/EndDialog).
+// The key levels (J9) as their scenes hold them: the game controller, the level frame (Scenes/FindLevel: level canvas,
+// in-level panel with the inventory, dialogs), the end dialog (Scenes/EndDialog).
 using System.Collections.Generic;
 using TimeTrap.Example;
 using UnityEngine;
@@ -45,9 +45,7 @@ namespace TimeTrap.Tests
         private static GameObject Controller()
         {
             Scenes.FindLevel.Events();
-            var controller = new GameObject("GameController");
-            controller.AddComponent<LocalizationManager>();
-            return controller;
+            return Scenes.FindLevel.Controller();
         }
 
         /// <summary>A switch level: keys Key1..Key3 (TransformKeys) each on its own place, the slots pos1..pos3, the switch
@@ -90,9 +88,8 @@ namespace TimeTrap.Tests
             var logic = level.logic = level.controller.AddComponent<GameLogicFind>();
             var end = level.controller.AddComponent<EndGame>();
 
-            GameObject canvas = level.canvas = StartScene.Canvas("LevelCanvas", 0);
-            StartScene.Child<ScrollRect>(canvas, "Scroll");
-            GUIPanelResizer gui = Scenes.GuiPanel.Build(StartScene.Child<Image>(canvas, "Level").gameObject);
+            Scenes.FindLevel.Level(out GUIPanelResizer gui, out GameObject dialogs);
+            level.canvas = gui.LevelPanel.transform.parent.gameObject;
             Scenes.FindLevel.Wire(logic, gui);
             gui.CentralPart.transform.Find("holder").position = new Vector3(568, 600);
 
@@ -114,7 +111,7 @@ namespace TimeTrap.Tests
                 repo.repoItems.Add(key.gameObject);
                 level.keys.Add(key.gameObject);
             }
-            end.dialog = level.dialog = Scenes.EndDialog.Build(StartScene.Canvas("DialogCanvas", 10)).gameObject;
+            end.dialog = level.dialog = Scenes.EndDialog.Build(dialogs).gameObject;
             return level;
         }
 
