@@ -42,24 +42,22 @@ namespace TimeTrap.Tests.Scenes
             board.gameObject.SetActive(false);
             resizer.Leaderboard = board.gameObject;
 
-            resizer.ButtonReplay = Button(dialog, "Replay").gameObject;
-            resizer.ButtonReplay.GetComponent<Button>().onClick.AddListener(end.Replay);
-            resizer.ButtonNext = Button(dialog, "Next").gameObject;
-            resizer.ButtonNext.GetComponent<Button>().onClick.AddListener(end.Next);
-            resizer.ButtonMenu = Button(dialog, "Menu").gameObject;
+            resizer.ButtonReplay = Button(dialog, "Replay", end.Replay);
+            resizer.ButtonNext = Button(dialog, "Next", end.Next);
+            resizer.ButtonMenu = Button(dialog, "Menu", null);
 
             GameObject stand = Child<ScrollRect>(dialog, "Stand").gameObject;
             GameObject content = Child<Image>(stand, "Content").gameObject;
             stand.GetComponent<ScrollRect>().content = (RectTransform)content.transform;
-            Button(dialog, "OpenStand").onClick.AddListener(() => end.OpenStand(stand));
-            Button(stand, "CloseStand").onClick.AddListener(() => end.CloseStand(stand));
-            Button(stand, "NextCollection").onClick.AddListener(() => end.NextCollection(content));
-            Button(stand, "PreviousCollection").onClick.AddListener(() => end.PreviousCollection(content));
+            Button(dialog, "OpenStand", () => end.OpenStand(stand));
+            Button(stand, "CloseStand", () => end.CloseStand(stand));
+            Button(stand, "NextCollection", () => end.NextCollection(content));
+            Button(stand, "PreviousCollection", () => end.PreviousCollection(content));
             stand.SetActive(false);
-            Button(dialog, "Help").onClick.AddListener(end.HelpButton);
+            Button(dialog, "Help", end.HelpButton);
 
             var info = Child<InfoPanelManager>(dialog, "InfoPanel");
-            Button(info.gameObject, "NextBubble").onClick.AddListener(info.NextBubble);
+            Button(info.gameObject, "NextBubble", info.NextBubble);
             for (int i = 0; i < 7; i++)
             {
                 GameObject bubble = Child<CanvasGroup>(info.gameObject, "Bubble" + i).gameObject;
@@ -81,11 +79,7 @@ namespace TimeTrap.Tests.Scenes
             return digit.gameObject;
         }
 
-        private static Button Button(GameObject parent, string name)
-        {
-            var button = Child<Button>(parent, name);
-            button.gameObject.AddComponent<Image>();
-            return button;
-        }
+        private static GameObject Button(GameObject parent, string name, UnityEngine.Events.UnityAction onClick) =>
+            ShopDialog.Button(parent, name, Vector2.zero, onClick);
     }
 }
