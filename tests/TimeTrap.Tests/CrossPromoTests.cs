@@ -47,12 +47,8 @@ namespace TimeTrap.Tests
             view.AddComponent<ScrollRect>().content = flow.scrollPanel = (RectTransform)ShopDialog.Node(view, "Content", Vector2.zero, Vector2.zero).transform;
             flow.center = (RectTransform)ShopDialog.Node(view, "Center", Vector2.zero, Vector2.zero).transform;
             flow.spacingBetweenButtons = 50;
-            var trigger = view.AddComponent<EventTrigger>();
-            foreach (var (type, action) in new (EventTriggerType, System.Action)[] { (EventTriggerType.BeginDrag, flow.StartDrag), (EventTriggerType.EndDrag, flow.EndDrug) })
-            {
-                trigger.triggers.Add(new EventTrigger.Entry { eventID = type });
-                trigger.triggers.Last().callback.AddListener(_ => action());
-            }
+            KeyLevels.On(view, EventTriggerType.BeginDrag, _ => flow.StartDrag());
+            KeyLevels.On(view, EventTriggerType.EndDrag, _ => flow.EndDrug());
             for (int i = 0; i < 13; i++)
             {
                 GameObject cover = null;

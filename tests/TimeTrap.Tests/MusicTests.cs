@@ -24,9 +24,7 @@ namespace TimeTrap.Tests
                 var slider = knob.AddComponent<VolumController>();
                 slider.startPoint = ShopDialog.Node(canvas, "Start", new Vector2(-200, 100 - 200 * i), Vector2.zero);
                 slider.finishPoint = ShopDialog.Node(canvas, "Finish", new Vector2(200, 100 - 200 * i), Vector2.zero);
-                var enter = new EventTrigger.Entry { eventID = EventTriggerType.PointerEnter };
-                enter.callback.AddListener(_ => { if (slider.name == "Slider01") slider.SoundEnter(); else slider.MusicEnter(); });
-                knob.AddComponent<EventTrigger>().triggers.Add(enter);
+                KeyLevels.On(knob, EventTriggerType.PointerEnter, _ => { if (slider.name == "Slider01") slider.SoundEnter(); else slider.MusicEnter(); });
             }
         }
 
