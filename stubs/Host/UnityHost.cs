@@ -69,15 +69,6 @@ namespace EngineHost
             float end = UnityEngine.Time.time + seconds;
             while (UnityEngine.Time.time < end - 1e-4f) Frame();
         }
-        /// <summary>Calls OnGUI on every live behaviour and returns the labels drawn.</summary>
-        public static List<string> DrawGUI()
-        {
-            GUILayout.labels.Clear();
-            Engine.OnGUI();
-            return GUILayout.labels.ToList();
-        }
-        /// <summary>Sends an application message (OnApplicationPause, OnApplicationFocus, OnApplicationQuit) to every live behaviour.</summary>
-        public static void SendApplicationMessage(string message, object arg = null) => Engine.SendToAll(message, arg);
 
         // Input.
         public static void PointerAt(float x, float y) => UnityEngine.Input.mouse = new Vector3(x, y, 0);
@@ -117,9 +108,7 @@ namespace EngineHost
             Release();
             Frame();
         }
-        public static void Touches(params Touch[] touches) => UnityEngine.Input.touches = touches;
         public static void Scroll(float amount) => UnityEngine.Input.scroll = amount;
-        public static bool MousePresent { set => UnityEngine.Input.mouseIsPresent = value; }
 
         // Screen and settings.
         public static void SetScreen(int width, int height, float dpi)
@@ -129,7 +118,6 @@ namespace EngineHost
         }
         public static SystemLanguage SystemLanguage { set => Application.language = value; }
         public static bool Online { set => Application.reachability = value ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
-        public static RuntimePlatform Platform { set => Application.platformValue = value; }
         public static string DataPath { set => Application.dataPathValue = value; }
         /// <summary>The file PlayerPrefs are read from and saved to (null: memory only).</summary>
         public static string PrefsFile { get => PlayerPrefs.file; set => PlayerPrefs.Open(value); }
