@@ -146,14 +146,4 @@ namespace DG.Tweening
             return t;
         }
     }
-
-    public static class TweenExtensions
-    {
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            if (t == null || !t.active) return;
-            if (complete) { if (!t.started) { t.started = true; t.Begin(); } t.Apply(t.loopType == LoopType.Incremental ? Math.Max(t.loops, 1) - 1 : 0, 1f); t.Complete(); }
-            else t.active = false;
-        }
-    }
 }

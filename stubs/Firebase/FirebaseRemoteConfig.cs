@@ -12,16 +12,6 @@ namespace Firebase.RemoteConfig
         internal ConfigValue(string text) { this.text = text; }
 
         public string StringValue => text ?? "";
-        public long LongValue => long.TryParse(StringValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out long v) ? v : 0L;
-        public double DoubleValue => double.TryParse(StringValue, NumberStyles.Float, CultureInfo.InvariantCulture, out double v) ? v : 0.0;
-        public bool BooleanValue
-        {
-            get
-            {
-                string s = StringValue.Trim().ToLowerInvariant();
-                return s == "1" || s == "true" || s == "t" || s == "yes" || s == "y" || s == "on";
-            }
-        }
     }
 
     public class ConfigInfo

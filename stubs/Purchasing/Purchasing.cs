@@ -131,7 +131,6 @@ namespace UnityEngine.Purchasing
         private readonly Product[] products;
         internal ProductCollection(Product[] products) { this.products = products; }
 
-        public Product[] all => products;
         public Product WithID(string id) => products.FirstOrDefault(p => p.definition.id == id);
     }
 

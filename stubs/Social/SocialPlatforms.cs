@@ -20,7 +20,6 @@ namespace UnityEngine.SocialPlatforms
 
     public interface IScore
     {
-        string leaderboardID { get; }
         long value { get; }
         string userID { get; }
         int rank { get; }
