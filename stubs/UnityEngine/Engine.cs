@@ -182,15 +182,5 @@ namespace UnityEngine
                 if (Time.time >= d.due) { toDestroy.Remove(d); if (!d.obj.destroyed) DestroyNow(d.obj); }
             SceneManagement.SceneManager.AfterFrame();
         }
-
-        internal static void OnGUI()
-        {
-            foreach (MonoBehaviour b in Behaviours()) if (Live(b)) Call(b, "OnGUI");
-        }
-
-        internal static void SendToAll(string message, object arg)
-        {
-            foreach (MonoBehaviour b in Behaviours()) if (Live(b)) Call(b, message, arg);
-        }
     }
 }

@@ -6,13 +6,9 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase
     {
-        public void RemoveAllListeners() => Clear();
-        protected abstract void Clear();
-
         // Instantiate copies a prefab's listeners (its Inspector wiring), pointed at the copied objects.
         internal UnityEventBase Copy(Func<object, object> map)
         {
@@ -30,8 +26,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        protected override void Clear() => listeners.Clear();
         internal override IEnumerable<Delegate> Listeners() => listeners;
         internal override void Add(Delegate d) => listeners.Add((UnityAction)d);
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
@@ -42,8 +36,6 @@ namespace UnityEngine.Events
     {
         private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
-        protected override void Clear() => listeners.Clear();
         internal override IEnumerable<Delegate> Listeners() => listeners;
         internal override void Add(Delegate d) => listeners.Add((UnityAction<T0>)d);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }

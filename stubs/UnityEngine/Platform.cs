@@ -1,4 +1,4 @@
-// Stand-in for Unity's platform services: Time, Input, Screen, Application, Debug, Handheld, the Android bridge and attributes.
+// Stand-in for Unity's platform services: Time, Input, Screen, Application, Debug, the Android bridge and attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,12 +11,8 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float smoothDeltaTime => deltaTime;
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float timeSinceLevelLoad => time - levelLoadTime;
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
         internal static float levelLoadTime;
@@ -42,11 +38,9 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -80,17 +74,13 @@ namespace UnityEngine
         private static string Button(string name) => name == "Fire1" ? "mouse0" : name;
         public static Vector3 mousePosition => mouse;
         public static bool mousePresent => mouseIsPresent;
-        public static bool touchSupported => true;
-        public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount => touches.Length;
         public static Touch GetTouch(int index) => touches[index];
         public static bool GetButton(string name) => held.Contains(Button(name));
         public static bool GetButtonDown(string name) => down.Contains(Button(name));
         public static bool GetButtonUp(string name) => up.Contains(Button(name));
-        public static bool GetMouseButton(int button) => held.Contains("mouse" + button);
         public static bool GetMouseButtonDown(int button) => down.Contains("mouse" + button);
         public static bool GetMouseButtonUp(int button) => up.Contains("mouse" + button);
-        public static bool GetKey(KeyCode key) => held.Contains(key.ToString());
         public static bool GetKeyDown(KeyCode key) => down.Contains(key.ToString());
         public static bool GetKeyUp(KeyCode key) => up.Contains(key.ToString());
         public static float GetAxis(string name) => name == "Mouse ScrollWheel" ? scroll : 0f;
@@ -113,8 +103,6 @@ namespace UnityEngine
         public static int height => h;
         public static float dpi => dpiValue;
         public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Landscape;
         public static Resolution currentResolution => new Resolution { width = w, height = h, refreshRate = 60 };
         public static Resolution[] resolutions => new[] { currentResolution };
         public static void SetResolution(int width, int height, bool fullscreen)
@@ -125,7 +113,6 @@ namespace UnityEngine
         }
     }
 
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian = 18, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
@@ -142,23 +129,15 @@ namespace UnityEngine
         public static NetworkReachability internetReachability => reachability;
         public static SystemLanguage systemLanguage => language;
         public static string identifier => "com.lanralio.timetrap2";
-        public static string bundleIdentifier => identifier;
-        public static string version => "1.4.1";
         public static string dataPath => dataPathValue;
-        public static string persistentDataPath => Path.GetTempPath();
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => platformValue == RuntimePlatform.Android || platformValue == RuntimePlatform.IPhonePlayer;
         public static int targetFrameRate { get; set; } = -1;
         public static int loadedLevel => SceneManagement.SceneManager.GetActiveScene().buildIndex;
-        public static string loadedLevelName => SceneManagement.SceneManager.GetActiveScene().name;
         public static void LoadLevel(int index) => SceneManagement.SceneManager.LoadScene(index);
-        public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
         public static void OpenURL(string url)
         {
             openedUrls.Add(url);
             Debug.Log("Application.OpenURL: " + url);
         }
-        public static void Quit() => Debug.Log("Application.Quit");
     }
 
     public static class Debug
@@ -166,31 +145,14 @@ namespace UnityEngine
         internal static TextWriter writer = Console.Out;
         public static bool isDebugBuild => false;
         public static void Log(object message) => writer?.WriteLine(message);
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => writer?.WriteLine("Warning: " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => writer?.WriteLine("Error: " + message);
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception e) => writer?.WriteLine("Exception: " + e);
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public class UnityException : Exception
     {
         public UnityException() { }
-        public UnityException(string message) : base(message) { }
-    }
-
-    public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
-
-    public static class Handheld
-    {
-        public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
-        public static void StartActivityIndicator() => Debug.Log("Handheld.StartActivityIndicator");
-        public static void StopActivityIndicator() => Debug.Log("Handheld.StopActivityIndicator");
-        public static void Vibrate() { }
     }
 
     // The Android bridge of a device with no other apps installed.
@@ -206,8 +168,6 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args) { }
         public T Get<T>(string fieldName) => fieldName.EndsWith("dpi") && typeof(T) == typeof(float) ? (T)(object)Screen.dpi : default(T);
         public T GetStatic<T>(string fieldName) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(fieldName) : default(T);
-        public T CallStatic<T>(string methodName, params object[] args) => default(T);
-        public void CallStatic(string methodName, params object[] args) { }
         public void Dispose() { }
     }
 
@@ -218,16 +178,7 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute(int minLines = 3, int maxLines = 3) { } }
     [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 }
 
 namespace UnityEngine.Serialization

@@ -11,9 +11,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => true;
-        public bool IsValid() => buildIndex >= 0;
-        public GameObject[] GetRootGameObjects() => Engine.objects.Where(g => !g.destroyed && g.transform.parent == null).ToArray();
     }
 
     public static class SceneManager
@@ -27,7 +24,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
         public static int sceneCountInBuildSettings => buildList.Count;
-        public static int sceneCount => 1;
         public static Scene GetActiveScene() => active;
 
         internal static void Reset()
@@ -41,16 +37,8 @@ namespace UnityEngine.SceneManagement
             sceneUnloaded = null;
         }
 
-        private static int IndexOf(string name) => buildList.IndexOf(name);
-
         public static void LoadScene(int index) => Request(index);
-        public static void LoadScene(string name) => Request(IndexOf(name), name);
-        public static void LoadScene(int index, LoadSceneMode mode) => Request(index);
-        public static void LoadScene(string name, LoadSceneMode mode) => Request(IndexOf(name), name);
         public static AsyncOperation LoadSceneAsync(int index) => RequestAsync(index);
-        public static AsyncOperation LoadSceneAsync(string name) => RequestAsync(IndexOf(name), name);
-        public static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode) => RequestAsync(index);
-        public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode) => RequestAsync(IndexOf(name), name);
 
         private static bool Request(int index, string name = null)
         {
@@ -107,10 +95,7 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         private int doneFrame = int.MaxValue;
-        public bool allowSceneActivation { get; set; } = true;
         public bool isDone => Time.frameCount >= doneFrame;
-        public float progress => isDone ? 1f : 0.5f;
-        public int priority { get; set; }
         internal void Finish() => doneFrame = Time.frameCount + 1;
     }
 }

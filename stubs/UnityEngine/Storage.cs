@@ -37,7 +37,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => values[key] = value;
         public static void SetString(string key, string value) => values[key] = value ?? "";
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
         public static void Save()
         {
@@ -53,7 +52,6 @@ namespace UnityEngine
         public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text ?? "");
     }
 
     public class Texture : Object
@@ -64,20 +62,13 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        private Color[] pixels; // made on the first SetPixel: blank art is white
         public Texture2D(int width, int height)
         {
             this.width = width;
             this.height = height;
         }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-        public Color GetPixel(int x, int y) => pixels == null ? Color.white : pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public Color GetPixelBilinear(float u, float v) => GetPixel((int)(u * width), (int)(v * height));
-        public void SetPixel(int x, int y, Color c) => (pixels ??= Enumerable.Repeat(Color.white, width * height).ToArray())[y * width + x] = c;
-        public void Apply() { }
+        public Color GetPixel(int x, int y) => Color.white;
     }
-
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public class Sprite : Object
     {
@@ -85,24 +76,17 @@ namespace UnityEngine
         public Rect rect { get; private set; }
         public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit => 100f;
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name ?? "" };
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot);
     }
 
     public class Font : Object
     {
         public Font() { }
-        public Font(string name) { this.name = name; }
     }
 
     public class AudioClip : Object
     {
-        public float length { get; set; } = 1f;
     }
-
-    public class Material : Object { }
-    public class Shader : Object { }
 
     public static class Resources
     {
@@ -117,7 +101,6 @@ namespace UnityEngine
         }
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type type)
         {
             string file = FindFile(path);
@@ -132,8 +115,6 @@ namespace UnityEngine
             asset.name = Path.GetFileName(path);
             return asset;
         }
-        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
-        public static void UnloadUnusedAssets() { }
     }
 
     // Blank art for pictures that are not in the repository.
@@ -154,7 +135,6 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint) => ToNode(obj)?.ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint }) ?? "";
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type) => FromNode(JsonNode.Parse(json), type);
-        public static void FromJsonOverwrite(string json, object target) => Fill(JsonNode.Parse(json).AsObject(), target);
 
         private static IEnumerable<FieldInfo> Fields(Type t) =>
             t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized);

@@ -30,8 +30,6 @@ namespace UnityEngine
             if (worldPositionStays) position = world;
             if (was != gameObject.activeInHierarchy) Engine.ActiveChanged(gameObject, !was);
         }
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentValue) if (t == p) return true; return false; }
         public Transform Find(string path)
         {
             Transform t = this;
@@ -42,8 +40,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) => Find(path);
-        public int GetSiblingIndex() => parentValue?.children.IndexOf(this) ?? 0;
         public void SetSiblingIndex(int index)
         {
             if (parentValue == null) return;
@@ -71,13 +67,7 @@ namespace UnityEngine
         }
         public void Rotate(Vector3 euler) => localEulerAngles = localEuler + euler;
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void Translate(Vector3 t) => position += t;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p) => p - position;
-        public Vector3 TransformPoint(Vector3 p) => position + p;
-        public Vector3 up => Vector3.up;
-        public Vector3 right => Vector3.right;
-        public Vector3 forward => Vector3.forward;
 
         internal virtual void CopyFrom(Transform t)
         {
@@ -108,7 +98,6 @@ namespace UnityEngine
             set { anchored = (Vector2)value - AnchorReference(); local.z = value.z; }
         }
         public Vector2 anchoredPosition { get => anchored; set => anchored = value; }
-        public Vector3 anchoredPosition3D { get => new Vector3(anchored.x, anchored.y, local.z); set { anchored = value; local.z = value.z; } }
         public Vector2 sizeDelta { get => size; set => size = value; }
         public Vector2 anchorMin { get => min; set => min = value; }
         public Vector2 anchorMax { get => max; set => max = value; }
@@ -142,14 +131,6 @@ namespace UnityEngine
                 anchored += Vector2.Scale(offset, pivotValue);
             }
         }
-        public void SetSizeWithCurrentAnchors(Axis axis, float value)
-        {
-            Vector2 parentSize = parent is RectTransform p ? p.rect.size : Vector2.zero;
-            int i = (int)axis;
-            Vector2 s = size;
-            s[i] = value - parentSize[i] * (max[i] - min[i]);
-            size = s;
-        }
         public void GetWorldCorners(Vector3[] corners)
         {
             Rect r = rect;
@@ -158,14 +139,6 @@ namespace UnityEngine
             corners[1] = p + new Vector3(r.xMin, r.yMax);
             corners[2] = p + new Vector3(r.xMax, r.yMax);
             corners[3] = p + new Vector3(r.xMax, r.yMin);
-        }
-        public void GetLocalCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = new Vector3(r.xMin, r.yMin);
-            corners[1] = new Vector3(r.xMin, r.yMax);
-            corners[2] = new Vector3(r.xMax, r.yMax);
-            corners[3] = new Vector3(r.xMax, r.yMin);
         }
 
         internal override void CopyFrom(Transform t)
@@ -178,8 +151,5 @@ namespace UnityEngine
             max = r.max;
             pivotValue = r.pivotValue;
         }
-
-        public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
     }
 }
