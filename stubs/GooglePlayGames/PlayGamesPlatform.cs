@@ -6,16 +6,14 @@ using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames.BasicApi
 {
-    public enum LeaderboardStart { TopScores = 1, PlayerCentered = 2 }
+    public enum LeaderboardStart { PlayerCentered = 2 }
 
     public enum LeaderboardCollection { Public = 1 }
 
-    public enum LeaderboardTimeSpan { Daily = 1, Weekly = 2, AllTime = 3 }
+    public enum LeaderboardTimeSpan { AllTime = 3 }
 
     public class LeaderboardScoreData
     {
-        public string Id { get; internal set; }
-        public bool Valid { get; internal set; }
         public IScore PlayerScore { get; internal set; }
         public IScore[] Scores { get; internal set; }
     }
@@ -53,8 +51,6 @@ namespace GooglePlayGames
                 rows = board.Take(rowCount).ToArray();
             var data = new LeaderboardScoreData
             {
-                Id = leaderboardId,
-                Valid = user.authenticated,
                 PlayerScore = mine >= 0 ? board[mine] : null,
                 Scores = rows
             };

@@ -28,7 +28,6 @@ namespace EngineHost
             Screen.SetResolution(1136, 640, true);
             Screen.dpiValue = 326f;
             GUILayout.labels.Clear();
-            UnityEngine.EventSystems.EventSystem.current = null;
             SdkState.Reset();
             FrameTime = 1f / 30f;
         }

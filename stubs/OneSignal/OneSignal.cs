@@ -3,11 +3,9 @@ using UnityEngine;
 
 public class OneSignal
 {
-    public enum OSInFocusDisplayOption { None, InAppAlert, Notification }
+    public enum OSInFocusDisplayOption { InAppAlert, Notification }
 
     public delegate void NotificationOpened(OSNotificationOpenedResult result);
-
-    private static NotificationOpened notificationOpened;
 
     public static OSInFocusDisplayOption inFocusDisplayType { get; set; } = OSInFocusDisplayOption.InAppAlert;
 
@@ -19,7 +17,6 @@ public class OneSignal
 
     internal static void ResetAll()
     {
-        notificationOpened = null;
         inFocusDisplayType = OSInFocusDisplayOption.InAppAlert;
     }
 
@@ -27,7 +24,6 @@ public class OneSignal
     {
         public UnityBuilder HandleNotificationOpened(NotificationOpened handler)
         {
-            notificationOpened = handler;
             return this;
         }
 

@@ -35,7 +35,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
@@ -45,11 +44,10 @@ namespace UnityEngine.EventSystems
         public GameObject pointerPress { get; set; }
         public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public GameObject pointerCurrentRaycast { get; set; }
         public List<GameObject> hovered { get; set; } = new List<GameObject>();
     }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, BeginDrag, EndDrag }
 
     public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler
     {
@@ -107,9 +105,7 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get; set; }
         public int pixelDragThreshold { get; set; } = 10;
-        protected override void OnEnable() { current = this; }
         public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
         public bool IsPointerOverGameObject(int pointerId) => GetComponent<PointerInputModule>()?.Hovered(pointerId) ?? false;
         private void Update() => GetComponent<BaseInputModule>()?.Process();
@@ -155,7 +151,7 @@ namespace UnityEngine.EventSystems
         {
             if (!m_PointerData.TryGetValue(id, out data) && create)
             {
-                data = new PointerEventData(eventSystem) { pointerId = id };
+                data = new PointerEventData(eventSystem);
                 m_PointerData[id] = data;
                 return true;
             }
@@ -179,7 +175,6 @@ namespace UnityEngine.EventSystems
             data.position = position;
             List<GameObject> hits = EventSystem.RaycastAll(position);
             GameObject top = hits.FirstOrDefault();
-            data.pointerCurrentRaycast = top;
             if (top != data.pointerEnter)
             {
                 ExecuteEvents.ExecuteHierarchy<IPointerExitHandler>(data.pointerEnter, data, (h, e) => h.OnPointerExit((PointerEventData)e));

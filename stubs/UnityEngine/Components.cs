@@ -30,8 +30,7 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool isPlaying { get; private set; }
-        public AudioClip lastPlayed { get; private set; }
-        public void Play() { isPlaying = clip != null; lastPlayed = clip; }
+        public void Play() { isPlaying = clip != null; }
         public void Stop() => isPlaying = false;
     }
 

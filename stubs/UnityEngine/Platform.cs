@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float unscaledTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
-        internal static float levelLoadTime;
 
         internal static void Advance(float dt)
         {
@@ -28,13 +27,13 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = levelLoadTime = 0f;
+            deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
             frameCount = 0;
             timeScale = 1f;
         }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {
@@ -86,13 +85,12 @@ namespace UnityEngine
         public static float GetAxis(string name) => name == "Mouse ScrollWheel" ? scroll : 0f;
     }
 
-    public enum KeyCode { None, Backspace, Tab, Return, Escape, Space, Menu, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Mouse0, Mouse1 }
+    public enum KeyCode { Escape, X, Z }
 
     public struct Resolution
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     public static class Screen
@@ -103,7 +101,7 @@ namespace UnityEngine
         public static int height => h;
         public static float dpi => dpiValue;
         public static bool fullScreen { get; set; } = true;
-        public static Resolution currentResolution => new Resolution { width = w, height = h, refreshRate = 60 };
+        public static Resolution currentResolution => new Resolution { width = w, height = h };
         public static Resolution[] resolutions => new[] { currentResolution };
         public static void SetResolution(int width, int height, bool fullscreen)
         {
@@ -113,9 +111,9 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian = 18, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsEditor = 7, Android = 11 }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+    public enum SystemLanguage { English, German }
 
     public static class Application
     {

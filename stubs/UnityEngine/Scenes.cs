@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
@@ -77,7 +77,6 @@ namespace UnityEngine.SceneManagement
                 if (!go.destroyed && go.transform.parent == null && !go.dontDestroy) Engine.DestroyNow(go);
             if (old.buildIndex >= 0) sceneUnloaded?.Invoke(old);
             active = new Scene { name = buildList[index], buildIndex = index };
-            Time.levelLoadTime = Time.time;
             var created = new List<GameObject>();
             int before = Engine.objects.Count;
             Engine.loading++;
