@@ -13,7 +13,6 @@ namespace UnityEngine
         internal bool isPrefab;
         private readonly RectTransform rect;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
