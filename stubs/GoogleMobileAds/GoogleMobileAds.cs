@@ -12,13 +12,8 @@ namespace GoogleMobileAds.Api
 
     public class AdRequest
     {
-        public List<string> TestDevices { get; }
-        public HashSet<string> Keywords { get; }
-
         private AdRequest(Builder builder)
         {
-            TestDevices = new List<string>(builder.TestDevices);
-            Keywords = new HashSet<string>(builder.Keywords);
         }
 
         public class Builder

@@ -27,7 +27,6 @@ namespace EngineHost
             Application.dataPathValue = Path.Combine(AppContext.BaseDirectory, "Assets");
             Screen.SetResolution(1136, 640, true);
             Screen.dpiValue = 326f;
-            GUILayout.labels.Clear();
             SdkState.Reset();
             FrameTime = 1f / 30f;
         }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.SocialPlatforms: the interfaces the game uses and a local platform that keeps a signed-in player, scores and achievements in memory.
+// Stand-in for UnityEngine.SocialPlatforms: the interfaces the game uses and a local platform that keeps a signed-in player and scores in memory.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,13 +39,11 @@ namespace UnityEngine.SocialPlatforms
     {
         internal static Impl.LocalUser user = new Impl.LocalUser();
         internal static readonly Dictionary<string, long> bestScores = new Dictionary<string, long>();
-        internal static readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
 
         internal static void ResetAll()
         {
             user = new Impl.LocalUser();
             bestScores.Clear();
-            achievements.Clear();
             Social.ResetAll();
         }
 
@@ -62,7 +60,6 @@ namespace UnityEngine.SocialPlatforms
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             bool ok = user.authenticated;
-            if (ok) achievements[achievementID] = Math.Max(progress, achievements.TryGetValue(achievementID, out double p) ? p : 0.0);
             Debug.Log("Social: ReportProgress(" + achievementID + ", " + progress + ") -> " + (ok ? "ok" : "failed, not signed in"));
             SdkState.Later(() => callback?.Invoke(ok));
         }

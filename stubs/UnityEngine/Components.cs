@@ -1,6 +1,5 @@
 // Stand-in for Unity's built-in components: Camera, Canvas, CanvasGroup, AudioSource, Animator; plus RectTransformUtility and GUILayout.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -36,8 +35,7 @@ namespace UnityEngine
 
     public sealed class Animator : Behaviour
     {
-        internal readonly List<string> triggers = new List<string>();
-        public void SetTrigger(string name) => triggers.Add(name);
+        public void SetTrigger(string name) { }
     }
 
     public static class RectTransformUtility
@@ -66,7 +64,6 @@ namespace UnityEngine
 
     public static class GUILayout
     {
-        internal static readonly List<string> labels = new List<string>();
-        public static void Label(string text, params GUILayoutOption[] options) => labels.Add(text);
+        public static void Label(string text, params GUILayoutOption[] options) { }
     }
 }
