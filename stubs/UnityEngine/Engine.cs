@@ -22,7 +22,7 @@ namespace UnityEngine
         {
             internal MonoBehaviour owner;
             internal string method;
-            internal float due, repeat;
+            internal float due;
         }
 
         internal static void Reset()
@@ -166,7 +166,7 @@ namespace UnityEngine
             foreach (Invocation i in invokes.ToArray())
             {
                 if (!invokes.Contains(i) || Time.time < i.due) continue;
-                if (i.repeat > 0) i.due += i.repeat; else invokes.Remove(i);
+                invokes.Remove(i);
                 if (!(i.owner == null)) Call(i.owner, i.method, null, true);
             }
             OnFrame?.Invoke();

@@ -29,7 +29,7 @@ namespace UnityEngine
             foreach (Coroutine c in Engine.coroutines) if (c.owner == this) c.stopped = true;
         }
 
-        public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + time, repeat = -1 });
+        public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + time });
     }
 
     public class YieldInstruction { }
