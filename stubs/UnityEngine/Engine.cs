@@ -22,7 +22,7 @@ namespace UnityEngine
         {
             internal MonoBehaviour owner;
             internal string method;
-            internal float due, repeat;
+            internal float due;
         }
 
         internal static void Reset()
@@ -166,7 +166,7 @@ namespace UnityEngine
             foreach (Invocation i in invokes.ToArray())
             {
                 if (!invokes.Contains(i) || Time.time < i.due) continue;
-                if (i.repeat > 0) i.due += i.repeat; else invokes.Remove(i);
+                invokes.Remove(i);
                 if (!(i.owner == null)) Call(i.owner, i.method, null, true);
             }
             OnFrame?.Invoke();
@@ -181,16 +181,6 @@ namespace UnityEngine
             foreach (var d in toDestroy.ToArray())
                 if (Time.time >= d.due) { toDestroy.Remove(d); if (!d.obj.destroyed) DestroyNow(d.obj); }
             SceneManagement.SceneManager.AfterFrame();
-        }
-
-        internal static void OnGUI()
-        {
-            foreach (MonoBehaviour b in Behaviours()) if (Live(b)) Call(b, "OnGUI");
-        }
-
-        internal static void SendToAll(string message, object arg)
-        {
-            foreach (MonoBehaviour b in Behaviours()) if (Live(b)) Call(b, message, arg);
         }
     }
 }
