@@ -18,6 +18,7 @@ namespace TimeTrap.Example
             Host.Tap(Screen.width / 2f, Screen.height / 2f);
             Host.Run(5f);
             Console.WriteLine("Active scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Host.SendApplicationMessage("OnApplicationQuit");
             PlayerPrefs.Save();
         }
     }

@@ -67,6 +67,8 @@ namespace EngineHost
             float end = UnityEngine.Time.time + seconds;
             while (UnityEngine.Time.time < end - 1e-4f) Frame();
         }
+        /// <summary>Sends an application message (OnApplicationPause, OnApplicationFocus, OnApplicationQuit) to every live behaviour.</summary>
+        public static void SendApplicationMessage(string message, object arg = null) => Engine.SendToAll(message, arg);
 
         // Input.
         public static void PointerAt(float x, float y) => UnityEngine.Input.mouse = new Vector3(x, y, 0);
@@ -106,7 +108,9 @@ namespace EngineHost
             Release();
             Frame();
         }
+        public static void Touches(params Touch[] touches) => UnityEngine.Input.touches = touches;
         public static void Scroll(float amount) => UnityEngine.Input.scroll = amount;
+        public static bool MousePresent { set => UnityEngine.Input.mouseIsPresent = value; }
 
         // Screen and settings.
         public static void SetScreen(int width, int height, float dpi)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop: Start/Update/LateUpdate, coroutines, Invoke, end-of-frame destruction and scene loads.
+// Stand-in for Unity's player loop: Start/Update/LateUpdate/OnGUI, coroutines, Invoke, end-of-frame destruction and scene loads.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -172,6 +172,8 @@ namespace UnityEngine
             OnFrame?.Invoke();
             foreach (MonoBehaviour b in Behaviours())
                 if (Live(b) && b.started) Call(b, "LateUpdate");
+            foreach (MonoBehaviour b in Behaviours())
+                if (Live(b) && b.started) Call(b, "OnGUI");
 
             inEndOfFrame = true;
             foreach (Coroutine c in coroutines.ToArray()) if (c.Ready(true)) c.Step();
@@ -181,6 +183,11 @@ namespace UnityEngine
             foreach (var d in toDestroy.ToArray())
                 if (Time.time >= d.due) { toDestroy.Remove(d); if (!d.obj.destroyed) DestroyNow(d.obj); }
             SceneManagement.SceneManager.AfterFrame();
+        }
+
+        internal static void SendToAll(string message, object arg)
+        {
+            foreach (MonoBehaviour b in Behaviours()) if (Live(b)) Call(b, message, arg);
         }
     }
 }
