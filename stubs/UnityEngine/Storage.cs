@@ -160,7 +160,8 @@ namespace UnityEngine
             if (n == null) return t == typeof(string) ? null : t.IsValueType ? Activator.CreateInstance(t) : null;
             if (t == typeof(string)) return n.GetValue<JsonElement>().ToString();
             if (t.IsEnum) return Enum.ToObject(t, n.GetValue<JsonElement>().GetInt32());
-            if (t.IsPrimitive) return Convert.ChangeType(n.GetValue<JsonElement>().ToString() is string s && t == typeof(bool) ? (object)bool.Parse(s) : double.Parse(n.GetValue<JsonElement>().GetRawText(), CultureInfo.InvariantCulture), t, CultureInfo.InvariantCulture);
+            if (t == typeof(bool)) return n.GetValue<JsonElement>().GetBoolean();
+            if (t.IsPrimitive) return Convert.ChangeType(n.GetValue<JsonElement>().GetDouble(), t, CultureInfo.InvariantCulture);
             if (t.IsArray)
             {
                 var items = n.AsArray().Select(x => FromNode(x, t.GetElementType())).ToArray();
