@@ -47,7 +47,7 @@ namespace TimeTrap.Tests
             return text;
         }
 
-        private AppController BootWithDialogs()
+        private AppController BootLogged()
         {
             Host.Log = log;
             return Boot();
@@ -69,7 +69,7 @@ namespace TimeTrap.Tests
             PlayerPrefs.SetInt("LastPlayedGameLevel", 23);
             PlayerPrefs.SetInt("starsCount", 10);
             PlayerPrefs.SetInt("FindGame3", 2);
-            AppController app = BootWithDialogs();
+            AppController app = BootLogged();
             Menu.Open(app, 2, 22, 23);
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
             Assert.Equal("lvl22", app.nortevikPlayer.WhiteBox);
@@ -102,7 +102,7 @@ namespace TimeTrap.Tests
         {
             PlayerPrefs.SetInt("starsCount", 5);
             PlayerPrefs.SetInt("openAllDialogCount", 2);
-            AppController app = BootWithDialogs();
+            AppController app = BootLogged();
             Host.LoadScene(23);
             Host.Frame();
 
@@ -138,7 +138,7 @@ namespace TimeTrap.Tests
         public void LeavingABonusSceneShowsItsDialogOnce(int scene, string dialog, string analyticsEvent, string shownKey, int next)
         {
             PlayerPrefs.SetInt("openAllDialogCount", 2);
-            BootWithDialogs();
+            BootLogged();
             Host.LoadScene(scene);
             Host.Frame();
 
@@ -158,7 +158,7 @@ namespace TimeTrap.Tests
         [Fact]
         public void TheOpenAllOfferComesEveryOtherSceneAtMostTwice()
         {
-            BootWithDialogs();
+            BootLogged();
             Host.LoadScene(10);
             Host.Frame();
 
