@@ -87,8 +87,6 @@ namespace TimeTrap.Tests
             return differences;
         }
 
-        private static void TapOn(GameObject go) => Host.Tap(go.transform.position.x, go.transform.position.y);
-
         private static GameLogicDifference LoadLevel()
         {
             Host.OnScene(Level, BuildLevel);

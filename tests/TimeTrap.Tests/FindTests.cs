@@ -34,12 +34,6 @@ namespace TimeTrap.Tests
         /// <summary>A point of the background well away from every item.</summary>
         private static Vector3 Empty => GameObject.Find("BackgroundArt").transform.position + new Vector3(0, -64);
 
-        private static void TapOn(GameObject go, float dx = 0)
-        {
-            Vector3 p = go.transform.position;
-            Host.Tap(p.x + dx, p.y);
-        }
-
         /// <summary>Taps every listed item, round after round, until no word is left; returns the items tapped.</summary>
         private static List<GameObject> FindAll(GameLogicFind logic, HashSet<string> seen)
         {

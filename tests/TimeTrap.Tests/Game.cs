@@ -30,5 +30,9 @@ namespace TimeTrap.Tests
             Host.Run(0.5f);
             return AppController.Instance;
         }
+
+        /// <summary>A tap on an object's position (dx pixels beside it), or on the active object of that name or path.</summary>
+        protected static void TapOn(GameObject go, float dx = 0) => Host.Tap(go.transform.position.x + dx, go.transform.position.y);
+        protected static void Tap(string name) => TapOn(GameObject.Find(name));
     }
 }

@@ -53,12 +53,6 @@ namespace TimeTrap.Tests
             return Boot();
         }
 
-        private static void Tap(string name)
-        {
-            Vector3 p = GameObject.Find(name).transform.position;
-            Host.Tap(p.x, p.y);
-        }
-
         private static int Scene => SceneManager.GetActiveScene().buildIndex;
 
         [Fact]

@@ -18,12 +18,6 @@ namespace TimeTrap.Tests
             Host.Run(1.5f);
         }
 
-        private static void Tap(string name)
-        {
-            Vector3 p = GameObject.Find(name).transform.position;
-            Host.Tap(p.x, p.y);
-        }
-
         [Fact]
         public void Fuse02LeverEndsTheLevelOnlyWithEveryKeyInItsSlot()
         {
