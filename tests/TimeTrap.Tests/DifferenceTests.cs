@@ -74,6 +74,7 @@ namespace TimeTrap.Tests
             for (int i = 0; i < 14; i++)
             {
                 Image d = StartScene.Child<Image>(items, "diff" + i);
+                d.sprite = Resources.Load<Sprite>("Images/difference01/diff" + i);
                 d.rectTransform.sizeDelta = new Vector2(40, 40);
                 d.rectTransform.anchorMin = d.rectTransform.anchorMax = new Vector2(0.1f + i % 5 * 0.2f, 0.35f + i / 5 * 0.15f);
                 var pick = d.gameObject.AddComponent<PickDifference>();
@@ -99,7 +100,10 @@ namespace TimeTrap.Tests
         [Fact]
         public void FindingAllDifferencesOpensTheEndScreenAndWritesStars()
         {
+            var log = new System.IO.StringWriter();
+            Host.Log = log;
             GameLogicDifference logic = LoadLevel();
+            Assert.True(Social.localUser.authenticated);
             Assert.Equal("14 differences", logic.countDifferences.text);
             Assert.Equal(14, logic.selectedElementsLeft.Count);
             Assert.All(logic.selectedElementsRight, d => Assert.True(d.activeSelf && d.GetComponent<Button>().interactable));
@@ -128,6 +132,13 @@ namespace TimeTrap.Tests
             Assert.Equal(3, AppController.GetStarsForLevel(BuildIndex));
             Assert.Equal(3, PlayerPrefs.GetInt("starsCount"));
             Assert.Equal(1, PlayerPrefs.GetInt(Level));
+
+            Assert.Equal(14, AppController.GetPlayedItemsCountForLevel(BuildIndex));
+            Assert.Equal(14, AppController.GetPlayedItemsForLevel(BuildIndex).Count);
+            var board = logic.endScreen.GetComponent<EndScreenResizer>().Leaderboard.GetComponent<LeaderboardsManager>();
+            Assert.True(board.gameObject.activeSelf);
+            Assert.Equal("1 You " + EndScreenController.Instance.scores.text, board.rankTexts[0].text + " " + board.nameTexts[0].text + " " + board.scoreTexts[0].text);
+            Assert.DoesNotContain("Exception", log.ToString());
         }
 
         [Fact]

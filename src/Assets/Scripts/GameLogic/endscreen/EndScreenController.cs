@@ -110,8 +110,6 @@ public class EndScreenController : MonoBehaviour
 		}else{
 
 			// save current played items in game logics 
-			if(null != GameLogicFind.Instance)
-			{
 				if(null != GameLogicFind.Instance)
 				{
 					GameLogicFind.Instance.SavePlayedItemsToPrefs();
@@ -131,7 +129,6 @@ public class EndScreenController : MonoBehaviour
 				int count = AppController.GetPlayedItemsCountForLevel(SceneManager.GetActiveScene().buildIndex);
 
 				this.gameObject.GetComponent<EndScreenResizer> ().Leaderboard.SetActive (true);
-			}
 
 			if (GameLogicFind.Instance != null) {
 				timeSpend = GameLogicFind.Instance.timeSpend;
