@@ -14,7 +14,7 @@ public class PopupMoreBuy : MonoBehaviour
             shop.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
             shop.GetComponent<RectTransform>().sizeDelta = Vector2.one;
         }
-        shop.SetActive(true);
+        shop.GetComponent<ShopResiser>().OpenShopDialog();
         gameObject.SetActive(false);
     }
 

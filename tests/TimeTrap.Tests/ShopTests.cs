@@ -120,7 +120,15 @@ namespace TimeTrap.Tests
             popup._prefab = Host.Prefab(() => ShopDialog.Build(null, "ShopPrefab").gameObject);
             popup.OnButtonClickGetNow();
             Assert.False(popup.gameObject.activeSelf);
-            Assert.True(GameObject.Find("DialogCanvas/ShopPrefab(Clone)").activeSelf);
+            var popupShop = GameObject.Find("DialogCanvas/ShopPrefab(Clone)").GetComponent<ShopResiser>();
+            Assert.Equal(AppController.Instance.nortevikPurchasing.configuredIaps.Select(p => p.ProductId),
+                popupShop.shopItemsList.Select(r => r.GetComponent<ShopItemResizer>().ItemID));
+            var log = new System.IO.StringWriter();
+            Host.Log = log;
+            Host.Online = true;
+            Host.Tap(568, ShopDialog.RowY(3));
+            Host.Frame();
+            Assert.Contains("InitiatePurchase(" + NortevikPurchasing.IapId_PreviewHintPack + ") -> declined", log.ToString());
         }
     }
 }
