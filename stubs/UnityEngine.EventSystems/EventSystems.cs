@@ -173,9 +173,13 @@ namespace UnityEngine.EventSystems
             GameObject top = hits.FirstOrDefault();
             if (top != data.pointerEnter)
             {
-                ExecuteEvents.ExecuteHierarchy<IPointerExitHandler>(data.pointerEnter, data, (h, e) => h.OnPointerExit((PointerEventData)e));
+                // As in Unity: exit to the old chain and enter to the new one, each up to (not including) their common ancestor.
+                GameObject common = CommonRoot(data.pointerEnter, top);
+                for (Transform t = data.pointerEnter?.transform; t != null && t.gameObject != common; t = t.parent)
+                    ExecuteEvents.Execute<IPointerExitHandler>(t.gameObject, data, (h, e) => h.OnPointerExit((PointerEventData)e));
                 data.pointerEnter = top;
-                ExecuteEvents.ExecuteHierarchy<IPointerEnterHandler>(top, data, (h, e) => h.OnPointerEnter((PointerEventData)e));
+                for (Transform t = top?.transform; t != null && t.gameObject != common; t = t.parent)
+                    ExecuteEvents.Execute<IPointerEnterHandler>(t.gameObject, data, (h, e) => h.OnPointerEnter((PointerEventData)e));
             }
             data.hovered = new List<GameObject>();
             for (Transform t = top?.transform; t != null; t = t.parent) data.hovered.Add(t.gameObject);
@@ -212,6 +216,14 @@ namespace UnityEngine.EventSystems
                 data.pointerPress = data.rawPointerPress = data.pointerDrag = null;
                 data.dragging = false;
             }
+        }
+
+        private static GameObject CommonRoot(GameObject a, GameObject b)
+        {
+            for (Transform t = b?.transform; t != null; t = t.parent)
+                for (Transform u = a?.transform; u != null; u = u.parent)
+                    if (t == u) return t.gameObject;
+            return null;
         }
     }
 }

@@ -113,7 +113,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsEditor = 7, Android = 11 }
     public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { English, German }
+    public enum SystemLanguage { Russian, English, French, German, Italian, Japanese, Korean, Portuguese, Spanish, Ukrainian, Dutch, ChineseSimplified, Chinese, Unknown }
 
     public static class Application
     {

@@ -110,6 +110,9 @@ namespace TimeTrap.Tests
             Assert.False(sw.redLeds.activeSelf);
             Assert.False(sw.dialogWin.activeSelf);
 
+            Drag(Key(2), Pos(1)); // onto a slot that holds a key: that key goes home
+            Assert.Same(GameObject.Find("place1").transform, Key(1).transform.parent);
+            Assert.Same(Pos(1).transform, Key(2).transform.parent);
             for (int i = 1; i <= 3; i++)
                 Drag(Key(i), new Vector3(300 * i, 300));
             Assert.Same(GameObject.Find("place1").transform, Key(1).transform.parent);

@@ -128,6 +128,7 @@ namespace TimeTrap.Tests.Scenes
             RectTransform view = GuiPanel.Stretch(GuiPanel.Rect(canvas, "Scroll View"));
             GameObject background = GuiPanel.Art(view.gameObject, "BackgroundArt");
             ((RectTransform)background.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+            background.AddComponent<LevelController>();
             view.gameObject.AddComponent<ScrollRect>().content = (RectTransform)background.transform;
             GameObject items = GuiPanel.Stretch(GuiPanel.Rect(background, "Items")).gameObject;
 
