@@ -135,9 +135,9 @@ namespace TimeTrap.Tests
 
             Assert.Equal(14, AppController.GetPlayedItemsCountForLevel(BuildIndex));
             Assert.Equal(14, AppController.GetPlayedItemsForLevel(BuildIndex).Count);
-            var board = logic.endScreen.GetComponent<EndScreenResizer>().Leaderboard.GetComponent<LeaderboardsManager>();
-            Assert.True(board.gameObject.activeSelf);
-            Assert.Equal("1 You " + EndScreenController.Instance.scores.text, board.rankTexts[0].text + " " + board.nameTexts[0].text + " " + board.scoreTexts[0].text);
+            var end = logic.endScreen.GetComponent<EndScreenController>();
+            Assert.True(end.GetComponent<EndScreenResizer>().Leaderboard.activeSelf);
+            Assert.Equal("1 You " + end.scores.text, EndDialog.Rows(end)[0]);
             Assert.DoesNotContain("Exception", log.ToString());
         }
 

@@ -1,4 +1,3 @@
-using System.Linq;
 using EngineHost;
 using TimeTrap.Example;
 using TimeTrap.Tests.Scenes;
@@ -30,12 +29,6 @@ namespace TimeTrap.Tests
             return end;
         }
 
-        private static string[] Rows(EndScreenController end)
-        {
-            var board = end.GetComponent<EndScreenResizer>().Leaderboard.GetComponent<LeaderboardsManager>();
-            return Enumerable.Range(0, 6).Select(i => board.rankTexts[i].text + " " + board.nameTexts[i].text + " " + board.scoreTexts[i].text).ToArray();
-        }
-
         [Fact]
         public void TimeLevelEndGivesScoreStarsAndLeaderboardRows()
         {
@@ -55,7 +48,7 @@ namespace TimeTrap.Tests
             Host.Run(3.5f);
             Assert.Same(end.theerStar, end.placeStar.GetComponent<Image>().sprite);
             Assert.Equal(3, end.GetComponentInChildren<StarsCounterManager>().starsCount);
-            Assert.Equal(new[] { "1 You 40000", "  ", "  ", "  ", "  ", "  " }, Rows(end));
+            Assert.Equal(new[] { "1 You 40000", "  ", "  ", "  ", "  ", "  " }, EndDialog.Rows(end));
         }
 
         [Theory]
@@ -105,7 +98,7 @@ namespace TimeTrap.Tests
             Boot();
             EndScreenController end = End("View1", 90);   // build index 2 has no leaderboard id
             Host.Run(1f);
-            Assert.All(Rows(end), row => Assert.Equal("  ", row));
+            Assert.All(EndDialog.Rows(end), row => Assert.Equal("  ", row));
         }
 
         [Fact]

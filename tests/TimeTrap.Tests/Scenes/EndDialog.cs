@@ -1,4 +1,5 @@
 // The end-of-level dialog ("dialogWin") as a level scene holds it: inactive until the level ends.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static TimeTrap.Example.StartScene;
@@ -70,6 +71,13 @@ namespace TimeTrap.Tests.Scenes
 
             dialog.SetActive(false);
             return end;
+        }
+
+        /// <summary>The six leaderboard rows as "rank name score".</summary>
+        public static string[] Rows(EndScreenController end)
+        {
+            var board = end.GetComponent<EndScreenResizer>().Leaderboard.GetComponent<LeaderboardsManager>();
+            return Enumerable.Range(0, 6).Select(i => board.rankTexts[i].text + " " + board.nameTexts[i].text + " " + board.scoreTexts[i].text).ToArray();
         }
 
         private static GameObject Digit(GameObject parent, string name)
