@@ -161,6 +161,35 @@ namespace TimeTrap.Tests
         }
 
         [Fact]
+        public void HintWithNothingToShowNeitherThrowsNorLocksTheButton()
+        {
+            var log = new System.IO.StringWriter();
+            Host.Log = log;
+            Boot();
+            // A level frame with no "GameController"; then a key level (ItemScore -1) whose lock and empty slot wait for keys
+            // that are not in the inventory yet.
+            Host.OnScene("corridor", () => { Scenes.FindLevel.Level(out _, out _); Scenes.FindLevel.Events(); });
+            Host.OnScene("office_011_pazzl", () =>
+            {
+                KeyLevel level = KeyLevels.Build(0);
+                KeyLevels.Arrow(level);
+                level.repo.slots.Add(KeyLevels.Put<Image>(level.canvas, "lock", 250, 400).gameObject.AddComponent<KeyElController>().gameObject);
+                level.repo.slots.Add(KeyLevels.Slot(level.canvas, "slot", "doorkey", 600, 400).gameObject);
+            });
+            foreach (string scene in new[] { "corridor", "office_011_pazzl" })
+            {
+                Host.LoadScene(scene);
+                Host.Frame(2);
+                GameButtonsPanel panel = GameButtonsPanel.Instance;
+                Assert.Equal(GameButtonsPanel.HintsType.other, panel.hintsType);
+                panel.Hits();
+                Assert.Equal(0, panel.countHint);
+                Assert.Equal(1f, HintAlpha());
+            }
+            Assert.DoesNotContain("Exception", log.ToString());
+        }
+
+        [Fact]
         public void HintInANextStepSceneLassoesTheNextArrow()
         {
             GameButtonsPanel panel = LoadLevel("Roadview1", nextStep: true);

@@ -94,7 +94,7 @@ public class GameButtonsPanel : MonoBehaviour
 	{
 		var gameController = GameObject.Find("GameController");
 
-		if (gameController.GetComponent<GameLogicPuzzle>() != null)
+		if (gameController != null && gameController.GetComponent<GameLogicPuzzle>() != null)
 		{
 			hintsType = HintsType.puzzle;
 		}
@@ -449,7 +449,7 @@ public class GameButtonsPanel : MonoBehaviour
 
 								}
 							}
-							else if (slot.GetComponent<KeyElController>() != null)
+							else if (slot.GetComponent<KeyElController>() != null && repository.GetComponent<RepositoryCatcher>().repoItems.Count != 0)
 							{
 								useHints = true;
 								wrongKey = slot;
@@ -468,7 +468,8 @@ public class GameButtonsPanel : MonoBehaviour
 						{
 							foreach (GameObject slot in repository.GetComponent<RepositoryCatcher>().slots)
 							{
-								if (slot.GetComponent<PlaceKeysController>().keyAtThePlace.GetComponent<TransformKeys>().repoID != slot.GetComponent<PlaceKeysController>().waitID)
+								if (slot.GetComponent<PlaceKeysController>() != null && slot.GetComponent<PlaceKeysController>().keyAtThePlace != null
+								    && slot.GetComponent<PlaceKeysController>().keyAtThePlace.GetComponent<TransformKeys>().repoID != slot.GetComponent<PlaceKeysController>().waitID)
 								{
 									slot.GetComponent<PlaceKeysController>().keyAtThePlace.GetComponent<TransformKeys>().BackToStart();
 									useHints = true;

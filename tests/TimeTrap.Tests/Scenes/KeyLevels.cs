@@ -148,13 +148,19 @@ namespace TimeTrap.Tests
             push.locks.AddComponent<KeyElController>();
             push.openlock = Resources.Load<Sprite>("Images/lockopen");
             Put<Image>(level.canvas, "lockopen", 250, 400).color = Color.clear;
+            Arrow(level);
+            return level;
+        }
+
+        /// <summary>The next-step arrow (TransitionNext, off until the game turns it on; MoveTo on its button).</summary>
+        public static void Arrow(KeyLevel level)
+        {
             var next = level.controller.AddComponent<TransitionNext>();
             next.enabled = false;
             next.findText = level.logic.TextPanel;
             next.button = Put<Image>(level.canvas, "arrow", 1000, 300).gameObject;
             next.button.AddComponent<Button>().onClick.AddListener(next.button.AddComponent<MoveTo>().OnPushObj);
             next.button.SetActive(false);
-            return level;
         }
 
         /// <summary>"Thron": the heart's slot, the throne, its light and the objective text (ThronLogic).</summary>
