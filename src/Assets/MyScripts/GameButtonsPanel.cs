@@ -366,6 +366,7 @@ public class GameButtonsPanel : MonoBehaviour
 
 				if (targetsCopy.Count == 0)
 				{
+					useHints = false;
 					GameObject repository = GameObject.Find("RepositoryPanel");
 					if ((repository != null) && (repository.GetComponent<RepositoryCatcher>().slots.Count != 0))
 					{
@@ -629,7 +630,7 @@ public class GameButtonsPanel : MonoBehaviour
 		{
 			if (hintedObject)
 			{
-				hintedObject.GetComponent<PickItem>().lassoGO = tmpOval;
+				hintedObject.GetComponent<PickItem>().lassoGO = null;
 				hintedObject = null;
 			}
 			Destroy(tmpOval);
