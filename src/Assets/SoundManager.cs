@@ -13,7 +13,11 @@ public class SoundManager : MonoBehaviour
 
     private void Awake()
     {
-        Destroy(this);
+        if (Instance != null)
+        {
+            Destroy(this);
+            return;
+        }
 
         Instance = this;
     }
@@ -21,7 +25,7 @@ public class SoundManager : MonoBehaviour
     // Use this for initialization
     private void Start()
     {
-        musicVolum = PlayerPrefs.GetFloat("MusicVolume");
+        musicVolum = PlayerPrefs.GetFloat("MusicVolume", musicVolum);
         GetComponent<AudioSource>().clip = background;
         GetComponent<AudioSource>().volume = musicVolum;
         GetComponent<AudioSource>().Play();

@@ -55,6 +55,28 @@ namespace TimeTrap.Tests
         }
 
         [Fact]
+        public void ASceneSoundManagerPlaysItsMusicAtTheSavedVolumeInEachLoadOfItsScene()
+        {
+            PlayerPrefs.SetFloat("MusicVolume", 0.3f);
+            Boot();
+            Host.OnScene("basement", () =>
+            {
+                var go = new GameObject("Sound");
+                go.AddComponent<AudioSource>();
+                go.AddComponent<SoundManager>().background = new AudioClip();
+            });
+            for (int load = 0; load < 2; load++)
+            {
+                Host.LoadScene("basement");
+                Host.Frame(2);
+                AudioSource source = GameObject.Find("Sound").GetComponent<AudioSource>();
+                Assert.Same(source.GetComponent<SoundManager>(), SoundManager.Instance);
+                Assert.True(source.isPlaying);
+                Assert.Equal(0.3f, source.volume);
+            }
+        }
+
+        [Fact]
         public void MusicFadesFromTheMenuIntoALevelAndBack()
         {
             Host.OnScene(StartScene.Name, () =>
