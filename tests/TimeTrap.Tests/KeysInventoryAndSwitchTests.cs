@@ -18,6 +18,18 @@ namespace TimeTrap.Tests
             Host.Run(1.5f);
         }
 
+        /// <summary>Takes the key up where it lies, then moves the pointer straight onto the slot within one frame.</summary>
+        private static void Hop(GameObject key, GameObject to)
+        {
+            Host.PointerAt(key.transform.position.x, key.transform.position.y);
+            Host.Press();
+            Host.Frame(2);
+            Host.PointerAt(to.transform.position.x, to.transform.position.y);
+            Host.Frame();
+            Host.Release();
+            Host.Run(1.5f);
+        }
+
         [Fact]
         public void Fuse02LeverEndsTheLevelOnlyWithEveryKeyInItsSlot()
         {
@@ -116,7 +128,9 @@ namespace TimeTrap.Tests
             for (int i = 1; i <= 3; i++)
                 Drag(Key(i), new Vector3(300 * i, 300));
             Assert.Same(GameObject.Find("place1").transform, Key(1).transform.parent);
-            Drag(Key(1), Pos(3));
+            Drag(Key(1), Pos(2));
+            Hop(Key(1), Pos(3)); // the pointer leaves pos2 and enters pos3 in the same frame
+            Assert.Same(Pos(3).transform, Key(1).transform.parent);
             Drag(Key(3), Pos(2));
             Drag(Key(2), Pos(1));
             Host.FrameTime = 0.25f;

@@ -26,7 +26,7 @@ public class PlaceKeysController : MonoBehaviour {
 
         Instance = this;
 
-        if (TransformKeys.Instance)
+        if (TransformKeys.Instance && TransformKeys.Instance.mouseOverPosition == this.gameObject)
         {
             TransformKeys.Instance.mouseOverPosition = null;
         }
