@@ -636,6 +636,9 @@ public class SetupLoadscreenSceneManager : MonoBehaviour
 
         foreach (XmlNode keyPointNode in currentXmlNode.ChildNodes)
         {
+            if (keyPointNode.NodeType != XmlNodeType.Element)
+                continue;
+
             bool isLinear = false;
             int currentIndex = 0;
             int isDeltaX = 0;
