@@ -252,7 +252,11 @@ public class IAPManager : MonoBehaviour
 		Debug.Log ("TIMETRAP this.Player.FeaturePreviewHint old value = " + AppController.Instance.Player.FeaturePreviewHint);
 		String str = AppController.Instance.TAGsManager.getTAGsValue(TAGsManager.feature_PreviewHint_InitialCount);
 		Debug.Log ("TIMETRAP this.Player.FeaturePreviewHint str = " + str);
-		int valueHint = Convert.ToInt32( str );
+		int valueHint;
+		if (!int.TryParse(str, out valueHint))
+		{
+			valueHint = 3;
+		}
 		Debug.Log ("TIMETRAP this.Player.FeaturePreviewHint value = " + valueHint.ToString() );
 		AppController.Instance.Player.FeaturePreviewHint = valueHint;
 		Debug.Log ("TIMETRAP this.Player.FeaturePreviewHint new value = " + AppController.Instance.Player.FeaturePreviewHint);
