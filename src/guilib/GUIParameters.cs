@@ -161,6 +161,8 @@ public class GUIParameters : UnityEngine.MonoBehaviour {
     }
     
     private float GetDPI() {
+        if(UnityEngine.Application.platform != UnityEngine.RuntimePlatform.Android)
+            return UnityEngine.Screen.dpi;
         UnityEngine.AndroidJavaClass UnityPlayer = new UnityEngine.AndroidJavaClass("com.unity3d.player.UnityPlayer");
         UnityEngine.AndroidJavaObject currentActivity = UnityPlayer.GetStatic<UnityEngine.AndroidJavaObject>("currentActivity");
         UnityEngine.AndroidJavaObject metrics = new UnityEngine.AndroidJavaObject("android.util.DisplayMetrics");
