@@ -112,6 +112,33 @@ namespace TimeTrap.Tests
             Assert.False(app.AudioManager.BackgroundSource.isPlaying);
         }
 
+        [Fact]
+        public void AnAnimatedItemKeepsItsPlaceOnTheAxesItsKeypointsLeaveOut()
+        {
+            var items = new List<RectTransform>();
+            Host.Build(() =>
+            {
+                GameObject canvas = StartScene.Canvas("Canvas", 0);
+                for (int i = 0; i < 2; i++)
+                {
+                    RectTransform item = StartScene.Child<Image>(canvas, "item" + i).rectTransform;
+                    item.anchoredPosition = new Vector2(100, -50);
+                    var animated = item.gameObject.AddComponent<AnimatedItemController>();
+                    animated.xmlPath = "Animations/slide";
+                    animated.objectIndex = i;
+                    animated.isLooped = false;
+                    animated.triggerActive = true;
+                    items.Add(item);
+                }
+            });
+            Host.Run(1f);
+            Vector2 At(int i) => new Vector2(Mathf.Round(items[i].anchoredPosition.x), Mathf.Round(items[i].anchoredPosition.y));
+            // object 0 has no x/y: it starts where the scene put it, then moves by dx only
+            Assert.Equal(new Vector2(120, -50), At(0));
+            // object 1 starts at its x/y, moves by dx only, then to y only
+            Assert.Equal(new Vector2(120, -100), At(1));
+        }
+
         private void LevelWithZoomTip() =>
             Host.OnScene("View1", () =>
             {

@@ -523,7 +523,9 @@ public class AnimatedItemController : MonoBehaviour
 			}
 			else
 			{
-				toPosition = new Vector3(-1 * currentKeypoint.pos.x, -1 * currentKeypoint.pos.y, 0) * kZoom;
+				//an axis the xml leaves out (-1) keeps the current position
+				toPosition = new Vector3(currentKeypoint.pos.x == -1 ? -thisRect.anchoredPosition.x : -1 * currentKeypoint.pos.x * kZoom,
+					currentKeypoint.pos.y == -1 ? thisRect.anchoredPosition.y : -1 * currentKeypoint.pos.y * kZoom, 0);
 				thisRect.anchoredPosition = new Vector2(-1 * toPosition.x, toPosition.y);
 			}
 
@@ -534,8 +536,8 @@ public class AnimatedItemController : MonoBehaviour
 		{
 			doMove = true;
 			// set position and rotation
-			toPosition = new Vector3(startPosition.x * currentKeypoint.isDeltaDistanceX - currentKeypoint.pos.x * kZoom,
-				startPosition.y * currentKeypoint.isDeltaDistanceY - currentKeypoint.pos.y * kZoom, 0);
+			toPosition = new Vector3(currentKeypoint.pos.x == -1 ? startPosition.x : startPosition.x * currentKeypoint.isDeltaDistanceX - currentKeypoint.pos.x * kZoom,
+				currentKeypoint.pos.y == -1 ? startPosition.y : startPosition.y * currentKeypoint.isDeltaDistanceY - currentKeypoint.pos.y * kZoom, 0);
 
 			difference = new Vector2((toPosition.x - startPosition.x) / countSteps, (toPosition.y - startPosition.y) / countSteps);
 			startPosition = toPosition;
