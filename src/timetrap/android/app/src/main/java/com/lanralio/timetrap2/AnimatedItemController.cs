@@ -187,7 +187,7 @@ public class AnimatedItemController : MonoBehaviour
 			idXmlAttribute = currentXmlNode.Attributes["rotate"];
 			if (idXmlAttribute != null)
 			{
-				rotate = int.Parse(idXmlAttribute.Value);
+				rotate = float.Parse(idXmlAttribute.Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else
 			{
