@@ -98,7 +98,8 @@ public class AnimatedItemController : MonoBehaviour
 
 		if (animationSpritesList.Count > 0 && !isLooped && triggerActive)
 		{
-			triggerActive = false;
+			//the keypoints below take the same trigger
+			triggerActive = keypointsList.Count > 0;
 			StartCoroutine(AnimationCoroutine());
 		}
 
