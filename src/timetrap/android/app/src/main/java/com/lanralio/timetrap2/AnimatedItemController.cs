@@ -123,6 +123,7 @@ public class AnimatedItemController : MonoBehaviour
 		//for gameplay
 		if (GameLogicPuzzle.Instance != null && GameObject.Find("BackgroundArt") != null)
 		{
+			thisRect.sizeDelta /= kZoom;
 			kZoom = GameObject.Find("BackgroundArt").GetComponent<PuzzleResiser>().kZoom;
 			thisRect.sizeDelta *= kZoom;
 		}
