@@ -118,7 +118,7 @@ public class GUIHelper {
                 if(null != tmpImg){
                     UnityEngine.Vector2 spriteSize = new UnityEngine.Vector2(tmpImg.sprite.texture.width, tmpImg.sprite.texture.height);
                     float aspectWidthX = rectSize.x / spriteSize.x;
-                    float aspectWidthY = rectSize.x / spriteSize.x;
+                    float aspectWidthY = rectSize.y / spriteSize.y;
                     UnityEngine.Vector2 spriteLocalCoords = new UnityEngine.Vector2(localCoords.x / aspectWidthX, localCoords.y / aspectWidthY);
                     if(tmpImg.sprite.texture.GetPixel((int)spriteLocalCoords.x, (int)spriteLocalCoords.y).a < 0.1f)
                         return false;
