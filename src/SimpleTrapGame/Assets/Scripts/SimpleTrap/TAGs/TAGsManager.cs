@@ -159,11 +159,11 @@ public class TAGsManager : MonoBehaviour
                 _defaultValues.Add(feature_RateURL, "amzn://apps/android?p=com.zenvozo.timetrap.underground");
             }
         }
-        else if (Application.platform == RuntimePlatform.OSXPlayer)
+#endif
+        if (Application.platform == RuntimePlatform.OSXPlayer)
         {
             _defaultValues.Add(feature_RateURL, "https://itunes.apple.com/app/time-trap-hidden-objects-game/id1143551615?mt=12");
         }
-#endif
         _defaultValues.Add(feature_ScenesBetweenRateDialog, "6");
         _defaultValues.Add(feature_PhotoHintGiftCount, "3");
         _defaultValues.Add(feature_PhotoHintGiftLevels, "5,14");
