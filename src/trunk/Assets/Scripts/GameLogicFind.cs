@@ -536,7 +536,7 @@ public class GameLogicFind : MonoBehaviour
 
         if (alreadyHadItemsWithSameImage.Count > 0)
         {
-            for (int i = 0; i < alreadyHadItemsWithSameImage.Count && (selectedItems.Count + alreadyHadItemsWithSameImage[i].Count < maxItems); i++)
+            for (int i = 0; i < alreadyHadItemsWithSameImage.Count && (selectedItems.Count + alreadyHadItemsWithSameImage[i].Count <= maxItems); i++)
             {
                 selectedItems.AddRange(alreadyHadItemsWithSameImage[i]);
             }
