@@ -43,7 +43,7 @@ public class CoverFlowScroll : MonoBehaviour
 			buttonsArray[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(currentPosition,0);
 		}
 
-		scrollPanel.anchoredPosition = new Vector2((startButtonIndex * -distanceBetweenButtons), 0);
+		scrollPanel.anchoredPosition = new Vector2((startButtonIndex * -(distanceBetweenButtons + spacingBetweenButtons)), 0);
 	}
 
 	void Update()
