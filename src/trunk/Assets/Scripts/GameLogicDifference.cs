@@ -198,6 +198,8 @@ public class GameLogicDifference : MonoBehaviour
 
     public void DifferenceHint()
     {
+        CancelInvoke("DestroyOvals");
+        DestroyOvals();
         int a = UnityEngine.Random.Range(0, Instance.selectedElementsRight.Count);
         GameObject hintObj = Instance.selectedElementsRight[a].gameObject;
         rightOval = Instantiate(Instance.oval);
