@@ -153,7 +153,7 @@ namespace UnityEngine
     }
 
     // The Android bridge of a device with no other apps installed.
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         private readonly string className;
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
@@ -165,6 +165,7 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args) { }
         public T Get<T>(string fieldName) => fieldName.EndsWith("dpi") && typeof(T) == typeof(float) ? (T)(object)Screen.dpi : default(T);
         public T GetStatic<T>(string fieldName) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(fieldName) : default(T);
+        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
