@@ -163,10 +163,12 @@ public class GUIParameters : UnityEngine.MonoBehaviour {
     private float GetDPI() {
         if(UnityEngine.Application.platform != UnityEngine.RuntimePlatform.Android)
             return UnityEngine.Screen.dpi;
-        UnityEngine.AndroidJavaClass UnityPlayer = new UnityEngine.AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        UnityEngine.AndroidJavaObject currentActivity = UnityPlayer.GetStatic<UnityEngine.AndroidJavaObject>("currentActivity");
-        UnityEngine.AndroidJavaObject metrics = new UnityEngine.AndroidJavaObject("android.util.DisplayMetrics");
-        currentActivity.Call<UnityEngine.AndroidJavaObject>("getWindowManager").Call<UnityEngine.AndroidJavaObject>("getDefaultDisplay").Call("getMetrics", metrics);
+        using UnityEngine.AndroidJavaClass UnityPlayer = new UnityEngine.AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        using UnityEngine.AndroidJavaObject currentActivity = UnityPlayer.GetStatic<UnityEngine.AndroidJavaObject>("currentActivity");
+        using UnityEngine.AndroidJavaObject metrics = new UnityEngine.AndroidJavaObject("android.util.DisplayMetrics");
+        using UnityEngine.AndroidJavaObject windowManager = currentActivity.Call<UnityEngine.AndroidJavaObject>("getWindowManager");
+        using UnityEngine.AndroidJavaObject display = windowManager.Call<UnityEngine.AndroidJavaObject>("getDefaultDisplay");
+        display.Call("getMetrics", metrics);
         return (metrics.Get<float>("xdpi") + metrics.Get<float>("ydpi"))*0.5f;
     }
     
