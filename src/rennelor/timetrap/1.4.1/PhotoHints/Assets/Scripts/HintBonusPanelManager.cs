@@ -323,9 +323,9 @@ public class HintBonusPanelManager : MonoBehaviour
 
 	public bool IsAppInstalled(string bundleID)
 	{
-		AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject androidJavaObject = ((AndroidJavaObject)androidJavaClass).GetStatic<AndroidJavaObject>("currentActivity");
-		AndroidJavaObject androidJavaObject2 = androidJavaObject.Call<AndroidJavaObject>("getPackageManager", new object[0]);
+		using AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		using AndroidJavaObject androidJavaObject = ((AndroidJavaObject)androidJavaClass).GetStatic<AndroidJavaObject>("currentActivity");
+		using AndroidJavaObject androidJavaObject2 = androidJavaObject.Call<AndroidJavaObject>("getPackageManager", new object[0]);
 		AndroidJavaObject androidJavaObject3 = null;
 		try
 		{
@@ -342,6 +342,7 @@ public class HintBonusPanelManager : MonoBehaviour
 		{
 			return false;
 		}
+		androidJavaObject3.Dispose();
 		return true;
 	}
 
