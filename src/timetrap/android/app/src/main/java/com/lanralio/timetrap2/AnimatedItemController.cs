@@ -98,7 +98,8 @@ public class AnimatedItemController : MonoBehaviour
 
 		if (animationSpritesList.Count > 0 && !isLooped && triggerActive)
 		{
-			triggerActive = false;
+			//the keypoints below take the same trigger
+			triggerActive = keypointsList.Count > 0;
 			StartCoroutine(AnimationCoroutine());
 		}
 
@@ -122,6 +123,7 @@ public class AnimatedItemController : MonoBehaviour
 		//for gameplay
 		if (GameLogicPuzzle.Instance != null && GameObject.Find("BackgroundArt") != null)
 		{
+			thisRect.sizeDelta /= kZoom;
 			kZoom = GameObject.Find("BackgroundArt").GetComponent<PuzzleResiser>().kZoom;
 			thisRect.sizeDelta *= kZoom;
 		}
@@ -187,7 +189,7 @@ public class AnimatedItemController : MonoBehaviour
 			idXmlAttribute = currentXmlNode.Attributes["rotate"];
 			if (idXmlAttribute != null)
 			{
-				rotate = int.Parse(idXmlAttribute.Value);
+				rotate = float.Parse(idXmlAttribute.Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else
 			{
@@ -523,7 +525,9 @@ public class AnimatedItemController : MonoBehaviour
 			}
 			else
 			{
-				toPosition = new Vector3(-1 * currentKeypoint.pos.x, -1 * currentKeypoint.pos.y, 0) * kZoom;
+				//an axis the xml leaves out (-1) keeps the current position
+				toPosition = new Vector3(currentKeypoint.pos.x == -1 ? -thisRect.anchoredPosition.x : -1 * currentKeypoint.pos.x * kZoom,
+					currentKeypoint.pos.y == -1 ? thisRect.anchoredPosition.y : -1 * currentKeypoint.pos.y * kZoom, 0);
 				thisRect.anchoredPosition = new Vector2(-1 * toPosition.x, toPosition.y);
 			}
 
@@ -534,8 +538,8 @@ public class AnimatedItemController : MonoBehaviour
 		{
 			doMove = true;
 			// set position and rotation
-			toPosition = new Vector3(startPosition.x * currentKeypoint.isDeltaDistanceX - currentKeypoint.pos.x * kZoom,
-				startPosition.y * currentKeypoint.isDeltaDistanceY - currentKeypoint.pos.y * kZoom, 0);
+			toPosition = new Vector3(currentKeypoint.pos.x == -1 ? startPosition.x : startPosition.x * currentKeypoint.isDeltaDistanceX - currentKeypoint.pos.x * kZoom,
+				currentKeypoint.pos.y == -1 ? startPosition.y : startPosition.y * currentKeypoint.isDeltaDistanceY - currentKeypoint.pos.y * kZoom, 0);
 
 			difference = new Vector2((toPosition.x - startPosition.x) / countSteps, (toPosition.y - startPosition.y) / countSteps);
 			startPosition = toPosition;
