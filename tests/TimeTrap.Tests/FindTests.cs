@@ -11,12 +11,13 @@ namespace TimeTrap.Tests
 {
     public class FindTests : Game
     {
-        private static GameLogicFind Play(int plays = 0, int timer = 0)
+        private static GameLogicFind Play(int plays = 0, int timer = 0, params string[] items)
         {
             Boot();
             if (plays > 0) PlayerPrefs.SetInt("FindGame" + FindLevel.Index, plays); // as the end dialog leaves it
             if (timer > 0) PlayerPrefs.SetInt("timer", timer); // as the menu's play-against-the-clock button leaves it
             FindLevel.Register();
+            if (items.Length > 0) Host.OnScene(FindLevel.Name, () => FindLevel.Build(false, items)); // a level with these items
             Host.LoadScene(FindLevel.Name);
             Host.Frame(2);
             return GameLogicFind.Instance;
@@ -143,6 +144,23 @@ namespace TimeTrap.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("FindInTime" + FindLevel.Index));
             Assert.False(logic.isTimer);
             Assert.StartsWith("01:", logic.score.text);
+        }
+
+        [Fact]
+        public void OneWordLeftOfTwoLinesStandsAloneInTheMiddle()
+        {
+            Host.SetScreen(800, 480, 160); // a 5.8-inch tablet: the task panel holds two lines
+            Play(0, 0, "grandfather clock", "magnifying glass");
+            RectTransform panel = (RectTransform)Words.transform;
+            Assert.Equal(2, Words.WordsCount);
+            Assert.NotEqual(Words.transform.GetChild(0).localPosition.y, Words.transform.GetChild(1).localPosition.y); // too long for one line
+
+            TapOn(GameObject.Find("grandfather clock"));
+            Host.Run(1.6f);
+            Assert.Equal(1, Words.WordsCount);
+            RectTransform last = (RectTransform)Words.GetComponentInChildren<TaskObjectScript>().transform;
+            Assert.Equal(panel.rect.height / 2, last.localPosition.y, 2);
+            Assert.Equal((panel.rect.width - last.sizeDelta.x) / 2, last.localPosition.x, 2);
         }
 
         [Fact]

@@ -238,6 +238,8 @@ public class TextPanelWorker : MonoBehaviour
         else//One or two strings for sure
         {
             float currentStringLength = _wordsList[0].GetComponent<RectTransform>().sizeDelta.x;
+            _actualStringsCount = 1;
+            _indexOfFirstWordOnSecondString = -1;
 
             for (int i = 1; i < _wordsList.Count; i++)
             {
