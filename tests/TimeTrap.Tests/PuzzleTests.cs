@@ -47,11 +47,11 @@ namespace TimeTrap.Tests
             FindLevel.Events();
         }
 
-        private static GameLogicPuzzle LoadLevel()
+        private static GameLogicPuzzle LoadLevel(string level = Level)
         {
-            Host.OnScene(Level, BuildLevel);
+            Host.OnScene(level, BuildLevel);
             Boot();
-            Host.LoadScene(Level);
+            Host.LoadScene(level);
             Host.Frame(2);
             return GameLogicPuzzle.Instance;
         }
@@ -91,6 +91,18 @@ namespace TimeTrap.Tests
             Assert.Equal(rateCount + 1, AppController.Instance.PlayedLevelsRateCount);
             Assert.Equal(3, AppController.GetStarsForLevel(BuildIndex));
             Assert.Equal(3, PlayerPrefs.GetInt("starsCount"));
+        }
+
+        [Theory]
+        [InlineData(1600, 1000, 200, 1.475f)] // 5 inches high: between the 3-inch (2.0) and 7-inch (0.95) sizes
+        [InlineData(1920, 1200, 150, 0.95f)] // 8 inches high: past the 7-inch end, the board keeps its smallest size
+        public void TheSnakeSafeBoardFitsTheScreenHeightInInches(int width, int height, float dpi, float share)
+        {
+            Host.SetScreen(width, height, dpi);
+            GameLogicPuzzle logic = LoadLevel("snakesafe");
+            var board = (RectTransform)logic.items.transform;
+            float panelTop = ((RectTransform)board.parent).anchorMin.y;
+            Assert.Equal(Screen.height * (1 - panelTop) * share, board.sizeDelta.y, 2);
         }
 
         [Fact]

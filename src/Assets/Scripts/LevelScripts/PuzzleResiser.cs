@@ -43,7 +43,7 @@ public class PuzzleResiser : MonoBehaviour
 
             if (screenHeightInInchs < 3)
                 epsilonScreenMatter = 2.0f;
-            else if (screenHeightInInchs > 10)
+            else if (screenHeightInInchs > 7)
                 epsilonScreenMatter = 0.95f;
             else
                 epsilonScreenMatter = (maxHeightInInch * minSize - minHeightInInch * maxSize + ((maxSize - minSize) * screenHeightInInchs)) / (maxHeightInInch - minHeightInInch);
