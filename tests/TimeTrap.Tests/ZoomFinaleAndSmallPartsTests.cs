@@ -62,13 +62,22 @@ namespace TimeTrap.Tests
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         }
 
-        [Fact]
-        public void TheDispatcherRunsAQueuedCoroutineOnTheNextUpdate()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)] // a scene loaded later holds the dispatcher too: its copy goes, the first one stays
+        public void TheDispatcherRunsAQueuedCoroutineOnTheNextUpdate(bool secondInScene)
         {
             Boot();
             UnityMainThreadDispatcher dispatcher = null;
             Host.Build(() => dispatcher = new GameObject("MainThreadExecutor").AddComponent<UnityMainThreadDispatcher>());
             Host.Frame();
+            if (secondInScene)
+            {
+                Host.OnScene("Menu", () => new GameObject("MainThreadExecutor").AddComponent<UnityMainThreadDispatcher>());
+                Host.LoadScene("Menu");
+                Host.Frame();
+                Assert.Same(dispatcher, UnityMainThreadDispatcher.Instance());
+            }
             bool ran = false;
             Task.Run(() => UnityMainThreadDispatcher.Instance().Enqueue(Set(() => ran = true))).Wait();
             Assert.False(ran);

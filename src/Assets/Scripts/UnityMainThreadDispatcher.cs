@@ -58,7 +58,8 @@ public class UnityMainThreadDispatcher : MonoBehaviour
 
 	void OnDestroy()
 	{
-		_instance = null;
+		if (_instance == this)
+			_instance = null;
 	}
 
 }
