@@ -522,7 +522,7 @@ public class EndScreenController : MonoBehaviour
 			int achivLevelsWithoutBlackScreenMark = 15;
 			int achivLevelsWithoutHintMark = 5;
 
-			if (AppController.Instance.AchivMaxStarsLevels == achivMaxStarsLevelsMark
+			if (AppController.Instance.AchivMaxStarsLevels >= achivMaxStarsLevelsMark
 				&& !PlayerPrefs.HasKey("Achiv_" + GPGSIds.achievement_superman)) {
 				// Unlock the achievement.
 				Social.ReportProgress(GPGSIds.achievement_superman, 100.0f, (bool result) => 
