@@ -79,7 +79,7 @@ public class EndScreenController : MonoBehaviour
 
 
 			// count scene score
-			_sceneScore = (int)BaseScore;
+			_sceneScore = BaseScore == -1 ? Instance.score : (int)BaseScore;
 			if (timeSpend < BaseTime) {
 				_sceneScore = (int)(_sceneScore * (BaseTime / timeSpend));
 			}
