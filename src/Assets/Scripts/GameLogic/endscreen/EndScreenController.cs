@@ -255,17 +255,21 @@ public class EndScreenController : MonoBehaviour
 										}
 									}
 								}
+								if (ourPlayerIndex == 0 && data.Scores.Length > 0 && data.Scores[0].value >= ourPlayerRawScore)
+								{
+									ourPlayerIndex = data.Scores.Length;
+								}
 								var localOffset = 0;
 								var serverOffset = 0;
 								var offset = 0;
 								for (var i = ourPlayerIndex - 5; i < ourPlayerIndex + 6; i++)
 								{
-									if (i >= 0 && i < data.Scores.Length + localOffset && finalUsers.Count < 6)
+									if (i >= 0 && (i < data.Scores.Length + localOffset || i == ourPlayerIndex) && finalUsers.Count < 6)
 									{
 										if (i == ourPlayerIndex)
 										{
 											finalUsers.Add(data.PlayerScore.userID);
-											finalRanks.Add(data.Scores[i].rank.ToString());
+											finalRanks.Add((i < data.Scores.Length ? data.Scores[i].rank : data.Scores[i - 1].rank + 1).ToString());
 											offset = -1;
 											localOffset = 1;
 										}
