@@ -89,7 +89,7 @@ public class GameLogicPuzzle : MonoBehaviour
 				sec = 0;
 				min++;
 			}
-            time.text = min.ToString("00") + ":" + sec.ToString("00");
+            time.text = min.ToString("00") + ":" + Mathf.FloorToInt(sec).ToString("00");
 		}
 		else
 		{

@@ -80,7 +80,7 @@ public class RepositoryCatcher : MonoBehaviour
                 sec = 0f;
                 min++;
             }
-            time.text = min.ToString("00") + ":" + sec.ToString("00");
+            time.text = min.ToString("00") + ":" + Mathf.FloorToInt(sec).ToString("00");
         }
     }
 
