@@ -253,7 +253,7 @@ public class GUIPanelResizer : MonoBehaviour
 
                     float dFactor = (rt.sizeDelta.y) / repoSpriteSize.y;
 
-                    float workWidth = dFactor * repoSpriteSize.y;
+                    float workWidth = dFactor * repoSpriteSize.x;
 
                     if (SceneManager.GetActiveScene().name.Equals("Catacomb") || SceneManager.GetActiveScene().name.Equals("fuse02") )
                     {
