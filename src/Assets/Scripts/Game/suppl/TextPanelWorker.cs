@@ -378,7 +378,7 @@ public class TextPanelWorker : MonoBehaviour
                 tempLength = GetWordsLength(_indexOfFirstWordOnSecondString, maxCountFirst + _indexOfFirstWordOnSecondString);
                 tempLength += timetrap.domain.AppController.Instance.GUIParams.TextMinHorizontalSpacing * (maxCountFirst - 1);
 
-                if (tempLength < _textPanelSize.x)
+                if (tempLength < _textPanelSize.x || maxCountFirst == 1)
                 {
                     break;
                 }
@@ -387,7 +387,7 @@ public class TextPanelWorker : MonoBehaviour
                     maxCountFirst--;
                 }
             }
-            while (maxCountFirst > 1);
+            while (maxCountFirst > 0);
 
             startX = (_textPanelSize.x - tempLength) / 2;
 
