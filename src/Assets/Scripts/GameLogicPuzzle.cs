@@ -175,7 +175,7 @@ public class GameLogicPuzzle : MonoBehaviour
 		while (time > 0f)
 		{
 			time -= 0.1f;
-			yield return new WaitForSeconds(Time.deltaTime);
+			yield return new WaitForSeconds(0.1f);
 		}
         findText.text = LanguageController.Instance.GetString("You may now take the key");
         GameObject key = GameObject.Find("key");
