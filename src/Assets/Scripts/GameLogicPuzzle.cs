@@ -135,7 +135,7 @@ public class GameLogicPuzzle : MonoBehaviour
 			sum += i;
 		}
 		
-		NortevikUtils.NortevikDebugOut("Puzzle:: puzzlesRot=" + puzzlesRot + " sum=" + sum);
+		NortevikUtils.NortevikDebugOut("Puzzle:: puzzlesRot=" + string.Join(",", puzzlesRot) + " sum=" + sum);
         
 		//if sum == count of puzzle objects -> puzzle is solved
 		if (sum == allActiveItems.Count)
