@@ -76,7 +76,7 @@ public class RateResiser : MonoBehaviour
             NortevikUtils.NortevikDebugOut("ERROR:: no url to open");
         }
 
-        CloseDialog();
+        StartCoroutine(CloseDialogCoroutine());
     }
 
     public void CloseDialog()
