@@ -132,8 +132,8 @@ public class ZoomCanvas : MonoBehaviour {
                     var prevTouchPositionZero = touchZero.position - touchZero.deltaPosition;
                     var prevTouchPositionOne = touchOne.position - touchOne.deltaPosition;
 
-                    if ((prevTouchPositionZero).sqrMagnitude > TOUCH_DELTA
-                                  || (prevTouchPositionOne).sqrMagnitude > TOUCH_DELTA)
+                    if ((touchZero.deltaPosition).sqrMagnitude > TOUCH_DELTA
+                                  || (touchOne.deltaPosition).sqrMagnitude > TOUCH_DELTA)
                                 {
 
 						// Find the magnitude of the vector (the distance) between the touches in each frame.
