@@ -89,7 +89,7 @@ public class GameLogicPuzzle : MonoBehaviour
 				sec = 0;
 				min++;
 			}
-            time.text = min.ToString("00") + ":" + sec.ToString("00");
+            time.text = min.ToString("00") + ":" + Mathf.FloorToInt(sec).ToString("00");
 		}
 		else
 		{
@@ -135,7 +135,7 @@ public class GameLogicPuzzle : MonoBehaviour
 			sum += i;
 		}
 		
-		NortevikUtils.NortevikDebugOut("Puzzle:: puzzlesRot=" + puzzlesRot + " sum=" + sum);
+		NortevikUtils.NortevikDebugOut("Puzzle:: puzzlesRot=" + string.Join(",", puzzlesRot) + " sum=" + sum);
         
 		//if sum == count of puzzle objects -> puzzle is solved
 		if (sum == allActiveItems.Count)
@@ -175,7 +175,7 @@ public class GameLogicPuzzle : MonoBehaviour
 		while (time > 0f)
 		{
 			time -= 0.1f;
-			yield return new WaitForSeconds(Time.deltaTime);
+			yield return new WaitForSeconds(0.1f);
 		}
         findText.text = LanguageController.Instance.GetString("You may now take the key");
         GameObject key = GameObject.Find("key");

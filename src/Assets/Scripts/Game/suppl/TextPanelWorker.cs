@@ -238,6 +238,8 @@ public class TextPanelWorker : MonoBehaviour
         else//One or two strings for sure
         {
             float currentStringLength = _wordsList[0].GetComponent<RectTransform>().sizeDelta.x;
+            _actualStringsCount = 1;
+            _indexOfFirstWordOnSecondString = -1;
 
             for (int i = 1; i < _wordsList.Count; i++)
             {
@@ -376,7 +378,7 @@ public class TextPanelWorker : MonoBehaviour
                 tempLength = GetWordsLength(_indexOfFirstWordOnSecondString, maxCountFirst + _indexOfFirstWordOnSecondString);
                 tempLength += timetrap.domain.AppController.Instance.GUIParams.TextMinHorizontalSpacing * (maxCountFirst - 1);
 
-                if (tempLength < _textPanelSize.x)
+                if (tempLength < _textPanelSize.x || maxCountFirst == 1)
                 {
                     break;
                 }
@@ -385,7 +387,7 @@ public class TextPanelWorker : MonoBehaviour
                     maxCountFirst--;
                 }
             }
-            while (maxCountFirst > 1);
+            while (maxCountFirst > 0);
 
             startX = (_textPanelSize.x - tempLength) / 2;
 

@@ -79,7 +79,7 @@ public class EndScreenController : MonoBehaviour
 
 
 			// count scene score
-			_sceneScore = (int)BaseScore;
+			_sceneScore = BaseScore == -1 ? Instance.score : (int)BaseScore;
 			if (timeSpend < BaseTime) {
 				_sceneScore = (int)(_sceneScore * (BaseTime / timeSpend));
 			}
@@ -255,17 +255,21 @@ public class EndScreenController : MonoBehaviour
 										}
 									}
 								}
+								if (ourPlayerIndex == 0 && data.Scores.Length > 0 && data.Scores[0].value >= ourPlayerRawScore)
+								{
+									ourPlayerIndex = data.Scores.Length;
+								}
 								var localOffset = 0;
 								var serverOffset = 0;
 								var offset = 0;
 								for (var i = ourPlayerIndex - 5; i < ourPlayerIndex + 6; i++)
 								{
-									if (i >= 0 && i < data.Scores.Length + localOffset && finalUsers.Count < 6)
+									if (i >= 0 && (i < data.Scores.Length + localOffset || i == ourPlayerIndex) && finalUsers.Count < 6)
 									{
 										if (i == ourPlayerIndex)
 										{
 											finalUsers.Add(data.PlayerScore.userID);
-											finalRanks.Add(data.Scores[i].rank.ToString());
+											finalRanks.Add((i < data.Scores.Length ? data.Scores[i].rank : data.Scores[i - 1].rank + 1).ToString());
 											offset = -1;
 											localOffset = 1;
 										}
@@ -522,7 +526,7 @@ public class EndScreenController : MonoBehaviour
 			int achivLevelsWithoutBlackScreenMark = 15;
 			int achivLevelsWithoutHintMark = 5;
 
-			if (AppController.Instance.AchivMaxStarsLevels == achivMaxStarsLevelsMark
+			if (AppController.Instance.AchivMaxStarsLevels >= achivMaxStarsLevelsMark
 				&& !PlayerPrefs.HasKey("Achiv_" + GPGSIds.achievement_superman)) {
 				// Unlock the achievement.
 				Social.ReportProgress(GPGSIds.achievement_superman, 100.0f, (bool result) => 
