@@ -241,6 +241,9 @@ public class AnimatedItemController : MonoBehaviour
 		//browse objects nodes and read their attribures
 		foreach (XmlNode childXmlNode in currentXmlNode.ChildNodes)
 		{
+			if (childXmlNode.NodeType != XmlNodeType.Element)
+				continue;
+
 			bool isFixed = false;
 			int countStable = 0;
 			int isDX = 0;
