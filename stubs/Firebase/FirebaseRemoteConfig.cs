@@ -45,7 +45,7 @@ namespace Firebase.RemoteConfig
 
         public static Task FetchAsync(TimeSpan cacheExpiration)
         {
-            info.FetchTime = DateTime.Now;
+            info.FetchTime = DateTime.UtcNow; // in UTC, as the SDK gives it
             FirebaseLog.Print("FirebaseRemoteConfig: FetchAsync -> nothing new (no server)");
             return Task.CompletedTask;
         }

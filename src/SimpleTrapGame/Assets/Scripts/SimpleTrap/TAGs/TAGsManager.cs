@@ -81,7 +81,7 @@ public class TAGsManager : MonoBehaviour
         {
             if (hasFocus)
             {
-                double sinceLastFetched = (System.DateTime.Now - FirebaseRemoteConfig.Info.FetchTime).TotalHours - 3;
+                double sinceLastFetched = (System.DateTime.UtcNow - FirebaseRemoteConfig.Info.FetchTime).TotalHours;
 
                 if ((sinceLastFetched > 12))
                 {
