@@ -647,8 +647,8 @@ public class SetupLoadscreenSceneManager : MonoBehaviour
             float endTime = 0;
             float currentScale = -1;
             float currentAlpha = -1;
-            float companyX = -1;
-            float companyY = -1;
+            float currentX = -1;
+            float currentY = -1;
             float newDeltaX = -1;
             float newDeltaY = -1;
 
@@ -720,13 +720,13 @@ public class SetupLoadscreenSceneManager : MonoBehaviour
             attribute = keyPointNode.Attributes["x"];
             if (attribute != null)
             {
-                companyX = float.Parse(attribute.Value, NumberStyles.Any, CultureInfo.InvariantCulture);
+                currentX = float.Parse(attribute.Value, NumberStyles.Any, CultureInfo.InvariantCulture);
             }
 
             attribute = keyPointNode.Attributes["y"];
             if (attribute != null)
             {
-                companyY = float.Parse(attribute.Value, NumberStyles.Any, CultureInfo.InvariantCulture);
+                currentY = float.Parse(attribute.Value, NumberStyles.Any, CultureInfo.InvariantCulture);
             }
 
             attribute = keyPointNode.Attributes["dx"];
@@ -745,29 +745,29 @@ public class SetupLoadscreenSceneManager : MonoBehaviour
 
             if (isDeltaX == 1)
             {
-                companyX = newDeltaX;
+                currentX = newDeltaX;
             }
 
             if (isDeltaY == 1)
             {
-                companyY = newDeltaY;
+                currentY = newDeltaY;
             }
 
-            if (companyX != -1 && companyY != -1)
+            if (currentX != -1 && currentY != -1)
             {
-                newPosition = new Vector3(companyX, -companyY, 0);
+                newPosition = new Vector3(currentX, -currentY, 0);
             }
-            else if (companyX == -1 && companyY == -1)
+            else if (currentX == -1 && currentY == -1)
             {
                 newPosition = new Vector3(-1, -1, -1);
             }
-            else if (companyX == -1)
+            else if (currentX == -1)
             {
-                newPosition = new Vector3(companyX, -companyY, 0);
+                newPosition = new Vector3(currentX, -currentY, 0);
             }
             else
             {
-                newPosition = new Vector3(companyX, companyY, 0);
+                newPosition = new Vector3(currentX, currentY, 0);
             }
 
             Keypoint keypoint = new Keypoint(endTime, currentScale, currentAlpha, newPosition, isDeltaX, isDeltaY, isLinear, currentIndex, 0);
