@@ -542,16 +542,16 @@ public class SetupLoadscreenSceneManager : MonoBehaviour
                 doc.LoadXml(animationFile.text);
 
                 XmlNodeList frameList = doc.GetElementsByTagName("Frame");
-                foreach (XmlNode textValue in frameList)
+                foreach (XmlNode frameNode in frameList)
                 {
-                    attributeXml = textValue.Attributes["FrameName"];
+                    attributeXml = frameNode.Attributes["FrameName"];
 
                     if (attributeXml != null)
                     {
                         animationSprites.Add(Resources.Load<Sprite>(imageName + "/" + attributeXml.Value.Replace(".png", string.Empty).Replace(".jpg", string.Empty)));
                     }
 
-                    attributeXml = textValue.Attributes["FrameDelay"];
+                    attributeXml = frameNode.Attributes["FrameDelay"];
 
                     if (attributeXml != null)
                     {
