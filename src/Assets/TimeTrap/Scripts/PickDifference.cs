@@ -62,13 +62,13 @@ public class PickDifference : MonoBehaviour {
 
     void CreatCycle(GameObject gameThis, GameObject gameOther){
 		float minSize = 35;
-		GameObject cycle = Instantiate (GameLogicDifference.Instance.cycle) as GameObject;
+		GameObject cycle = Instantiate (GameLogicDifference.Instance.cycle);
 		cycle.transform.SetParent (gameThis.transform.parent);
 		cycle.GetComponent<RectTransform> ().sizeDelta = new Vector2(Mathf.Max(gameThis.GetComponent<RectTransform>().rect.width+10, minSize), Mathf.Max(gameThis.GetComponent<RectTransform>().rect.height+10, minSize));
 		cycle.transform.localPosition = gameThis.transform.localPosition;
 		cycle.transform.localScale = new Vector3(1, 1, 1);
 
-		cycle = Instantiate (GameLogicDifference.Instance.cycle) as GameObject;
+		cycle = Instantiate (GameLogicDifference.Instance.cycle);
 		cycle.transform.SetParent (gameOther.transform.parent);
 		cycle.transform.localPosition = gameOther.transform.localPosition;
 		cycle.GetComponent<RectTransform> ().sizeDelta = new Vector2(Mathf.Max(gameThis.GetComponent<RectTransform>().rect.width+10, minSize), Mathf.Max(gameThis.GetComponent<RectTransform>().rect.height+10, minSize));
@@ -83,7 +83,7 @@ public class PickDifference : MonoBehaviour {
 		//Дополнительный счет в виде всплывающей надписи
 		if (popUpScorePrefab != null) 
 		{
-			GameObject popUpScore = Instantiate (popUpScorePrefab) as GameObject;
+			GameObject popUpScore = Instantiate (popUpScorePrefab);
 			popUpScore.name = "AddToScoreText";
             popUpScore.transform.SetParent(GameObject.Find("GUIPanelCanvas").transform);
             popUpScore.GetComponent<Text> ().text = "+" + count.ToString ();
