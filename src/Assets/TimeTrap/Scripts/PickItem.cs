@@ -110,7 +110,7 @@ public class PickItem : MonoBehaviour {
 
         //Дополнительный счет в виде всплывающей надписи
         if (popUpScorePrefab != null) {
-            GameObject popUpScore = Instantiate(popUpScorePrefab) as GameObject;
+            GameObject popUpScore = Instantiate(popUpScorePrefab);
             popUpScore.name = "PopUpScoreText";
             popUpScore.transform.SetParent(gameObject.transform.parent);
             popUpScore.GetComponent<Text>().text = "+" + count.ToString();
