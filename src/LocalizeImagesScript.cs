@@ -26,7 +26,6 @@ public class LocalizeImagesScript : MonoBehaviour {
     public Sprite translatedSprite_zht;
     public Sprite translatedSprite_zhs;
     private Sprite defaultSprite;
-    private static Dictionary<string, int> tk = null;
 
     // Use this for initialization
     void Start () {
