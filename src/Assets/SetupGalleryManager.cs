@@ -8,8 +8,6 @@ public class SetupGalleryManager : MonoBehaviour
     //The list of possible games in the cover flow gallery
     public List<GameObject> galleryGames;
 
-    private static Dictionary<string, int> ud;
-
     private void Awake()
     {
         string[] games = AppController.Instance.TAGsManager.getTAGsValue(TAGsManager.promo_galleryGameID).
