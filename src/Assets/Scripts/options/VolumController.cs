@@ -45,21 +45,21 @@ public class VolumController : MonoBehaviour
                     {
                         //другой вариант вычисления dist из-за неодназначных размеров окон
                         dist = finishPoint.GetComponent<RectTransform>().position.x - startPoint.GetComponent<RectTransform>().position.x;
-                        float minusX = Mathf.Min(Input.mousePosition.x, finishPoint.GetComponent<RectTransform>().position.x);
-                        minusX = Mathf.Max(minusX, startPoint.GetComponent<RectTransform>().position.x);
-                        rect.position = new Vector3(minusX, rect.position.y, rect.position.z);
+                        float sliderX = Mathf.Min(Input.mousePosition.x, finishPoint.GetComponent<RectTransform>().position.x);
+                        sliderX = Mathf.Max(sliderX, startPoint.GetComponent<RectTransform>().position.x);
+                        rect.position = new Vector3(sliderX, rect.position.y, rect.position.z);
 
-                        float colVo = (minusX - startPoint.GetComponent<RectTransform>().position.x) / dist;
+                        float volume = (sliderX - startPoint.GetComponent<RectTransform>().position.x) / dist;
 
-                        if (colVo < 0.1)
+                        if (volume < 0.1)
                         {
-                            colVo = 0f;
+                            volume = 0f;
                         }
-                        else if (colVo > 0.95f)
+                        else if (volume > 0.95f)
                         {
-                            colVo = 1f;
+                            volume = 1f;
                         }
-                        timetrap.domain.AppController.Instance.nortevikPlayer.SoundVolume = colVo;
+                        timetrap.domain.AppController.Instance.nortevikPlayer.SoundVolume = volume;
                         timetrap.domain.AppController.Instance.AudioManager.UpdateVolumes();
                     }
                 }
@@ -79,20 +79,20 @@ public class VolumController : MonoBehaviour
                     {
                         //другой вариант вычисления dist из-за неодназначных размеров окон
                         dist = finishPoint.GetComponent<RectTransform>().position.x - startPoint.GetComponent<RectTransform>().position.x;
-                        float minusX = Mathf.Min(Input.mousePosition.x, finishPoint.GetComponent<RectTransform>().position.x);
-                        minusX = Mathf.Max(minusX, startPoint.GetComponent<RectTransform>().position.x);
-                        rect.position = new Vector3(minusX, rect.position.y, rect.position.z);
-                        float colVo = (minusX - startPoint.GetComponent<RectTransform>().position.x) / dist;
+                        float sliderX = Mathf.Min(Input.mousePosition.x, finishPoint.GetComponent<RectTransform>().position.x);
+                        sliderX = Mathf.Max(sliderX, startPoint.GetComponent<RectTransform>().position.x);
+                        rect.position = new Vector3(sliderX, rect.position.y, rect.position.z);
+                        float volume = (sliderX - startPoint.GetComponent<RectTransform>().position.x) / dist;
 
-                        if (colVo < 0.1)
+                        if (volume < 0.1)
                         {
-                            colVo = 0f;
+                            volume = 0f;
                         }
-                        else if (colVo > 0.95)
+                        else if (volume > 0.95)
                         {
-                            colVo = 1f;
+                            volume = 1f;
                         }
-                        timetrap.domain.AppController.Instance.nortevikPlayer.MusicVolume = colVo;
+                        timetrap.domain.AppController.Instance.nortevikPlayer.MusicVolume = volume;
                         timetrap.domain.AppController.Instance.AudioManager.UpdateVolumes();
                     }
                 }
