@@ -231,13 +231,13 @@ public class CrossPromoManager : MonoBehaviour
 	}
 	
 	public bool IsAppInstalled(string bundleID) {        
-		AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
-		AndroidJavaObject pm = ca.Call<AndroidJavaObject>("getPackageManager");
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
 		AndroidJavaObject launchIntent = null;
 		try
 		{
-			launchIntent = pm.Call<AndroidJavaObject>("getLaunchIntentForPackage",bundleID);
+			launchIntent = packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage",bundleID);
 		}
 		catch (Exception ex) {
 			Debug.Log("exception"+ex.Message);
