@@ -79,29 +79,29 @@ public class CrossPromoManager : MonoBehaviour
 	
 	public void PressPromoButton()
 	{
-		string action = string.Empty;
+		string storeLinkURL = string.Empty;
 		if(AppController.Instance.subPlatform.Equals(AndroidSubPlatform.GooglePlay))
 		{
-			action = "market://details?id="+currentPromoID;
+			storeLinkURL = "market://details?id="+currentPromoID;
 		}
 		else if(AppController.Instance.subPlatform.Equals(AndroidSubPlatform.SamsungGalaxyApps))
 		{
-			action = "samsungapps://ProductDetail/"+currentPromoID;
+			storeLinkURL = "samsungapps://ProductDetail/"+currentPromoID;
 		}
 		else if(AppController.Instance.subPlatform.Equals(AndroidSubPlatform.Amazon))
 		{
-			action = "amzn://apps/android?p="+currentPromoID;
+			storeLinkURL = "amzn://apps/android?p="+currentPromoID;
 		}
 		else if(AppController.Instance.subPlatform.Equals(AndroidSubPlatform.AmazonUnderground))
 		{
-			action = "amzn://apps/android?p="+currentPromoID;
+			storeLinkURL = "amzn://apps/android?p="+currentPromoID;
 		}
 
-		if(!string.IsNullOrEmpty(action))
+		if(!string.IsNullOrEmpty(storeLinkURL))
 		{
-			NortevikUtils.NortevikDebugOut("Open rate url: "+action);
+			NortevikUtils.NortevikDebugOut("Open rate url: "+storeLinkURL);
 			FirebaseAnalytics.LogEvent("OpenOldCrossPromo", "GameID", currentPromoID);
-			Application.OpenURL(action);
+			Application.OpenURL(storeLinkURL);
 		}
 		else
 		{
