@@ -125,8 +125,8 @@ public class EndScreenController : MonoBehaviour
 
 
 
-				int index = AppController.GetMaxPlayedItemsCountForLevel(SceneManager.GetActiveScene().buildIndex);
-				int count = AppController.GetPlayedItemsCountForLevel(SceneManager.GetActiveScene().buildIndex);
+				int maxPlayedItemsCount = AppController.GetMaxPlayedItemsCountForLevel(SceneManager.GetActiveScene().buildIndex);
+				int playedItemsCount = AppController.GetPlayedItemsCountForLevel(SceneManager.GetActiveScene().buildIndex);
 
 				this.gameObject.GetComponent<EndScreenResizer> ().Leaderboard.SetActive (true);
 
