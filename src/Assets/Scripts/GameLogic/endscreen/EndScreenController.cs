@@ -326,16 +326,16 @@ public class EndScreenController : MonoBehaviour
 
 		yield return new WaitUntil (() => 
 			{
-				int n = 0;
+				int usersWithoutImage = 0;
 				for(int i=0; i<users.Length; i++)
 				{
 					if (users[i].image == null)
 					{
-						n = n + 1;
+						usersWithoutImage = usersWithoutImage + 1;
 					}
 				}
 				timer -= Time.unscaledDeltaTime;
-				return (n == 0 || timer < 0.0f);
+				return (usersWithoutImage == 0 || timer < 0.0f);
 			});
 
 		string userName = string.Empty;
