@@ -74,8 +74,7 @@ public class EndScreenController : MonoBehaviour
 		if (AppController.getLevelParameters (SceneManager.GetActiveScene ().name).ItemScore <= 0.0f) {
 
 			// check our spend time for timeMark param.
-			float spendTimeParam = timeMark;
-			timeSpend = Mathf.Max (spendTimeParam, value);
+			timeSpend = Mathf.Max (timeMark, value);
 
 
 			// count scene score
