@@ -986,7 +986,7 @@ public class AppController : MonoBehaviour
 	
 	public static List<string> GetPlayedItemsForLevel(int levelNum)
     {
-        List<string> playedItems = new List<string>(); ;
+        List<string> playedItems = new List<string>();
         string key = "PlayedItems_" + levelNum.ToString();
         if (PlayerPrefs.HasKey(key))
         {
@@ -1260,8 +1260,7 @@ public class AppController : MonoBehaviour
 			case 15:levelName = "Saferoom012"; break;					
 			case 16:levelName = "snakesafe";break;					
 			case 17:levelName = "corridor23"; break;					
-			case 18:levelName 
-				 = "office012";break;						
+			case 18:levelName = "office012";break;						
 			case 19:levelName = "office";break;					
 			case 20:levelName = "corridor24";break;					
 			case 21:levelName = "Saferoom02";break;					
