@@ -74,8 +74,7 @@ public class EndScreenController : MonoBehaviour
 		if (AppController.getLevelParameters (SceneManager.GetActiveScene ().name).ItemScore <= 0.0f) {
 
 			// check our spend time for timeMark param.
-			float spendTimeParam = timeMark;
-			timeSpend = Mathf.Max (spendTimeParam, value);
+			timeSpend = Mathf.Max (timeMark, value);
 
 
 			// count scene score
@@ -125,8 +124,8 @@ public class EndScreenController : MonoBehaviour
 
 
 
-				int index = AppController.GetMaxPlayedItemsCountForLevel(SceneManager.GetActiveScene().buildIndex);
-				int count = AppController.GetPlayedItemsCountForLevel(SceneManager.GetActiveScene().buildIndex);
+				int maxPlayedItemsCount = AppController.GetMaxPlayedItemsCountForLevel(SceneManager.GetActiveScene().buildIndex);
+				int playedItemsCount = AppController.GetPlayedItemsCountForLevel(SceneManager.GetActiveScene().buildIndex);
 
 				this.gameObject.GetComponent<EndScreenResizer> ().Leaderboard.SetActive (true);
 
@@ -326,16 +325,16 @@ public class EndScreenController : MonoBehaviour
 
 		yield return new WaitUntil (() => 
 			{
-				int n = 0;
+				int usersWithoutImage = 0;
 				for(int i=0; i<users.Length; i++)
 				{
 					if (users[i].image == null)
 					{
-						n = n + 1;
+						usersWithoutImage = usersWithoutImage + 1;
 					}
 				}
 				timer -= Time.unscaledDeltaTime;
-				return (n == 0 || timer < 0.0f);
+				return (usersWithoutImage == 0 || timer < 0.0f);
 			});
 
 		string userName = string.Empty;
