@@ -6,7 +6,7 @@ using timetrap.domain;
 
 public class ZoomCanvas : MonoBehaviour {
 
-	CanvasScaler canScal;
+	CanvasScaler canvasScaler;
 
 	float deviceWidth;
 	float deviceHeight;
@@ -26,7 +26,7 @@ public class ZoomCanvas : MonoBehaviour {
 
 		start = true;
 
-		canScal = gameObject.GetComponent<CanvasScaler>();
+		canvasScaler = gameObject.GetComponent<CanvasScaler>();
 		deviceHeight = Screen.height;
 		deviceWidth = Screen.width;
 		CalculateMinScale ();
@@ -53,8 +53,8 @@ public class ZoomCanvas : MonoBehaviour {
 				minScale = (AppController.Instance.GUIParams.MinZoom);
 			}
 			
-			canScal.scaleFactor = Mathf.Min( (1.0f), minScale );
-			minScale = canScal.scaleFactor;
+			canvasScaler.scaleFactor = Mathf.Min( (1.0f), minScale );
+			minScale = canvasScaler.scaleFactor;
 		}
 		
 	}
@@ -79,12 +79,12 @@ public class ZoomCanvas : MonoBehaviour {
 		//if the keyboard is down
 		//check for zoomOut
 		if (Input.GetKeyUp (KeyCode.Z)) {
-			canScal.scaleFactor = Mathf.Clamp( canScal.scaleFactor - 0.1f, 1.0f, GUIParameters.MaxZoom);
+			canvasScaler.scaleFactor = Mathf.Clamp( canvasScaler.scaleFactor - 0.1f, 1.0f, GUIParameters.MaxZoom);
 		}
 		//or zoomIn
 		else if (Input.GetKeyUp (KeyCode.X)) {
 
-			canScal.scaleFactor = Mathf.Clamp( canScal.scaleFactor + 0.1f, 1.0f, GUIParameters.MaxZoom);
+			canvasScaler.scaleFactor = Mathf.Clamp( canvasScaler.scaleFactor + 0.1f, 1.0f, GUIParameters.MaxZoom);
 		}
 
 		//if IOS or anderoid using touch to get start position
@@ -114,9 +114,9 @@ public class ZoomCanvas : MonoBehaviour {
 			
 			if(zoomMouseVal!=0){
                 
-                NortevikUtils.NortevikDebugOut ("TIMETRAP ZoomCanvas : zoomMouseVal=" + zoomMouseVal + " current=" + canScal.scaleFactor);
+                NortevikUtils.NortevikDebugOut ("TIMETRAP ZoomCanvas : zoomMouseVal=" + zoomMouseVal + " current=" + canvasScaler.scaleFactor);
 
-                canScal.scaleFactor = Mathf.Clamp( canScal.scaleFactor + zoomMouseVal/20, minScale, GUIParameters.MaxZoom);
+                canvasScaler.scaleFactor = Mathf.Clamp( canvasScaler.scaleFactor + zoomMouseVal/20, minScale, GUIParameters.MaxZoom);
 			}
 		}else if(Input.touchCount == 2){
 
@@ -143,9 +143,9 @@ public class ZoomCanvas : MonoBehaviour {
                         // Find the difference in the distances between each frame.
                         float deltaMagnitudeDiff = prevTouchDeltaMag - touchDeltaMag;
 
-						canScal.scaleFactor = Mathf.Lerp(canScal.scaleFactor, canScal.scaleFactor + (deltaMagnitudeDiff*1.0f), Time.deltaTime);
+						canvasScaler.scaleFactor = Mathf.Lerp(canvasScaler.scaleFactor, canvasScaler.scaleFactor + (deltaMagnitudeDiff*1.0f), Time.deltaTime);
 						
-						canScal.scaleFactor = Mathf.Clamp(canScal.scaleFactor, minScale, GUIParameters.MaxZoom);
+						canvasScaler.scaleFactor = Mathf.Clamp(canvasScaler.scaleFactor, minScale, GUIParameters.MaxZoom);
 
 						NortevikUtils.NortevikDebugOut ("TIMETRAP ZoomCanvas : deltaMagnitudeDiff - " + deltaMagnitudeDiff);
 					}
@@ -179,7 +179,7 @@ public class ZoomCanvas : MonoBehaviour {
 
 	public IEnumerator ZoomToOrigine(float zoomingTime){
 
-		float currZoom = canScal.scaleFactor;
+		float currZoom = canvasScaler.scaleFactor;
 		float elapsedTime = 0.0f;
 		
 		CalculateMinScale();
@@ -187,14 +187,14 @@ public class ZoomCanvas : MonoBehaviour {
 		while (elapsedTime < zoomingTime)
 		{
 			
-			canScal.scaleFactor = Mathf.Lerp(currZoom, minScale, (elapsedTime / zoomingTime));
+			canvasScaler.scaleFactor = Mathf.Lerp(currZoom, minScale, (elapsedTime / zoomingTime));
 			
 			elapsedTime += Time.deltaTime;
 			
 			yield return new WaitForEndOfFrame();
 		}
 		
-		canScal.scaleFactor = minScale;
+		canvasScaler.scaleFactor = minScale;
 	}
 
 }
