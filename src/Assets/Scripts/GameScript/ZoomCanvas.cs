@@ -42,9 +42,9 @@ public class ZoomCanvas : MonoBehaviour {
 			float aspect = deviceWidth/deviceHeight;
 			
 			RectTransform theBackground = GameObject.Find ("BackgroundArt").GetComponent<RectTransform>();
-			float widthImage = theBackground.sizeDelta.y; 
-			float heightImage = theBackground.sizeDelta.x;
-			float aspectImage = heightImage/widthImage;
+			float heightImage = theBackground.sizeDelta.y; 
+			float widthImage = theBackground.sizeDelta.x;
+			float aspectImage = widthImage/heightImage;
 			
 			if(aspectImage * AppController.Instance.GUIParams.MinZoom < aspect){
 				minScale = (aspect/aspectImage);
