@@ -137,11 +137,11 @@ public class ZoomCanvas : MonoBehaviour {
                                 {
 
 						// Find the magnitude of the vector (the distance) between the touches in each frame.
-						float prevTouchDeltaMag = (touchZero.position - touchOne.position).magnitude;
-                        float touchDeltaMag = (prevTouchPositionZero - prevTouchPositionOne).magnitude;
+						float touchDeltaMag = (touchZero.position - touchOne.position).magnitude;
+                        float prevTouchDeltaMag = (prevTouchPositionZero - prevTouchPositionOne).magnitude;
 
                         // Find the difference in the distances between each frame.
-                        float deltaMagnitudeDiff = prevTouchDeltaMag - touchDeltaMag;
+                        float deltaMagnitudeDiff = touchDeltaMag - prevTouchDeltaMag;
 
 						canvasScaler.scaleFactor = Mathf.Lerp(canvasScaler.scaleFactor, canvasScaler.scaleFactor + (deltaMagnitudeDiff*1.0f), Time.deltaTime);
 						
