@@ -146,7 +146,7 @@ public class RepositoryCatcher : MonoBehaviour
 		if (names == null)
 		return;
 
-		RectTransform rela = (RectTransform)transform;
+		RectTransform repoRect = (RectTransform)transform;
         // search the nearest object
         float minDst = float.MaxValue;
         GameObject minObj = null;
@@ -156,16 +156,16 @@ public class RepositoryCatcher : MonoBehaviour
             GameObject item = GameObject.Find(itemName);
             if(item == null || !item.activeSelf)
                 continue; // no such item
-            Vector3 bpos = Vector3.zero;
+            Vector3 itemCenter = Vector3.zero;
             Vector3[] fourCorners = new Vector3[4];
             item.GetComponent<RectTransform>().GetWorldCorners(fourCorners);
-            for(int kk=0;kk<fourCorners.Length;++kk)
-                bpos += fourCorners[kk];
-            bpos = bpos / (float) fourCorners.Length;
-            Vector3 posInRepo = rela.InverseTransformPoint(bpos);
+            for(int cornerIndex=0;cornerIndex<fourCorners.Length;++cornerIndex)
+                itemCenter += fourCorners[cornerIndex];
+            itemCenter = itemCenter / (float) fourCorners.Length;
+            Vector3 posInRepo = repoRect.InverseTransformPoint(itemCenter);
             float X = posInRepo.x;
             float Y = posInRepo.y;
-            if (X < 0f || X > rela.rect.width || Y < 0f || Y > rela.rect.height)
+            if (X < 0f || X > repoRect.rect.width || Y < 0f || Y > repoRect.rect.height)
             {
                 NortevikUtils.NortevikDebugOut("REPO_CATCHER : item OUT of the repo name=" + itemName + "  positionInRepo=" + posInRepo);
                 continue; // out off the repo border
