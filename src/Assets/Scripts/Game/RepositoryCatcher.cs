@@ -161,7 +161,7 @@ public class RepositoryCatcher : MonoBehaviour
             item.GetComponent<RectTransform>().GetWorldCorners(fourCorners);
             for(int cornerIndex=0;cornerIndex<fourCorners.Length;++cornerIndex)
                 itemCenter += fourCorners[cornerIndex];
-            itemCenter = itemCenter / (float) fourCorners.Length;
+            itemCenter = itemCenter / fourCorners.Length;
             Vector3 posInRepo = repoRect.InverseTransformPoint(itemCenter);
             float X = posInRepo.x;
             float Y = posInRepo.y;
