@@ -86,9 +86,9 @@ public class TextPanelWorker : MonoBehaviour
         recalculateParams();
 
         //Don`t add item if component already exists
-        GameObject wordObject1 = GetElementWithName(itemName, false);
+        GameObject existingWordObject = GetElementWithName(itemName, false);
 
-        if (null != wordObject1)
+        if (null != existingWordObject)
         {
             return AddWordResult.Ignored;
         }
@@ -467,11 +467,11 @@ public class TextPanelWorker : MonoBehaviour
         return GetWordsLength(0, _wordsList.Count);
     }
 
-    private float GetWordsLength(int index1, int index2)
+    private float GetWordsLength(int fromIndex, int toIndex)
     {
         float _wordsLength = 0;
 
-        for (int i = index1; i < index2; i++)
+        for (int i = fromIndex; i < toIndex; i++)
         {
             GameObject currentWord = _wordsList[i];
             _wordsLength += currentWord.GetComponent<RectTransform>().sizeDelta.x;
