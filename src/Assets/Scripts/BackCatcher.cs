@@ -188,8 +188,7 @@ public class BackCatcher : MonoBehaviour {
         RaycastMask raycastMask = target.GetComponent<RaycastMask>();
         if (raycastMask != null)
         {
-            bool result = raycastMask.IsRaycastLocationValid(lClampedPtLocal, Camera.main, true);
-            return result;
+            return raycastMask.IsRaycastLocationValid(lClampedPtLocal, Camera.main, true);
         }
         
         return false;
