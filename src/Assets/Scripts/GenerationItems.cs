@@ -45,17 +45,17 @@ public class GenerationItems : MonoBehaviour {
                 XmlNodeList elementsOfElements = xmlDoc.GetElementsByTagName("item");
                 foreach (XmlNode item in elementsOfElements)
                 {
-                    XmlNodeList childnode = item.ChildNodes;
-                    foreach (XmlNode item2 in childnode)
+                    XmlNodeList childNodes = item.ChildNodes;
+                    foreach (XmlNode childNode in childNodes)
                     {
-                        if (item2.Name == "image")
+                        if (childNode.Name == "image")
                         {
-                            nameImg = item2.Attributes["path"].Value;
+                            nameImg = childNode.Attributes["path"].Value;
                         }
-                        if (item2.Name == "rect")
+                        if (childNode.Name == "rect")
                         {
-                            posObj.x = Int32.Parse(item2.Attributes["x"].Value);
-                            posObj.y = -Int32.Parse(item2.Attributes["y"].Value);
+                            posObj.x = Int32.Parse(childNode.Attributes["x"].Value);
+                            posObj.y = -Int32.Parse(childNode.Attributes["y"].Value);
                         }
                     }
                     
