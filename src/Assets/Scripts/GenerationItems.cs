@@ -59,7 +59,7 @@ public class GenerationItems : MonoBehaviour {
                         }
                     }
                     
-                    GameObject temporary = (GameObject)Instantiate(tmp, posObj, new Quaternion(0, 0, 0, 0));
+                    GameObject temporary = Instantiate(tmp, posObj, new Quaternion(0, 0, 0, 0));
                     temporary.transform.SetParent(canvas.transform);
                     RectTransform temporaryRT = temporary.GetComponent<RectTransform>();
                     temporaryRT.localScale = new Vector3(1, 1, 1);
