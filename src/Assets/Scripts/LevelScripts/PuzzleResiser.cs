@@ -41,10 +41,10 @@ public class PuzzleResiser : MonoBehaviour
 
             float screenHeightInInchs = AppController.Instance.GUIParams.ScreenHeightInInchs;
 
-            if (screenHeightInInchs < 3)
-                epsilonScreenMatter = 2.0f;
-            else if (screenHeightInInchs > 7)
-                epsilonScreenMatter = 0.95f;
+            if (screenHeightInInchs < minHeightInInch)
+                epsilonScreenMatter = minSize;
+            else if (screenHeightInInchs > maxHeightInInch)
+                epsilonScreenMatter = maxSize;
             else
                 epsilonScreenMatter = (maxHeightInInch * minSize - minHeightInInch * maxSize + ((maxSize - minSize) * screenHeightInInchs)) / (maxHeightInInch - minHeightInInch);
         }
