@@ -27,12 +27,12 @@ public class SwitchController : MonoBehaviour
 
 	private void Start()
 	{
-		string str = LocalizationManager.Instance.str;
-		if (str.Equals(string.Empty))
+		string taskPanelText = LocalizationManager.Instance.str;
+		if (taskPanelText.Equals(string.Empty))
 		{
 			NortevikUtils.NortevikDebugError("TIMETRAP GameLogicFind: taskPanelText is empty");
 		}
-		findText.GetComponent<TextPanelWorker>().DisplayText(true, str);
+		findText.GetComponent<TextPanelWorker>().DisplayText(true, taskPanelText);
     }
 
     private void Update()
