@@ -45,21 +45,21 @@ public class GenerationItems : MonoBehaviour {
                 XmlNodeList elementsOfElements = xmlDoc.GetElementsByTagName("item");
                 foreach (XmlNode item in elementsOfElements)
                 {
-                    XmlNodeList childnode = item.ChildNodes;
-                    foreach (XmlNode item2 in childnode)
+                    XmlNodeList childNodes = item.ChildNodes;
+                    foreach (XmlNode childNode in childNodes)
                     {
-                        if (item2.Name == "image")
+                        if (childNode.Name == "image")
                         {
-                            nameImg = item2.Attributes["path"].Value;
+                            nameImg = childNode.Attributes["path"].Value;
                         }
-                        if (item2.Name == "rect")
+                        if (childNode.Name == "rect")
                         {
-                            posObj.x = Int32.Parse(item2.Attributes["x"].Value);
-                            posObj.y = -Int32.Parse(item2.Attributes["y"].Value);
+                            posObj.x = Int32.Parse(childNode.Attributes["x"].Value);
+                            posObj.y = -Int32.Parse(childNode.Attributes["y"].Value);
                         }
                     }
                     
-                    GameObject temporary = (GameObject)Instantiate(tmp, posObj, new Quaternion(0, 0, 0, 0));
+                    GameObject temporary = Instantiate(tmp, posObj, new Quaternion(0, 0, 0, 0));
                     temporary.transform.SetParent(canvas.transform);
                     RectTransform temporaryRT = temporary.GetComponent<RectTransform>();
                     temporaryRT.localScale = new Vector3(1, 1, 1);
