@@ -34,7 +34,7 @@ public class HintBonusPanelManager : MonoBehaviour
 
 	private void Awake()
 	{
-		Debug.Log((object)"Start HintBonusPanelManager");
+		Debug.Log("Start HintBonusPanelManager");
 		if (GameObject.Find("EndScreen") != null)
 		{
 			isEndscreenDialog = true;
@@ -114,14 +114,14 @@ public class HintBonusPanelManager : MonoBehaviour
 			new Parameter("GameID", currentPromoID)
 		};
 		FirebaseAnalytics.LogEvent("OpenNewCrossPromo", LevelStartParameters);
-		Debug.Log((object)"Send HintBonusPanelManager Analytics");
+		Debug.Log("Send HintBonusPanelManager Analytics");
 	}
 
 	public void DownloadButton()
 	{
 		if (Application.internetReachability == NetworkReachability.NotReachable)
 		{
-			Debug.LogError((object)"TIMETRAP ShopResiser : Network Not Reachable");
+			Debug.LogError("TIMETRAP ShopResiser : Network Not Reachable");
 			AppController.Instance.DisplayDialog("alert_error", "No internet connection!");
 		}
 		else
@@ -324,7 +324,7 @@ public class HintBonusPanelManager : MonoBehaviour
 	public bool IsAppInstalled(string bundleID)
 	{
 		using AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		using AndroidJavaObject androidJavaObject = ((AndroidJavaObject)androidJavaClass).GetStatic<AndroidJavaObject>("currentActivity");
+		using AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity");
 		using AndroidJavaObject androidJavaObject2 = androidJavaObject.Call<AndroidJavaObject>("getPackageManager", new object[0]);
 		AndroidJavaObject androidJavaObject3 = null;
 		try
@@ -336,7 +336,7 @@ public class HintBonusPanelManager : MonoBehaviour
 		}
 		catch (System.Exception ex)
 		{
-			Debug.Log((object)("exception" + ex.Message));
+			Debug.Log("exception" + ex.Message);
 		}
 		if (androidJavaObject3 == null)
 		{
@@ -360,7 +360,7 @@ public class HintBonusPanelManager : MonoBehaviour
 		{
 			StartCoroutine(LoadSceneAssync());
 		}
-		Object.Destroy((Object)base.gameObject);
+		Object.Destroy(base.gameObject);
 	}
 
 	private IEnumerator LoadSceneAssync()

@@ -92,7 +92,7 @@ public class LanguageController : MonoBehaviour
 		}
 		if (!LanguageManager.Instance.HasKey(key) && Debug.isDebugBuild)
 		{
-			Debug.LogWarning((object)("Exeption: key " + key + " doesn't exists"));
+			Debug.LogWarning("Exeption: key " + key + " doesn't exists");
 			return "wrong key";
 		}
 		string text = LanguageManager.Instance.GetTextValue(key);
