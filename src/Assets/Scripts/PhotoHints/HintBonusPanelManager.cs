@@ -106,14 +106,14 @@ public class HintBonusPanelManager : MonoBehaviour
 	private IEnumerator SendAnalytics()
 	{
 		yield return new WaitForSeconds(5f);
-		Parameter[] LevelStartParameters = new Parameter[4]
+		Parameter[] crossPromoParameters = new Parameter[4]
 		{
 			new Parameter(FirebaseAnalytics.ParameterLevelName, SceneManager.GetActiveScene().name),
 			new Parameter(FirebaseAnalytics.ParameterLevel, SceneManager.GetActiveScene().buildIndex),
 			new Parameter("BonusType", itemID),
 			new Parameter("GameID", currentPromoID)
 		};
-		FirebaseAnalytics.LogEvent("OpenNewCrossPromo", LevelStartParameters);
+		FirebaseAnalytics.LogEvent("OpenNewCrossPromo", crossPromoParameters);
 		Debug.Log("Send HintBonusPanelManager Analytics");
 	}
 
@@ -323,13 +323,13 @@ public class HintBonusPanelManager : MonoBehaviour
 
 	public bool IsAppInstalled(string bundleID)
 	{
-		using AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		using AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity");
-		using AndroidJavaObject androidJavaObject2 = androidJavaObject.Call<AndroidJavaObject>("getPackageManager", new object[0]);
-		AndroidJavaObject androidJavaObject3 = null;
+		using AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		using AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		using AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager", new object[0]);
+		AndroidJavaObject launchIntent = null;
 		try
 		{
-			androidJavaObject3 = androidJavaObject2.Call<AndroidJavaObject>("getLaunchIntentForPackage", new object[1]
+			launchIntent = packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", new object[1]
 			{
 				bundleID
 			});
@@ -338,11 +338,11 @@ public class HintBonusPanelManager : MonoBehaviour
 		{
 			Debug.Log("exception" + ex.Message);
 		}
-		if (androidJavaObject3 == null)
+		if (launchIntent == null)
 		{
 			return false;
 		}
-		androidJavaObject3.Dispose();
+		launchIntent.Dispose();
 		return true;
 	}
 
