@@ -178,34 +178,34 @@ public class HintInfoManager : MonoBehaviour
 	{
 		int width = Screen.width;
 		int height = Screen.height;
-		float num = base.GetComponentInParent<GUIPanelResizer>().LeftPart.GetComponent<RectTransform>().sizeDelta.x / 2f;
-		float num2 = base.GetComponentInParent<GUIPanelResizer>().RightPart.GetComponent<RectTransform>().sizeDelta.x / 2f;
-		float num3 = (1f - AppController.Instance.GUIParams.MinZoom) * (float)height;
-		PhotoHintInfoBlockers[0].GetComponent<RectTransform>().sizeDelta = new Vector2(num, height);
-		PhotoHintInfoBlockers[1].GetComponent<RectTransform>().sizeDelta = new Vector2((float)width - num - num2, (float)height - num3);
-		PhotoHintInfoBlockers[1].GetComponent<RectTransform>().anchoredPosition = new Vector2(num, num3);
-		PhotoHintInfoBlockers[2].GetComponent<RectTransform>().sizeDelta = new Vector2((float)width - num - num2, num3);
-		PhotoHintInfoBlockers[2].GetComponent<RectTransform>().anchoredPosition = new Vector2(num, 0f);
-		PhotoHintInfoBlockers[3].GetComponent<RectTransform>().sizeDelta = new Vector2(num2, height);
-		PhotoHintInfoBlockers[3].GetComponent<RectTransform>().anchoredPosition = new Vector2((float)width - num2, 0f);
-		BlockToActivate.GetComponent<RectTransform>().sizeDelta = new Vector2(num, num3);
-		BlockToActivate.GetComponent<RectTransform>().anchoredPosition = new Vector2(num, 0f);
-		PhotoHintInfo.GetComponent<RectTransform>().sizeDelta = new Vector2(num2 * 4f, num2);
-		PhotoHintInfo.GetComponent<RectTransform>().anchoredPosition = new Vector2(base.GetComponentInParent<GUIPanelResizer>().ScopeButton.GetComponent<RectTransform>().anchoredPosition.x, num3);
-		SecondPhotoHintInfo.GetComponent<RectTransform>().sizeDelta = new Vector2(num2 * 4f, num2);
-		SecondPhotoHintInfo.GetComponent<RectTransform>().anchoredPosition = new Vector2(Screen.width / 2, num3);
+		float leftPartWidth = base.GetComponentInParent<GUIPanelResizer>().LeftPart.GetComponent<RectTransform>().sizeDelta.x / 2f;
+		float rightPartWidth = base.GetComponentInParent<GUIPanelResizer>().RightPart.GetComponent<RectTransform>().sizeDelta.x / 2f;
+		float bottomPanelHeight = (1f - AppController.Instance.GUIParams.MinZoom) * (float)height;
+		PhotoHintInfoBlockers[0].GetComponent<RectTransform>().sizeDelta = new Vector2(leftPartWidth, height);
+		PhotoHintInfoBlockers[1].GetComponent<RectTransform>().sizeDelta = new Vector2((float)width - leftPartWidth - rightPartWidth, (float)height - bottomPanelHeight);
+		PhotoHintInfoBlockers[1].GetComponent<RectTransform>().anchoredPosition = new Vector2(leftPartWidth, bottomPanelHeight);
+		PhotoHintInfoBlockers[2].GetComponent<RectTransform>().sizeDelta = new Vector2((float)width - leftPartWidth - rightPartWidth, bottomPanelHeight);
+		PhotoHintInfoBlockers[2].GetComponent<RectTransform>().anchoredPosition = new Vector2(leftPartWidth, 0f);
+		PhotoHintInfoBlockers[3].GetComponent<RectTransform>().sizeDelta = new Vector2(rightPartWidth, height);
+		PhotoHintInfoBlockers[3].GetComponent<RectTransform>().anchoredPosition = new Vector2((float)width - rightPartWidth, 0f);
+		BlockToActivate.GetComponent<RectTransform>().sizeDelta = new Vector2(leftPartWidth, bottomPanelHeight);
+		BlockToActivate.GetComponent<RectTransform>().anchoredPosition = new Vector2(leftPartWidth, 0f);
+		PhotoHintInfo.GetComponent<RectTransform>().sizeDelta = new Vector2(rightPartWidth * 4f, rightPartWidth);
+		PhotoHintInfo.GetComponent<RectTransform>().anchoredPosition = new Vector2(base.GetComponentInParent<GUIPanelResizer>().ScopeButton.GetComponent<RectTransform>().anchoredPosition.x, bottomPanelHeight);
+		SecondPhotoHintInfo.GetComponent<RectTransform>().sizeDelta = new Vector2(rightPartWidth * 4f, rightPartWidth);
+		SecondPhotoHintInfo.GetComponent<RectTransform>().anchoredPosition = new Vector2(Screen.width / 2, bottomPanelHeight);
 	}
 
 	private void SetHintPanelSize()
 	{
 		int width = Screen.width;
 		int height = Screen.height;
-		float num = base.GetComponentInParent<GUIPanelResizer>().RightPart.GetComponent<RectTransform>().sizeDelta.x / 2f;
-		float num2 = (1f - AppController.Instance.GUIParams.MinZoom) * (float)height;
-		HintInfoBlockers[0].GetComponent<RectTransform>().sizeDelta = new Vector2(num, height);
-		HintInfoBlockers[0].GetComponent<RectTransform>().anchoredPosition = new Vector2((float)width - num, 0f);
-		HintInfoBlockers[1].GetComponent<RectTransform>().sizeDelta = new Vector2((float)width - num, (float)height);
-		HintInfo.GetComponent<RectTransform>().sizeDelta = new Vector2(num * 4f, num);
+		float rightPartWidth = base.GetComponentInParent<GUIPanelResizer>().RightPart.GetComponent<RectTransform>().sizeDelta.x / 2f;
+		float bottomPanelHeight = (1f - AppController.Instance.GUIParams.MinZoom) * (float)height;
+		HintInfoBlockers[0].GetComponent<RectTransform>().sizeDelta = new Vector2(rightPartWidth, height);
+		HintInfoBlockers[0].GetComponent<RectTransform>().anchoredPosition = new Vector2((float)width - rightPartWidth, 0f);
+		HintInfoBlockers[1].GetComponent<RectTransform>().sizeDelta = new Vector2((float)width - rightPartWidth, (float)height);
+		HintInfo.GetComponent<RectTransform>().sizeDelta = new Vector2(rightPartWidth * 4f, rightPartWidth);
 		HintInfo.GetComponent<RectTransform>().anchoredPosition = new Vector2((float)width - base.GetComponentInParent<GUIPanelResizer>().RightPart.GetComponent<RectTransform>().sizeDelta.x * 0.25f, base.GetComponentInParent<GUIPanelResizer>().RightPart.GetComponent<RectTransform>().sizeDelta.y);
 	}
 }
