@@ -180,14 +180,14 @@ public class HintInfoManager : MonoBehaviour
 		int height = Screen.height;
 		float leftPartWidth = base.GetComponentInParent<GUIPanelResizer>().LeftPart.GetComponent<RectTransform>().sizeDelta.x / 2f;
 		float rightPartWidth = base.GetComponentInParent<GUIPanelResizer>().RightPart.GetComponent<RectTransform>().sizeDelta.x / 2f;
-		float bottomPanelHeight = (1f - AppController.Instance.GUIParams.MinZoom) * (float)height;
+		float bottomPanelHeight = (1f - AppController.Instance.GUIParams.MinZoom) * height;
 		PhotoHintInfoBlockers[0].GetComponent<RectTransform>().sizeDelta = new Vector2(leftPartWidth, height);
-		PhotoHintInfoBlockers[1].GetComponent<RectTransform>().sizeDelta = new Vector2((float)width - leftPartWidth - rightPartWidth, (float)height - bottomPanelHeight);
+		PhotoHintInfoBlockers[1].GetComponent<RectTransform>().sizeDelta = new Vector2(width - leftPartWidth - rightPartWidth, height - bottomPanelHeight);
 		PhotoHintInfoBlockers[1].GetComponent<RectTransform>().anchoredPosition = new Vector2(leftPartWidth, bottomPanelHeight);
-		PhotoHintInfoBlockers[2].GetComponent<RectTransform>().sizeDelta = new Vector2((float)width - leftPartWidth - rightPartWidth, bottomPanelHeight);
+		PhotoHintInfoBlockers[2].GetComponent<RectTransform>().sizeDelta = new Vector2(width - leftPartWidth - rightPartWidth, bottomPanelHeight);
 		PhotoHintInfoBlockers[2].GetComponent<RectTransform>().anchoredPosition = new Vector2(leftPartWidth, 0f);
 		PhotoHintInfoBlockers[3].GetComponent<RectTransform>().sizeDelta = new Vector2(rightPartWidth, height);
-		PhotoHintInfoBlockers[3].GetComponent<RectTransform>().anchoredPosition = new Vector2((float)width - rightPartWidth, 0f);
+		PhotoHintInfoBlockers[3].GetComponent<RectTransform>().anchoredPosition = new Vector2(width - rightPartWidth, 0f);
 		BlockToActivate.GetComponent<RectTransform>().sizeDelta = new Vector2(leftPartWidth, bottomPanelHeight);
 		BlockToActivate.GetComponent<RectTransform>().anchoredPosition = new Vector2(leftPartWidth, 0f);
 		PhotoHintInfo.GetComponent<RectTransform>().sizeDelta = new Vector2(rightPartWidth * 4f, rightPartWidth);
@@ -201,11 +201,11 @@ public class HintInfoManager : MonoBehaviour
 		int width = Screen.width;
 		int height = Screen.height;
 		float rightPartWidth = base.GetComponentInParent<GUIPanelResizer>().RightPart.GetComponent<RectTransform>().sizeDelta.x / 2f;
-		float bottomPanelHeight = (1f - AppController.Instance.GUIParams.MinZoom) * (float)height;
+		float bottomPanelHeight = (1f - AppController.Instance.GUIParams.MinZoom) * height;
 		HintInfoBlockers[0].GetComponent<RectTransform>().sizeDelta = new Vector2(rightPartWidth, height);
-		HintInfoBlockers[0].GetComponent<RectTransform>().anchoredPosition = new Vector2((float)width - rightPartWidth, 0f);
-		HintInfoBlockers[1].GetComponent<RectTransform>().sizeDelta = new Vector2((float)width - rightPartWidth, (float)height);
+		HintInfoBlockers[0].GetComponent<RectTransform>().anchoredPosition = new Vector2(width - rightPartWidth, 0f);
+		HintInfoBlockers[1].GetComponent<RectTransform>().sizeDelta = new Vector2(width - rightPartWidth, height);
 		HintInfo.GetComponent<RectTransform>().sizeDelta = new Vector2(rightPartWidth * 4f, rightPartWidth);
-		HintInfo.GetComponent<RectTransform>().anchoredPosition = new Vector2((float)width - base.GetComponentInParent<GUIPanelResizer>().RightPart.GetComponent<RectTransform>().sizeDelta.x * 0.25f, base.GetComponentInParent<GUIPanelResizer>().RightPart.GetComponent<RectTransform>().sizeDelta.y);
+		HintInfo.GetComponent<RectTransform>().anchoredPosition = new Vector2(width - base.GetComponentInParent<GUIPanelResizer>().RightPart.GetComponent<RectTransform>().sizeDelta.x * 0.25f, base.GetComponentInParent<GUIPanelResizer>().RightPart.GetComponent<RectTransform>().sizeDelta.y);
 	}
 }
