@@ -48,7 +48,7 @@ public class CoverFlowScroll : MonoBehaviour
 
 	void Update()
 	{
-		float numerator = float.MaxValue;
+		float minDistance = float.MaxValue;
 		
 		//iterate all Buttons and set size and rotation of each of them
 		for (int i = 0; i < buttonsArray.Count; i++)
@@ -56,9 +56,9 @@ public class CoverFlowScroll : MonoBehaviour
 			
 			//set distance
 			distance[i] = center.transform.position.x-buttonsArray[i].transform.position.x;
-			if (Mathf.Abs(distance[i]) < numerator)
+			if (Mathf.Abs(distance[i]) < minDistance)
 			{
-				numerator = Mathf.Abs(distance[i]);
+				minDistance = Mathf.Abs(distance[i]);
 			}
 
 			//apply scale and rotation for each button
@@ -74,7 +74,7 @@ public class CoverFlowScroll : MonoBehaviour
 		{
 			for (int i = 0; i < buttonsArray.Count; i++)
 			{
-				if (numerator == Mathf.Abs(distance[i]))
+				if (minDistance == Mathf.Abs(distance[i]))
 				{
 					buttonsArray[i].transform.SetAsLastSibling();
 					minDistanceButtonIndex = i;
