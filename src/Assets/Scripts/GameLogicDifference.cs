@@ -123,20 +123,20 @@ public class GameLogicDifference : MonoBehaviour
     {
         for (int j = 0; j < countDiff; j++)
         {
-            int ran;
+            int randomIndex;
             do
             {
-                ran = UnityEngine.Random.Range(0, levelRight.Count);
-            } while (levelRight[ran] == null);
+                randomIndex = UnityEngine.Random.Range(0, levelRight.Count);
+            } while (levelRight[randomIndex] == null);
 
-            levelRight[ran].SetActive(true);
-            levelLeft[ran].gameObject.GetComponent<Button>().interactable = true;
-            levelRight[ran].gameObject.GetComponent<Button>().interactable = true;
+            levelRight[randomIndex].SetActive(true);
+            levelLeft[randomIndex].gameObject.GetComponent<Button>().interactable = true;
+            levelRight[randomIndex].gameObject.GetComponent<Button>().interactable = true;
 
-            selectedElementsLeft.Add(levelLeft[ran].gameObject);
-            selectedElementsRight.Add(levelRight[ran].gameObject);
-            levelRight.RemoveAt(ran);
-            levelLeft.RemoveAt(ran);
+            selectedElementsLeft.Add(levelLeft[randomIndex].gameObject);
+            selectedElementsRight.Add(levelRight[randomIndex].gameObject);
+            levelRight.RemoveAt(randomIndex);
+            levelLeft.RemoveAt(randomIndex);
         }
     }
 
@@ -165,8 +165,8 @@ public class GameLogicDifference : MonoBehaviour
         break;
         case 0:
         countDifferences.text = LanguageController.Instance.GetString("Well done!");
-          int i = PlayerPrefs.GetInt(SceneManager.GetActiveScene().name, 0);
-          if (i == 0)
+          int playedElementsSet = PlayerPrefs.GetInt(SceneManager.GetActiveScene().name, 0);
+          if (playedElementsSet == 0)
           {
               PlayerPrefs.SetInt(SceneManager.GetActiveScene().name, 1);
           }
@@ -200,15 +200,15 @@ public class GameLogicDifference : MonoBehaviour
     {
         CancelInvoke("DestroyOvals");
         DestroyOvals();
-        int a = UnityEngine.Random.Range(0, Instance.selectedElementsRight.Count);
-        GameObject hintObj = Instance.selectedElementsRight[a].gameObject;
+        int hintIndex = UnityEngine.Random.Range(0, Instance.selectedElementsRight.Count);
+        GameObject hintObj = Instance.selectedElementsRight[hintIndex].gameObject;
         rightOval = Instantiate(Instance.oval);
-        rightOval.transform.SetParent(Instance.selectedElementsRight[a].gameObject.transform.parent);
-        rightOval.transform.localPosition = Instance.selectedElementsRight[a].gameObject.transform.localPosition;
+        rightOval.transform.SetParent(Instance.selectedElementsRight[hintIndex].gameObject.transform.parent);
+        rightOval.transform.localPosition = Instance.selectedElementsRight[hintIndex].gameObject.transform.localPosition;
         rightOval.transform.localScale = new Vector3(1, 1, 1);
         leftOval = Instantiate(Instance.oval);
-        leftOval.transform.SetParent(Instance.selectedElementsLeft[a].gameObject.transform.parent);
-        leftOval.transform.localPosition = Instance.selectedElementsLeft[a].gameObject.transform.localPosition;
+        leftOval.transform.SetParent(Instance.selectedElementsLeft[hintIndex].gameObject.transform.parent);
+        leftOval.transform.localPosition = Instance.selectedElementsLeft[hintIndex].gameObject.transform.localPosition;
         leftOval.transform.localScale = new Vector3(1, 1, 1);
         GameButtonsPanel.Instance.ScrollMoveToObj(hintObj);
         Invoke("DestroyOvals", 3);
