@@ -76,7 +76,7 @@ public class GameLogicFind : MonoBehaviour
     float sec;
     int min;
     private int keepPreviewHintCount;
-    string str;
+    string translation;
     bool logicInitialized = false;
     bool isPanorama = false;
 
@@ -328,14 +328,14 @@ public class GameLogicFind : MonoBehaviour
 
     public string TranslateWord(string name)
     {
-        str = LanguageController.Instance.GetString(name.Replace("_", System.String.Empty));
+        translation = LanguageController.Instance.GetString(name.Replace("_", System.String.Empty));
 
-        if (str == null || str == System.String.Empty)
+        if (translation == null || translation == System.String.Empty)
         {
-            str = name;
+            translation = name;
         }
 
-        return str;
+        return translation;
     }
 
     void Update()
