@@ -71,8 +71,7 @@ public class DifferenceTimer : MonoBehaviour {
                     {
                         // score
                         AppController.Instance.AudioManager.PlayPenalty();
-                        var scorevalue = AppController.Instance.ScoreValue;
-                        AppController.Instance.ScoreValue = scorevalue - 2000;
+                        AppController.Instance.ScoreValue -= 2000;
                         score.text = "Score: " + AppController.Instance.ScoreValue;
                         countClick = 0.8f;
                         countPress = -100;
