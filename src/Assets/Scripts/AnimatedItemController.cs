@@ -423,7 +423,7 @@ public class AnimatedItemController : MonoBehaviour
 		{
 			thisImage.sprite = animationSpritesList[currentSpriteIndex];
 
-			yield return new WaitForSeconds((float)frameDelayList[currentSpriteIndex] * 0.01f);
+			yield return new WaitForSeconds(frameDelayList[currentSpriteIndex] * 0.01f);
 		}
 		else
 		{
