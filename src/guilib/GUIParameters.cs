@@ -106,18 +106,18 @@ public class GUIParameters : UnityEngine.MonoBehaviour {
         {
             int w = UnityEngine.Screen.width;
             int h = UnityEngine.Screen.height;
-            bool Monitor = false;
+            bool needsResize = false;
             if(w < 640)
             {
                 w = 640;
-                Monitor = true;
+                needsResize = true;
             }
             if(h < 480)
             {
                 h = 480;
-                Monitor = true;
+                needsResize = true;
             }
-            if(Monitor)
+            if(needsResize)
                 UnityEngine.Screen.SetResolution(w, h, false);
         }
         return false;
