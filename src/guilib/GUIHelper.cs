@@ -32,7 +32,7 @@ public class GUIHelper {
     
     public static void ResizeComponentByAspect(UnityEngine.GameObject component, UnityEngine.Vector2 size, float aspect){
         UnityEngine.RectTransform rectTransform = component.GetComponent<UnityEngine.RectTransform>();
-        rectTransform.sizeDelta = size*aspect;;
+        rectTransform.sizeDelta = size*aspect;
     }
     
     public static void RecalculateLocalCoords(UnityEngine.GameObject component, UnityEngine.Vector2 originalCoords, float aspect)
