@@ -34,7 +34,7 @@ public class HintBonusPanelManager : MonoBehaviour
 
 	private void Awake()
 	{
-		Debug.Log((object)"Start HintBonusPanelManager");
+		Debug.Log("Start HintBonusPanelManager");
 		if (GameObject.Find("EndScreen") != null)
 		{
 			isEndscreenDialog = true;
@@ -106,22 +106,22 @@ public class HintBonusPanelManager : MonoBehaviour
 	private IEnumerator SendAnalytics()
 	{
 		yield return new WaitForSeconds(5f);
-		Parameter[] LevelStartParameters = new Parameter[4]
+		Parameter[] crossPromoParameters = new Parameter[4]
 		{
 			new Parameter(FirebaseAnalytics.ParameterLevelName, SceneManager.GetActiveScene().name),
 			new Parameter(FirebaseAnalytics.ParameterLevel, SceneManager.GetActiveScene().buildIndex),
 			new Parameter("BonusType", itemID),
 			new Parameter("GameID", currentPromoID)
 		};
-		FirebaseAnalytics.LogEvent("OpenNewCrossPromo", LevelStartParameters);
-		Debug.Log((object)"Send HintBonusPanelManager Analytics");
+		FirebaseAnalytics.LogEvent("OpenNewCrossPromo", crossPromoParameters);
+		Debug.Log("Send HintBonusPanelManager Analytics");
 	}
 
 	public void DownloadButton()
 	{
 		if (Application.internetReachability == NetworkReachability.NotReachable)
 		{
-			Debug.LogError((object)"TIMETRAP ShopResiser : Network Not Reachable");
+			Debug.LogError("TIMETRAP ShopResiser : Network Not Reachable");
 			AppController.Instance.DisplayDialog("alert_error", "No internet connection!");
 		}
 		else
@@ -323,26 +323,26 @@ public class HintBonusPanelManager : MonoBehaviour
 
 	public bool IsAppInstalled(string bundleID)
 	{
-		using AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		using AndroidJavaObject androidJavaObject = ((AndroidJavaObject)androidJavaClass).GetStatic<AndroidJavaObject>("currentActivity");
-		using AndroidJavaObject androidJavaObject2 = androidJavaObject.Call<AndroidJavaObject>("getPackageManager", new object[0]);
-		AndroidJavaObject androidJavaObject3 = null;
+		using AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		using AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		using AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager", new object[0]);
+		AndroidJavaObject launchIntent = null;
 		try
 		{
-			androidJavaObject3 = androidJavaObject2.Call<AndroidJavaObject>("getLaunchIntentForPackage", new object[1]
+			launchIntent = packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", new object[1]
 			{
 				bundleID
 			});
 		}
 		catch (System.Exception ex)
 		{
-			Debug.Log((object)("exception" + ex.Message));
+			Debug.Log("exception" + ex.Message);
 		}
-		if (androidJavaObject3 == null)
+		if (launchIntent == null)
 		{
 			return false;
 		}
-		androidJavaObject3.Dispose();
+		launchIntent.Dispose();
 		return true;
 	}
 
@@ -360,7 +360,7 @@ public class HintBonusPanelManager : MonoBehaviour
 		{
 			StartCoroutine(LoadSceneAssync());
 		}
-		Object.Destroy((Object)base.gameObject);
+		Object.Destroy(base.gameObject);
 	}
 
 	private IEnumerator LoadSceneAssync()
