@@ -596,8 +596,8 @@ public class GameButtonsPanel : MonoBehaviour
 		float elapsedTime = 0;
 		while (elapsedTime < time)
 		{
-			Vector2 newVolume = Vector2.Lerp(startPosition, endPosition, (elapsedTime / time));
-			scroll.normalizedPosition = newVolume;
+			Vector2 newScrollPosition = Vector2.Lerp(startPosition, endPosition, (elapsedTime / time));
+			scroll.normalizedPosition = newScrollPosition;
 			elapsedTime += Time.deltaTime;
 			yield return null;
 		}

@@ -332,9 +332,9 @@ public class PickItem : MonoBehaviour {
 		float elapsedTime = 0;
 		float time = 2;
 		while (elapsedTime < time){
-			Vector2 newVolume = Vector2.Lerp(scroll.normalizedPosition, newNormalizedPosition, (elapsedTime / time));
+			Vector2 newScrollPosition = Vector2.Lerp(scroll.normalizedPosition, newNormalizedPosition, (elapsedTime / time));
 			canvas.GetComponent<CanvasScaler> ().scaleFactor = Mathf.Lerp (originalScale, targetScale, elapsedTime / time);
-			scroll.normalizedPosition = newVolume;
+			scroll.normalizedPosition = newScrollPosition;
 			elapsedTime += Time.deltaTime;
 			yield return null;
 		}
